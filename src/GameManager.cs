@@ -1,0 +1,3765 @@
+using System.Collections;
+using System.Collections.Generic;
+using DG.Tweening;
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class GameManager : MonoBehaviour
+{
+	private float cardFullSpace = 650f;
+
+	private float cardMaxDistance = 160f;
+
+	public GameObject discardPileGo;
+
+	private int cardMax = 15;
+
+	private Vector2 cardOffset = new Vector2(108f, 153.5f);
+
+	private Vector2 cardStartPos = new Vector2(-250f, -600f);
+
+	public Text txt_scoreOfTurn;
+
+	private Vector2 meldPosInc = new Vector2(350f, -245f);
+
+	private Vector2 meldStartPos = new Vector2(-430f, -70f);
+
+	public Language language;
+
+	public static GameManager instance;
+
+	private float touchValue = 0.1f;
+
+	public int turnAmount = 1;
+
+	private float tweenDuration = 0.5f;
+
+	public bool wait = true;
+
+	public bool canShuffle = true;
+
+	private int startPos = -600;
+
+	private int endPosYTemp = -500;
+
+	private Vector3 x = Vector3.zero;
+
+	public int cardStartAmount;
+
+	public GameObject card;
+
+	public CardGraphic[] graphicList;
+
+	public Meld[] meld;
+
+	public Player[] playerList;
+
+	public DOTweenAnimation[] playerHandAnim;
+
+	[HideInInspector]
+	public bool blockInput;
+
+	private Button buttonDeck;
+
+	private Button buttonDiscard;
+
+	private bool cardDrawedThisTurn;
+
+	private Transform cardHolder;
+
+	private Vector2[] cardStartPosAI;
+
+	public List<int> deckOrder;
+
+	private RectTransform discardedCard;
+
+	public List<int> discardPile;
+
+	private string drawOrigin;
+
+	[HideInInspector]
+	public RectTransform grabbedCard;
+
+	private bool hasUndo;
+
+	[HideInInspector]
+	public bool isBuildingMeld;
+
+	public int meldCurrentID;
+
+	[HideInInspector]
+	public string meldDropArea;
+
+	[HideInInspector]
+	public string meldTestType;
+
+	private Vector2 offset;
+
+	[HideInInspector]
+	public int playerID;
+
+	[HideInInspector]
+	public List<Card> selectedCard;
+
+	private float selectedCardStartX;
+
+	private bool shuffleToColor;
+
+	public List<Step> stepList;
+
+	private float touchDuration;
+
+	public ScrollRect meldingTableScrollRect;
+
+	public ScrollRect tableScrollRect;
+
+	public int[] playersPlayedSequence;
+
+	public int[] undoNoForSequence;
+
+	public int totalValueOfTheMeld;
+
+	public int[] playerWhoSucceededTheFistMeld;
+
+	public bool drawnFromTheDiscardPile;
+
+	public GameObject cardDrawnFromTheDiscardPile;
+
+	public int[] turnsUsedToMeldCards;
+
+	private int lastTime;
+
+	private CanvasScaler canvasScaler;
+
+	public Card sTempCard;
+
+	private void Start()
+	{
+		if (!SystemInfo.deviceModel.Contains("iPad"))
+		{
+			startPos = -640;
+			cardStartPos = new Vector2(cardStartPos.x, startPos);
+			endPosYTemp = -540;
+		}
+		if (SystemInfo.deviceModel.Contains("iPad"))
+		{
+			startPos = -750;
+			cardStartPos = new Vector2(cardStartPos.x, startPos);
+		}
+		instance = this;
+		cardStartPosAI = new Vector2[4];
+		cardStartPosAI[0] = new Vector2(-250f, startPos);
+		cardStartPosAI[1] = new Vector2(-250f, 550f);
+		cardStartPosAI[2] = new Vector2(1000f, 550f);
+		cardStartPosAI[3] = new Vector2(1000f, -800f);
+		// A points-to-meld of zero or less means no opening threshold, so the score panel starts
+		// slid left, as for a player who has already opened.
+		if (PlayerPrefs.GetInt("pointsToMeld", 51) <= 0)
+		{
+			Vector3 endValue = new Vector3(-125f, 60f, 0f);
+			txt_scoreOfTurn.transform.parent.GetComponent<RectTransform>().DOAnchorPos3D(endValue, tweenDuration);
+		}
+		else
+		{
+			Vector3 endValue2 = new Vector3(0f, 60f, 0f);
+			txt_scoreOfTurn.transform.parent.GetComponent<RectTransform>().DOAnchorPos3D(endValue2, tweenDuration);
+		}
+		StartCoroutine("Setup");
+		// Keeps the melding-area overlay scrolled in step with the visible table, so drop
+		// colliders stay under the melds they stand for.
+		tableScrollRect.onValueChanged.AddListener(delegate(Vector2 a)
+		{
+			meldingTableScrollRect.transform.GetChild(0).GetComponent<RectTransform>().anchoredPosition = tableScrollRect.transform.GetChild(0).GetComponent<RectTransform>().anchoredPosition;
+		});
+	}
+
+	private IEnumerator _waitForShuffle()
+	{
+		yield return new WaitForSeconds(tweenDuration);
+		canShuffle = true;
+	}
+
+	/// <summary>
+	/// Waits one frame so other objects' Start has run before the scene is searched by name and
+	/// Data is read.
+	/// </summary>
+	private IEnumerator Setup()
+	{
+		yield return null;
+		buttonDeck = GameObject.Find("Deck Pile").GetComponent<Button>();
+		buttonDeck.enabled = true;
+		buttonDiscard = GameObject.Find("Discard Pile").GetComponent<Button>();
+		buttonDiscard.enabled = true;
+		cardHolder = GameObject.Find("Card Holder").transform;
+		selectedCard = new List<Card>();
+		stepList = new List<Step>();
+		SortDeck();
+		int numCardsInHand = cardStartAmount;
+		playerList = new Player[Data.instance.numPlayers];
+		if (Data.instance.isSolo)
+		{
+			for (int i = 0; i < playerList.Length; i++)
+			{
+				string text = string.Empty;
+				language = GameObject.Find("Data").GetComponent<Language>();
+				if (i == 0)
+				{
+					text = language.getChangedText("south");
+				}
+				if (i == 1)
+				{
+					text = language.getChangedText("north");
+				}
+				if (i == 2)
+				{
+					text = language.getChangedText("northeast");
+				}
+				if (i == 3)
+				{
+					text = language.getChangedText("east");
+				}
+				Data.instance.playerNames[i] = PlayerPrefs.GetString("playerName" + i, text);
+			}
+		}
+		for (int j = 0; j < playerList.Length; j++)
+		{
+			playerID = j;
+			playerList[j] = new Player();
+			playerList[j].name = Data.instance.playerNames[j];
+			playerList[j].card = new List<Card>();
+			playerList[j].hand = GameObject.Find("Player Hand " + j).GetComponent<Transform>();
+			// DrawCard deals to the current playerID, so playerID is set to each seat in turn
+			// before dealing.
+			for (int k = 0; k < numCardsInHand; k++)
+			{
+				DrawCard();
+			}
+			if (Data.instance.isSolo && j > 0)
+			{
+				playerList[j].hand.position = Vector3.zero;
+			}
+			ShuffleCards(false);
+		}
+		playerID = Data.instance.playerToStart;
+		discardPile = new List<int>();
+		// Flips the top deck card onto the discard pile to start it; fromDeck removes it from
+		// deckOrder.
+		int cID = deckOrder[deckOrder.Count - 1];
+		Discard(cID, true);
+		UIManager.instance.SetPlayerAllText(playerID);
+		UIManager.instance.SetTurn(playerID);
+		UIManager.instance.SetTurnAmount(1);
+		if (Data.instance.isSolo && playerID != 0)
+		{
+			yield return new WaitForSeconds(1f);
+			AI.ai.Behaviour();
+		}
+		Advertisment.instance._showAdmobInterstitial();
+	}
+
+	private void Update()
+	{
+		// Counts play time in whole seconds, at most one step per wall-clock second, stored per
+		// player count.
+		if (Data.instance.playingTheGame && Data.instance.isSolo && (int)Time.time > lastTime + 1)
+		{
+			lastTime = (int)Time.time;
+			PlayerPrefs.SetInt("totalAmountOfTimeInGame" + Data.instance.numPlayers + "Solo", PlayerPrefs.GetInt("totalAmountOfTimeInGame" + Data.instance.numPlayers + "Solo", 0) + 1);
+		}
+		txt_scoreOfTurn.text = totalValueOfTheMeld + "/" + PlayerPrefs.GetInt("pointsToMeld", 51);
+		if (blockInput)
+		{
+			return;
+		}
+		if (Data.instance.isSolo && playerID != 0)
+		{
+			return;
+		}
+		if (wait)
+		{
+			if (Input.GetMouseButtonDown(0))
+			{
+				resumePlayForPlayer();
+			}
+			return;
+		}
+		if (cardDrawedThisTurn)
+		{
+			if (Input.GetMouseButtonDown(0))
+			{
+				Vector3 mousePosition = Input.mousePosition;
+				Vector3 vector = Camera.main.ScreenToWorldPoint(mousePosition);
+				RaycastHit2D raycastHit2D = Physics2D.Raycast(vector, Vector2.zero);
+				// Meld area colliders lie over the hand; this one is disabled briefly and the
+				// raycast repeated so a card underneath can still be hit.
+				if (raycastHit2D.collider != null && raycastHit2D.transform.parent.name.Contains("Melding"))
+				{
+					Collider2D collider = raycastHit2D.collider;
+					collider.enabled = false;
+					raycastHit2D = Physics2D.Raycast(vector, Vector2.zero);
+					collider.enabled = true;
+				}
+				if (raycastHit2D.collider != null && grabbedCard == null && !raycastHit2D.transform.parent.name.Equals("Melding TableScroll") && !raycastHit2D.transform.parent.name.Contains("Melding") && raycastHit2D.collider.CompareTag("Card") && !raycastHit2D.transform.parent.name.Contains("Table") && !raycastHit2D.transform.parent.name.Contains("Melding"))
+				{
+					grabbedCard = raycastHit2D.collider.GetComponent<RectTransform>();
+					selectedCardStartX = grabbedCard.anchoredPosition.x;
+					// The world-to-anchored scale differs between iPad and other devices, so the
+					// same factor must be used here and in the drag step below, or the offset
+					// drifts.
+					int num = 75;
+					if (SystemInfo.deviceModel.Contains("iPad"))
+					{
+						num = 100;
+					}
+					Vector2 b = new Vector2(vector.x * (float)num - cardOffset.x, vector.y * (float)num - cardOffset.y);
+					offset = grabbedCard.anchoredPosition - b;
+				}
+				StartCoroutine("TouchDuration");
+			}
+			if (Input.GetMouseButton(0) && grabbedCard != null)
+			{
+				UIManager.instance.ShowError(false, string.Empty);
+				if (touchDuration > touchValue)
+				{
+					Vector3 mousePosition2 = Input.mousePosition;
+					Vector3 vector2 = Camera.main.ScreenToWorldPoint(mousePosition2);
+					int num2 = 75;
+					if (SystemInfo.deviceModel.Contains("iPad"))
+					{
+						num2 = 100;
+					}
+					Vector3 vector3 = new Vector3(vector2.x * (float)num2 - cardOffset.x, vector2.y * (float)num2 - cardOffset.y, 0f);
+					vector3.x += offset.x;
+					vector3.y += offset.y;
+					grabbedCard.anchoredPosition = vector3;
+				}
+				// The 25-unit dead zone stops a card swapping neighbours on small jitter. A swap
+				// moves the neighbour into the dragged card's old slot, then swaps the two entries
+				// in the player's card list so layout and data agree.
+				if (selectedCardStartX < grabbedCard.anchoredPosition.x - 25f)
+				{
+					int siblingIndex = grabbedCard.transform.GetSiblingIndex();
+					if (siblingIndex < grabbedCard.parent.childCount - 1 && grabbedCard.anchoredPosition.x > grabbedCard.parent.GetChild(siblingIndex + 1).GetComponent<Card>().trans.anchoredPosition.x)
+					{
+						int id = grabbedCard.GetComponent<Card>().id;
+						int id2 = grabbedCard.parent.GetChild(siblingIndex + 1).GetComponent<Card>().id;
+						Vector3 vector4 = new Vector3(selectedCardStartX, startPos, grabbedCard.anchoredPosition3D.z);
+						selectedCardStartX = grabbedCard.parent.GetChild(siblingIndex + 1).GetComponent<Card>().trans.anchoredPosition.x;
+						grabbedCard.parent.GetChild(siblingIndex + 1).GetComponent<Card>().trans.anchoredPosition3D = vector4;
+						grabbedCard.transform.SetSiblingIndex(grabbedCard.transform.GetSiblingIndex() + 1);
+						grabbedCard.parent.GetChild(siblingIndex + 1).GetComponent<Card>().trans.anchoredPosition3D = new Vector3(grabbedCard.anchoredPosition.x, grabbedCard.anchoredPosition.y, grabbedCard.parent.GetChild(siblingIndex).GetComponent<Card>().trans.anchoredPosition3D.z - 1f);
+						int count = playerList[playerID].card.Count;
+						for (int i = 0; i < count - 1; i++)
+						{
+							if (id == playerList[playerID].card[i].id && id2 == playerList[playerID].card[i + 1].id)
+							{
+								Card value = playerList[playerID].card[i];
+								playerList[playerID].card[i] = playerList[playerID].card[i + 1];
+								playerList[playerID].card[i + 1] = value;
+								break;
+							}
+						}
+					}
+				}
+				else if (grabbedCard.anchoredPosition.x < selectedCardStartX - 25f)
+				{
+					int siblingIndex2 = grabbedCard.transform.GetSiblingIndex();
+					if (siblingIndex2 > 0 && grabbedCard.anchoredPosition.x < grabbedCard.parent.GetChild(siblingIndex2 - 1).GetComponent<Card>().trans.anchoredPosition.x)
+					{
+						int id3 = grabbedCard.GetComponent<Card>().id;
+						int id4 = grabbedCard.parent.GetChild(siblingIndex2 - 1).GetComponent<Card>().id;
+						Vector3 vector5 = new Vector3(selectedCardStartX, startPos, grabbedCard.anchoredPosition3D.z);
+						selectedCardStartX = grabbedCard.parent.GetChild(siblingIndex2 - 1).GetComponent<Card>().trans.anchoredPosition.x;
+						grabbedCard.parent.GetChild(siblingIndex2 - 1).GetComponent<Card>().trans.anchoredPosition3D = vector5;
+						grabbedCard.transform.SetSiblingIndex(grabbedCard.transform.GetSiblingIndex() - 1);
+						grabbedCard.parent.GetChild(siblingIndex2 - 1).GetComponent<Card>().trans.anchoredPosition3D = new Vector3(grabbedCard.anchoredPosition.x, grabbedCard.anchoredPosition.y, grabbedCard.parent.GetChild(siblingIndex2).GetComponent<Card>().trans.anchoredPosition3D.z + 1f);
+						int count2 = playerList[playerID].card.Count;
+						for (int j = 1; j < count2; j++)
+						{
+							if (id3 == playerList[playerID].card[j].id && id4 == playerList[playerID].card[j - 1].id)
+							{
+								Card value2 = playerList[playerID].card[j];
+								playerList[playerID].card[j] = playerList[playerID].card[j - 1];
+								playerList[playerID].card[j - 1] = value2;
+								break;
+							}
+						}
+					}
+				}
+			}
+			bool flag = true;
+			if (Input.GetMouseButtonUp(0))
+			{
+				if (grabbedCard != null)
+				{
+					// A release faster than touchValue seconds counts as a tap that toggles
+					// selection; a longer hold is a drag whose drop target is found by raycast.
+					if (touchDuration < touchValue)
+					{
+						int count3 = selectedCard.Count;
+						Card component = grabbedCard.GetComponent<Card>();
+						bool flag2 = false;
+						for (int k = 0; k < selectedCard.Count; k++)
+						{
+							if (component == selectedCard[k])
+							{
+								flag2 = true;
+								break;
+							}
+						}
+						if (!flag2)
+						{
+							selectedCard.Add(component);
+							Vector2 endValue = new Vector2(selectedCardStartX, endPosYTemp);
+							if (SystemInfo.deviceModel.Contains("iPad"))
+							{
+								endValue = new Vector2(selectedCardStartX, -650f);
+							}
+							grabbedCard.DOAnchorPos(endValue, tweenDuration);
+						}
+						else
+						{
+							selectedCard.Remove(component);
+							Vector2 endValue2 = new Vector2(selectedCardStartX, cardStartPos.y);
+							grabbedCard.DOAnchorPos(endValue2, tweenDuration);
+						}
+						if (selectedCard.Count == 1)
+						{
+							float x = selectedCard[0].trans.anchoredPosition.x + 108f;
+							UIManager.instance.ShowHint(true, 1, x);
+						}
+						else if (selectedCard.Count > 2)
+						{
+							float num3 = 0f;
+							for (int l = 0; l < selectedCard.Count; l++)
+							{
+								num3 += selectedCard[l].trans.anchoredPosition.x;
+							}
+							// The hint x is the mean selected x plus the 108 card offset added
+							// once per card, so it sits over the middle of the selection.
+							num3 += (float)(108 * selectedCard.Count);
+							num3 /= (float)selectedCard.Count;
+							UIManager.instance.ShowHint(true, 2, num3);
+						}
+						else
+						{
+							UIManager.instance.ShowHint(false, 1, 80f);
+						}
+					}
+					else
+					{
+						// The dragged card's own collider is disabled so the drop raycast hits
+						// what lies beneath it. It is not turned back on after a discard (flag
+						// false) because that card is about to be destroyed.
+						grabbedCard.GetComponent<Collider2D>().enabled = false;
+						Vector3 mousePosition3 = Input.mousePosition;
+						Vector3 vector6 = Camera.main.ScreenToWorldPoint(mousePosition3);
+						RaycastHit2D raycastHit2D2 = Physics2D.Raycast(vector6, Vector2.zero);
+						if (raycastHit2D2.collider != null)
+						{
+							meldDropArea = raycastHit2D2.collider.tag;
+							if (raycastHit2D2.collider.CompareTag("Discard"))
+							{
+								flag = false;
+								DoDiscard();
+							}
+							else if (raycastHit2D2.collider.CompareTag("Table"))
+							{
+								if (!isBuildingMeld)
+								{
+									ReturnCard();
+								}
+								else
+								{
+									selectedCard.Remove(grabbedCard.GetComponent<Card>());
+									if(selectedCard.Count < 3)
+									{
+										UIManager.instance.ShowHint(false, 0, 80f);
+									}
+									ReturnCard();
+								}
+							}
+							else if (raycastHit2D2.collider.CompareTag("Meld"))
+							{
+								// Meld area objects must be named with the index as the third
+								// space-separated token, since int.Parse throws on any other form.
+								meldCurrentID = int.Parse(raycastHit2D2.collider.name.Split(' ')[2]);
+								if (TestMeld(true))
+								{
+									DoMeld(true);
+								}
+								else
+								{
+									if (!UIManager.instance.showingHint)
+									{
+										UIManager.instance.ShowError(true, "invalid");
+									}
+									ReturnCard();
+								}
+							}
+							else if (raycastHit2D2.collider.CompareTag("Card"))
+							{
+								selectedCard.Remove(grabbedCard.GetComponent<Card>());
+								if(selectedCard.Count < 3)
+								{
+									UIManager.instance.ShowHint(false, 0, 80f);
+								}
+								ReturnCard();
+							}
+						}
+						else
+						{
+							selectedCard.Remove(grabbedCard.GetComponent<Card>());
+							if(selectedCard.Count < 3)
+							{
+								UIManager.instance.ShowHint(false, 0, 80f);
+							}
+							ReturnCard();
+						}
+					}
+					if (grabbedCard != null)
+					{
+						if (flag)
+						{
+							grabbedCard.GetComponent<Collider2D>().enabled = true;
+						}
+						grabbedCard = null;
+					}
+				}
+				StopCoroutine("TouchDuration");
+			}
+		}
+	}
+
+	private void ReturnCard()
+	{
+		if (grabbedCard == null)
+		{
+			return;
+		}
+		int num = int.Parse(grabbedCard.name.Split(' ')[1]);
+		int num2 = 0;
+		int count = playerList[playerID].card.Count;
+		for (int i = 0; i < count; i++)
+		{
+			// Matching both id and sibling position tells apart duplicate ids when several decks
+			// are in play.
+			if (num == playerList[playerID].card[i].id && grabbedCard.gameObject == playerHandAnim[playerID].transform.GetChild(i).gameObject)
+			{
+				num2 = i;
+				break;
+			}
+		}
+		for (int j = 0; j < selectedCard.Count; j++)
+		{
+			if (grabbedCard ==selectedCard[j].trans)
+			{
+				selectedCard.Remove(selectedCard[j]);
+				if (selectedCard.Count <= 0)
+				{
+					UIManager.instance.ShowHint(false, 1, 80f);
+				}
+				break;
+			}
+		}
+		// Same spread rule as SetCard: a card goes back to the slot of its list index num2, so
+		// reordering the list while dragging decides where it lands.
+		float num3 = cardFullSpace / 2f + cardOffset.x;
+		if (count > 2)
+		{
+			num3 = cardFullSpace / (float)(count - 1);
+		}
+		else if (count > 1)
+		{
+			num3 = cardFullSpace / 2f + cardOffset.x / 2f;
+		}
+		float num4 = 0f;
+		if (num3 > cardMaxDistance)
+		{
+			num4 = num3 - cardMaxDistance;
+			num3 = cardMaxDistance;
+		}
+		float x = cardStartPos.x + num4 + num3 * (float)num2;
+		Vector3 endValue = new Vector3(x, cardStartPos.y, -num2);
+		grabbedCard.DOAnchorPos3D(endValue, tweenDuration);
+		grabbedCard.GetComponent<Collider2D>().enabled = true;
+		grabbedCard = null;
+	}
+
+	private IEnumerator RearrangeCards()
+	{
+		SoundManager.instance._playSound("cardSlide");
+		if (Data.instance.isSolo)
+		{
+			int i = 0;
+			while (i < playerList[0].card.Count)
+			{
+				if (playerList[playerID].card.Count > i && (int)playerHandAnim[0].transform.GetChild(i).GetComponent<RectTransform>().anchoredPosition3D.y != startPos)
+				{
+					RectTransform rect = playerList[0].card[i].trans;
+					Vector3 endPos = new Vector3(rect.anchoredPosition.x, startPos, -i);
+					rect.DOAnchorPos3D(endPos, 0f);
+					yield return null;
+				}
+				int num = i;
+				i = num + 1;
+			}
+		}
+		else
+		{
+			int i = 0;
+			while (i < playerList[playerID].card.Count)
+			{
+				if (playerList[playerID].card.Count > i && (int)playerHandAnim[playerID].transform.GetChild(i).GetComponent<RectTransform>().anchoredPosition3D.y != startPos)
+				{
+					RectTransform rect2 = playerList[playerID].card[i].trans;
+					Vector3 endPos2 = new Vector3(rect2.anchoredPosition.x, startPos, -i);
+					rect2.DOAnchorPos3D(endPos2, 0f);
+					yield return null;
+				}
+				int num = i;
+				i = num + 1;
+			}
+		}
+		grabbedCard = null;
+		selectedCard = new List<Card>();
+	}
+
+	/// <summary>
+	/// Waits until every card in the hand rests at y == startPos, then lays them out by list order.
+	/// </summary>
+	private IEnumerator arrangeCardsInHandWhenNoneAreMoving()
+	{
+		bool found = true;
+		if (Data.instance.isSolo)
+		{
+			while (found)
+			{
+				found = false;
+				int i = 0;
+				while (i < playerList[0].card.Count)
+				{
+					if (playerList[0].card.Count > i)
+					{
+						if ((int)playerHandAnim[0].transform.GetChild(i).GetComponent<RectTransform>().anchoredPosition3D.y != startPos)
+						{
+							found = true;
+							yield return null;
+						}
+					}
+					int num = i;
+					i = num + 1;
+				}
+			}
+		}
+		else
+		{
+			while (found)
+			{
+				found = false;
+				int i = 0;
+				while (i < playerList[playerID].card.Count)
+				{
+					if (playerList[playerID].card.Count > i)
+					{
+						if ((int)playerHandAnim[playerID].transform.GetChild(i).GetComponent<RectTransform>().anchoredPosition3D.y != startPos)
+						{
+							found = true;
+							yield return null;
+						}
+					}
+					int num = i;
+					i = num + 1;
+				}
+			}
+		}
+		yield return null;
+		int amount = playerList[playerID].card.Count;
+		float incX = cardFullSpace / 2f + cardOffset.x;
+		if (amount > 2)
+		{
+			incX = cardFullSpace / (float)(amount - 1);
+		}
+		else if (amount > 1)
+		{
+			incX = cardFullSpace / 2f + cardOffset.x / 2f;
+		}
+		float startIncrement = 0f;
+		if (incX > cardMaxDistance)
+		{
+			startIncrement = incX - cardMaxDistance;
+			incX = cardMaxDistance;
+		}
+		float startX = cardStartPos.x;
+		if (Data.instance.isSolo)
+		{
+			startX = cardStartPosAI[playerID].x;
+		}
+		for (int c = 0; c < amount; c++)
+		{
+			RectTransform rect = playerList[playerID].card[c].trans;
+			rect.SetAsLastSibling();
+			float posX = startX + startIncrement + incX * (float)c;
+			float posY = rect.anchoredPosition.y;
+			if (hasUndo)
+			{
+				posY = cardStartPos.y;
+			}
+			Vector3 endPos = new Vector3(posX, posY, -c);
+			rect.DOAnchorPos3D(endPos, 0f);
+		}
+	}
+
+	/// <summary>
+	/// Checks the current selection (new meld) or grabbedCard against meld[meldCurrentID]
+	/// (fromDrag). Setting meldTestType here decides how DoMeld sorts the cards.
+	/// </summary>
+	public bool TestMeld(bool fromDrag = false)
+	{
+		if (!Data.instance.playingTheGame)
+		{
+			return false;
+		}
+		int index = meldCurrentID;
+		int num = 0;
+		bool flag = false;
+		bool flag2 = false;
+		if (!fromDrag)
+		{
+			int num2 = 0;
+			// A new meld needs a non-empty selection; selectedCard[0] throws on an empty list.
+			int num3 = (int)selectedCard[0].value;
+			for (int i = 0; i < selectedCard.Count; i++)
+			{
+				int num4 = (int)selectedCard[i].value;
+				if (num3 == num4)
+				{
+					num2++;
+				}
+			}
+			if (playerWhoSucceededTheFistMeld[playerID] == 0)
+			{
+				for (int j = 0; j < selectedCard.Count; j++)
+				{
+					if (selectedCard[j].value == Card.CardValue.Joker && PlayerPrefs.GetInt("noJokersInTheFirstMeld", 0) == 1)
+					{
+						UIManager.instance.ShowError(true, "noJoker");
+						print("No jokers in the first meld");
+						return false;
+					}
+				}
+			}
+			num = selectedCard.Count;
+			// Two or more cards matching the first card's value mark a same-value set, valid only
+			// if every card matches.
+			if (num2 >= 2)
+			{
+				flag = (num2 == selectedCard.Count);
+				meldTestType = "Value";
+			}
+			else
+			{
+				num2 = 0;
+				int[] array = new int[selectedCard.Count];
+				for (int k = 0; k < selectedCard.Count; k++)
+				{
+					num2 = 0;
+					int num5 = (int)selectedCard[k].suit;
+					for (int l = 0; l < selectedCard.Count; l++)
+					{
+						int num6 = (int)selectedCard[l].suit;
+						if (num5 == num6)
+						{
+							num2++;
+						}
+					}
+					if (num2 >= selectedCard.Count)
+					{
+						break;
+					}
+				}
+				if (num2 >= 3)
+				{
+					for (int m = 0; m < selectedCard.Count; m++)
+					{
+						array[m] = (int)selectedCard[m].value;
+					}
+					Array.Sort(array);
+					// A run counts +1 steps between sorted values, so repeated values or gaps
+					// leave num2 below Count.
+					num2 = 1;
+					for (int n = 0; n < selectedCard.Count - 1; n++)
+					{
+						if (array[n] + 1 == array[n + 1])
+						{
+							num2++;
+						}
+					}
+					flag = (num2 == selectedCard.Count);
+					playersPlayedSequence[playerID] = 1;
+					meldTestType = "Suit";
+					meld[index].meldType = meldTestType;
+				}
+			}
+		}
+		else
+		{
+			index = meldCurrentID;
+			int count = meld[meldCurrentID].cardList.Count;
+			// The run check compares against the first and last card, so the meld list must
+			// already be sorted ascending.
+			int num7 = (int)meld[meldCurrentID].cardList[count - 1].value;
+			int num8 = (int)grabbedCard.GetComponent<Card>().value;
+			num = 1;
+			// Before the opening score is reached, a player may not add to existing melds.
+			if (playerWhoSucceededTheFistMeld[playerID] == 0 && totalValueOfTheMeld < PlayerPrefs.GetInt("pointsToMeld", 51))
+			{
+				UIManager.instance.ShowError(true, "meldAmount");
+				if (fromDrag)
+				{
+					ReturnCard();
+				}
+				return false;
+			}
+			if (playersPlayedSequence[playerID] == 0 && PlayerPrefs.GetInt("sequenceRequired", 0) == 1)
+			{
+				UIManager.instance.ShowError(true, "sequence");
+				if (fromDrag)
+				{
+					ReturnCard();
+				}
+				return false;
+			}
+			if (playerWhoSucceededTheFistMeld[playerID] == 0 && PlayerPrefs.GetInt("noJokersInTheFirstMeld", 0) == 1 && grabbedCard.GetComponent<Card>().value == Card.CardValue.Joker)
+			{
+				UIManager.instance.ShowError(true, "noJoker");
+				print("No jokers in the first meld");
+				return false;
+			}
+			if (num7 == num8)
+			{
+				flag = true;
+			}
+			else
+			{
+				int num9 = (int)meld[meldCurrentID].cardList[count - 1].suit;
+				int num10 = (int)grabbedCard.GetComponent<Card>().suit;
+				if (num9 == num10)
+				{
+					int num11 = (int)meld[meldCurrentID].cardList[0].value - 1;
+					int num12 = (int)meld[meldCurrentID].cardList[count - 1].value + 1;
+					if (num8 == num11)
+					{
+						flag = true;
+						playersPlayedSequence[playerID] = 1;
+					}
+					else if (num8 == num12)
+					{
+						flag = true;
+						playersPlayedSequence[playerID] = 1;
+					}
+				}
+			}
+			flag2 = false;
+			for (int num13 = 0; num13 < meld[index].cardList.Count; num13++)
+			{
+				if (flag2 || meld[index].cardList[num13].valueJoker != Card.CardValue.Joker)
+				{
+					continue;
+				}
+				if (meld[index].cardList[0].value == meld[index].cardList[1].value)
+				{
+					bool flag3 = true;
+					foreach (Card card in meld[index].cardList)
+					{
+						if (card.value != grabbedCard.GetComponent<Card>().value && card.valueJoker != Card.CardValue.Joker)
+						{
+							flag3 = false;
+						}
+						if (card.suit == grabbedCard.GetComponent<Card>().suit && card.valueJoker != Card.CardValue.Joker)
+						{
+							flag3 = false;
+						}
+					}
+					if (flag3)
+					{
+						flag2 = true;
+					}
+				}
+				else if (meld[index].cardList[num13].value == grabbedCard.GetComponent<Card>().value && meld[index].cardList[num13].suit == grabbedCard.GetComponent<Card>().suit)
+				{
+					flag2 = true;
+				}
+			}
+		}
+		// A meld may not use the player's whole hand; one card must stay to discard.
+		int num14 = playerList[playerID].card.Count - num;
+		if (num14 <= 0)
+		{
+			print("this meld is invalid");
+			flag = false;
+		}
+		if (!fromDrag)
+		{
+			for (int num15 = 0; num15 < selectedCard.Count; num15++)
+			{
+				for (int num16 = num15 + 1; num16 < selectedCard.Count; num16++)
+				{
+					if (selectedCard[num15].value == selectedCard[num16].value && selectedCard[num15].suit == selectedCard[num16].suit)
+					{
+						flag = false;
+					}
+				}
+			}
+		}
+		if (fromDrag)
+		{
+			for (int num17 = 0; num17 < meld[meldCurrentID].cardList.Count; num17++)
+			{
+				if (grabbedCard.GetComponent<Card>().value == meld[meldCurrentID].cardList[num17].value && grabbedCard.GetComponent<Card>().suit == meld[meldCurrentID].cardList[num17].suit)
+				{
+					flag = false;
+				}
+			}
+			for (int num18 = 0; num18 < meld[meldCurrentID].cardList.Count; num18++)
+			{
+				for (int num19 = num18 + 1; num19 < meld[meldCurrentID].cardList.Count; num19++)
+				{
+					if (meld[meldCurrentID].cardList[num18].value == meld[meldCurrentID].cardList[num19].value && meld[meldCurrentID].cardList[num18].value != grabbedCard.GetComponent<Card>().value)
+					{
+						flag = false;
+					}
+					if (meld[meldCurrentID].cardList[num18].suit == meld[meldCurrentID].cardList[num19].suit && meld[meldCurrentID].cardList[num18].suit != grabbedCard.GetComponent<Card>().suit)
+					{
+						flag = false;
+					}
+				}
+			}
+		}
+		if (grabbedCard != null && grabbedCard.GetComponent<Card>().valueJoker == Card.CardValue.Joker)
+		{
+			flag = false;
+		}
+		// When plain rules fail, joker placements are tried; this can change the joker card in
+		// place.
+		if (!flag)
+		{
+			flag = CheckForJokerCombitations(selectedCard, grabbedCard, fromDrag);
+		}
+		else
+		{
+			print("Card was added");
+		}
+		if (flag2)
+		{
+			print("validated");
+			flag = true;
+		}
+		int num20 = 0;
+		if (!fromDrag)
+		{
+			num20 = 0;
+			for (int num21 = 0; num21 < selectedCard.Count; num21++)
+			{
+				if (selectedCard[num21].value == Card.CardValue.Joker)
+				{
+					num20++;
+				}
+			}
+		}
+		if (fromDrag)
+		{
+			num20 = 0;
+			for (int num22 = 0; num22 < meld[meldCurrentID].cardList.Count; num22++)
+			{
+				if (meld[meldCurrentID].cardList[num22].value == Card.CardValue.Joker)
+				{
+					num20++;
+				}
+			}
+			if (grabbedCard.GetComponent<Card>().value == Card.CardValue.Joker)
+			{
+				num20++;
+			}
+		}
+		// With the oneJoker rule on (default 1), more than one joker in a meld is refused.
+		if (num20 > 1 && PlayerPrefs.GetInt("oneJoker", 1) == 1)
+		{
+			flag = false;
+			UIManager.instance.ShowError(true, "oneJoker");
+		}
+		return flag;
+	}
+
+	/// <summary>
+	/// Lays down a new meld from the selection, or adds grabbedCard to meld[meldCurrentID] when
+	/// fromDrag. Callers are expected to have passed TestMeld first.
+	/// </summary>
+	public void DoMeld(bool fromDrag = false)
+	{
+		if (!Data.instance.playingTheGame)
+		{
+			return;
+		}
+		// A player with one card left must keep it for the discard.
+		if (playerList[playerID].card.Count <= 1)
+		{
+			ReturnCard();
+			return;
+		}
+		bool flag = true;
+		if (PlayerPrefs.GetInt("sequenceRequired", 0) != 0 && playersPlayedSequence[playerID] == 0)
+		{
+			if (playerID == 0)
+			{
+				print("here we have a sequence");
+				UIManager.instance.ShowError(true, "sequence");
+				UIManager.instance.ShowHint(false, 0, 80f);
+				ReturnCard();
+				canShuffle = true;
+				return;
+			}
+			if (meldTestType == "Value")
+			{
+				canShuffle = true;
+				return;
+			}
+			UIManager.instance.ShowHint(false, 0, 80f);
+		}
+		if (!fromDrag)
+		{
+			if (isBuildingMeld)
+			{
+				return;
+			}
+			canShuffle = false;
+			int num = 0;
+			// Uses the first free meld slot; if all are complete, num stays 0 and overwrites slot
+			// 0.
+			for (int i = 0; i < meld.Length; i++)
+			{
+				if (!meld[i].isComplete)
+				{
+					num = i;
+					break;
+				}
+			}
+			SoundManager.instance._playSound("cardSlide");
+			GameObject.Find("Melding Area " + num).GetComponent<Collider2D>().enabled = true;
+			meld[num].isComplete = true;
+			meld[num].meldType = meldTestType;
+			for (int j = 0; j < selectedCard.Count; j++)
+			{
+				meld[num].cardList.Add(selectedCard[j]);
+			}
+			int count = meld[num].cardList.Count;
+			int[] array = new int[count];
+			List<Card> list = new List<Card>();
+			if (meldTestType == "Value")
+			{
+				for (int k = 0; k < count; k++)
+				{
+					array[k] = meld[num].cardList[k].id;
+				}
+				Array.Sort(array);
+				for (int l = 0; l < count; l++)
+				{
+					int num2 = array[l];
+					for (int m = 0; m < count; m++)
+					{
+						int id = meld[num].cardList[m].id;
+						if (num2 == id)
+						{
+							list.Add(meld[num].cardList[m]);
+							break;
+						}
+					}
+				}
+				meld[num].cardList = list;
+			}
+			else
+			{
+				for (int n = 0; n < count; n++)
+				{
+					array[n] = meld[num].cardList[n].idAlt;
+				}
+				Array.Sort(array);
+				for (int num3 = 0; num3 < count; num3++)
+				{
+					int num4 = array[num3];
+					for (int num5 = 0; num5 < count; num5++)
+					{
+						int idAlt = meld[num].cardList[num5].idAlt;
+						if (num4 == idAlt)
+						{
+							list.Add(meld[num].cardList[num5]);
+							break;
+						}
+					}
+				}
+				meld[num].cardList = list;
+				if (playersPlayedSequence[playerID] == 0)
+				{
+					playersPlayedSequence[playerID] = turnAmount;
+				}
+			}
+			for (int num6 = 0; num6 < selectedCard.Count; num6++)
+			{
+				for (int num7 = 0; num7 < playerList[playerID].card.Count; num7++)
+				{
+					if (selectedCard[num6] == playerList[playerID].card[num7])
+					{
+						playerList[playerID].card.RemoveAt(num7);
+						break;
+					}
+				}
+			}
+			// Table height grows one 250-unit row per 3 melds, at least 500. Example: meld 7 gives
+			// (7/3+1)*250 = 750.
+			float num8 = (float)(num / 3 + 1) * 250f;
+			if (num8 < 500f)
+			{
+				num8 = 500f;
+			}
+			tableScrollRect.transform.GetChild(0).GetComponent<RectTransform>().sizeDelta = new Vector2(1050f, num8);
+			int num9 = num % 3;
+			int num10 = num / 3;
+			// Cards in a meld share 170 units. Example: 4 cards sit 170/3 ≈ 56.7 apart.
+			float num11 = 170f;
+			float num12 = 0f;
+			if (meld[num].cardList.Count > 1)
+			{
+				num12 = num11 / (float)(meld[num].cardList.Count - 1);
+			}
+			float num13 = 0f;
+			if (num12 > num11)
+			{
+				num13 = num12 - num11;
+				num12 = num11;
+			}
+			RectTransform component = GameObject.Find("Table").GetComponent<RectTransform>();
+			for (int num14 = 0; num14 < selectedCard.Count; num14++)
+			{
+				RectTransform trans = meld[num].cardList[num14].trans;
+				trans.SetParent(component);
+				float num15 = meldStartPos.x + num13 + num12 * (float)num14 + meldPosInc.x * (float)num9;
+				float num16 = meldStartPos.y + meldPosInc.y * (float)num10;
+				Vector3 endValue = new Vector3(num15, num16, -num14);
+				trans.DOAnchorPos3D(endValue, tweenDuration);
+				trans.DOScale(0.75f, tweenDuration);
+				trans.DOAnchorPos3D(endValue, tweenDuration);
+				trans.GetComponent<Collider2D>().enabled = false;
+				totalValueOfTheMeld += selectedCard[num14].score;
+			}
+			selectedCard.Clear();
+			meld[num].isComplete = true;
+			ShuffleCards(false);
+			List<Card> list2 = new List<Card>();
+			list2.AddRange(list);
+			AddStep(list2, num, "Meld");
+			if (!fromDrag && meldTestType != "Value" && PlayerPrefs.GetInt("sequenceRequired", 0) == 1)
+			{
+				undoNoForSequence[playerID] = stepList.Count;
+			}
+			tableScrollRect.normalizedPosition = new Vector2(0f, 0f);
+			StartCoroutine("_waitForShuffle");
+			UIManager.instance.ShowHint(false, 0, 80f);
+		}
+		else
+		{
+			if (playerWhoSucceededTheFistMeld[playerID] == 0 && totalValueOfTheMeld < PlayerPrefs.GetInt("pointsToMeld", 51))
+			{
+				UIManager.instance.ShowError(true, "meldAmount");
+				if (fromDrag)
+				{
+					ReturnCard();
+				}
+				return;
+			}
+			canShuffle = false;
+			int num17 = 0;
+			num17 = meldCurrentID;
+			if (meld[num17].cardList.Count == 0)
+			{
+				isBuildingMeld = true;
+			}
+			if (grabbedCard != null && grabbedCard.GetComponent<Card>().valueJoker == Card.CardValue.Joker)
+			{
+				int num18 = 0;
+				for (int num19 = 0; num19 < meld[num17].cardList.Count; num19++)
+				{
+					if (meld[num17].cardList[num19].valueJoker == Card.CardValue.Joker)
+					{
+						num18++;
+					}
+				}
+				if (num18 >= 1 && PlayerPrefs.GetInt("oneJoker", 1) == 1)
+				{
+					UIManager.instance.ShowError(true, "oneJoker");
+					ReturnCard();
+					flag = false;
+					return;
+				}
+			}
+			SoundManager.instance._playSound("cardSlide");
+			Card card = null;
+			Vector3 posOfJoker = Vector3.zero;
+			int num20 = -1;
+			bool flag2 = false;
+			int num21 = 0;
+			int num22 = 0;
+			if (flag)
+			{
+				for (int num23 = 0; num23 < meld[num17].cardList.Count; num23++)
+				{
+					if (!flag2 && meld[num17].cardList[num23].valueJoker == Card.CardValue.Joker && grabbedCard != null && meld[num17].cardList[num23].value == grabbedCard.GetComponent<Card>().value && meld[num17].cardList[num23].suit == grabbedCard.GetComponent<Card>().suit && grabbedCard.GetComponent<Card>().valueJoker != Card.CardValue.Joker)
+					{
+						print("pro: " + grabbedCard.GetComponent<Card>().value + grabbedCard.GetComponent<Card>().suit);
+						playerList[playerID].card.Add(meld[num17].cardList[num23]);
+						RectTransform trans3 = meld[num17].cardList[num23].trans;
+						posOfJoker = trans3.anchoredPosition;
+						num20 = trans3.transform.GetSiblingIndex();
+						trans3.SetParent(playerHandAnim[playerID].transform);
+						trans3.SetAsLastSibling();
+						trans3.DOScale(1f, 0f);
+						if (Data.instance.isSolo)
+						{
+							if (playerID == 0)
+							{
+								num21 = 0;
+								num22 = startPos;
+							}
+							if (playerID == 1)
+							{
+								num21 = 0;
+								num22 = 550;
+							}
+							if (playerID == 2)
+							{
+								num21 = 1100;
+								num22 = 550;
+							}
+							if (playerID == 3)
+							{
+								num21 = 1110;
+								num22 = -800;
+							}
+						}
+						else
+						{
+							num21 = 0;
+							num22 = startPos;
+						}
+						trans3.anchoredPosition = new Vector3(num21, num22, 0f);
+						trans3.DOAnchorPos3D(new Vector3(num21, num22, 0f), 0f, true);
+						trans3.GetComponent<Collider2D>().enabled = true;
+						card = meld[num17].cardList[num23];
+						meld[num17].cardList.Remove(meld[num17].cardList[num23]);
+						flag2 = true;
+					}
+				}
+				meld[num17].cardList.Add(grabbedCard.GetComponent<Card>());
+			}
+			int count2 = meld[num17].cardList.Count;
+			int[] array2 = new int[count2];
+			List<Card> list3 = new List<Card>();
+			if (count2 > 1)
+			{
+				if (meldTestType == "Value")
+				{
+					for (int num24 = 0; num24 < count2; num24++)
+					{
+						array2[num24] = meld[num17].cardList[num24].id;
+					}
+					Array.Sort(array2);
+					for (int num25 = 0; num25 < count2; num25++)
+					{
+						int num26 = array2[num25];
+						for (int num27 = 0; num27 < count2; num27++)
+						{
+							int id2 = meld[num17].cardList[num27].id;
+							if (num26 == id2)
+							{
+								list3.Add(meld[num17].cardList[num27]);
+								break;
+							}
+						}
+					}
+					meld[num17].cardList = list3;
+				}
+				else
+				{
+					for (int num28 = 0; num28 < count2; num28++)
+					{
+						array2[num28] = meld[num17].cardList[num28].idAlt;
+					}
+					Array.Sort(array2);
+					for (int num29 = 0; num29 < count2; num29++)
+					{
+						int num30 = array2[num29];
+						for (int num31 = 0; num31 < count2; num31++)
+						{
+							int idAlt2 = meld[num17].cardList[num31].idAlt;
+							if (num30 == idAlt2)
+							{
+								list3.Add(meld[num17].cardList[num31]);
+								break;
+							}
+						}
+					}
+					meld[num17].cardList = list3;
+				}
+			}
+			Card component = grabbedCard.GetComponent<Card>();
+			for (int num32 = 0; num32 < playerList[playerID].card.Count; num32++)
+			{
+				if (component == playerList[playerID].card[num32])
+				{
+					playerList[playerID].card.RemoveAt(num32);
+					break;
+				}
+			}
+			Meld[] array3 = meld;
+			foreach (Meld suitMeld in array3)
+			{
+				if (!(suitMeld.meldType == "Suit"))
+				{
+					continue;
+				}
+				for (int num33 = 0; num33 < suitMeld.cardList.Count; num33++)
+				{
+					if (suitMeld.cardList[num33] == null)
+					{
+						suitMeld.cardList.RemoveAt(num33);
+					}
+				}
+			}
+			Meld[] array4 = meld;
+			foreach (Meld meld2 in array4)
+			{
+				bool flag3 = false;
+				// Removes repeated references to the same card object until none remain.
+				do
+				{
+					flag3 = false;
+					for (int num34 = 0; num34 < meld2.cardList.Count - 1; num34++)
+					{
+						for (int num35 = num34 + 1; num35 < meld2.cardList.Count; num35++)
+						{
+							if (meld2.cardList[num34].GetInstanceID() == meld2.cardList[num35].GetInstanceID())
+							{
+								meld2.cardList.RemoveAt(num35);
+								flag3 = true;
+								break;
+							}
+						}
+						if (flag3)
+						{
+							break;
+						}
+					}
+				}
+				while (flag3);
+			}
+			int num36 = num17 % 3;
+			int num37 = num17 / 3;
+			float num38 = 170f;
+			float num39 = 0f;
+			if (meld[num17].cardList.Count > 1)
+			{
+				num39 = num38 / (float)(meld[num17].cardList.Count - 1);
+			}
+			float num40 = 0f;
+			if (num39 > num38)
+			{
+				num40 = num39 - num38;
+				num39 = num38;
+			}
+			RectTransform component2 = GameObject.Find("Table").GetComponent<RectTransform>();
+			for (int num41 = 0; num41 < count2; num41++)
+			{
+				RectTransform trans2 = meld[num17].cardList[num41].trans;
+				trans2.SetParent(component2);
+				trans2.SetAsLastSibling();
+				float num42 = meldStartPos.x + num40 + num39 * (float)num41 + meldPosInc.x * (float)num36;
+				float num43 = meldStartPos.y + meldPosInc.y * (float)num37;
+				Vector3 endValue2 = new Vector3(num42, num43, -num41);
+				trans2.DOAnchorPos3D(endValue2, tweenDuration);
+				trans2.DOScale(0.75f, tweenDuration);
+				trans2.DOAnchorPos3D(endValue2, tweenDuration);
+				trans2.GetComponent<Collider2D>().enabled = false;
+			}
+			totalValueOfTheMeld += grabbedCard.GetComponent<Card>().score;
+			grabbedCard.GetComponent<Collider2D>().enabled = false;
+			grabbedCard = null;
+			selectedCard.Clear();
+			Invoke("ShuffleCardsIn", 0.5f);
+			if (meld[num17].cardList.Count > 2)
+			{
+				isBuildingMeld = false;
+				meld[num17].isComplete = true;
+			}
+			int num44 = 0;
+			num44 = ((!(meldDropArea == "Table")) ? meldCurrentID : num17);
+			List<Card> list4 = new List<Card>();
+			list4.Add(component);
+			if (!Data.instance.isSolo || instance.playerID == 0)
+			{
+				if (flag)
+				{
+					AddStep(list4, num44, "Meld", card, num17, posOfJoker, num20);
+				}
+			}
+			StartCoroutine("_waitForShuffle");
+		}
+		turnsUsedToMeldCards[playerID]++;
+		UIManager.instance.ShowHint(false, 1, 80f);
+		// Re-derives each meld's type from its first two cards, since joker swaps may have changed
+		// it.
+		for (int num45 = 0; num45 < meld.Length - 1; num45++)
+		{
+			if (meld[num45].cardList.Count >= 3)
+			{
+				if (meld[num45].cardList[0].value == meld[num45].cardList[1].value)
+				{
+					meld[num45].meldType = "Value";
+				}
+				else if (meld[num45].cardList[0].suit == meld[num45].cardList[1].suit)
+				{
+					meld[num45].meldType = "Suit";
+				}
+			}
+		}
+	}
+
+	private void ShuffleCardsIn()
+	{
+		ShuffleCards(false);
+	}
+
+	private IEnumerator TouchDuration()
+	{
+		touchDuration = 0f;
+		while (true)
+		{
+			yield return null;
+			touchDuration += Time.deltaTime;
+		}
+	}
+
+	public void SortMelds()
+	{
+		int index = 0;
+		if (meldDropArea == "Table")
+		{
+			meldCurrentID = index;
+		}
+		else
+		{
+			index = meldCurrentID;
+		}
+		int count = meld[index].cardList.Count;
+		int[] array = new int[count];
+		List<Card> list = new List<Card>();
+		if (count > 1)
+		{
+			if (meldTestType == "Value")
+			{
+				for (int i = 0; i < count; i++)
+				{
+					array[i] = meld[index].cardList[i].id;
+				}
+				Array.Sort(array);
+				for (int j = 0; j < count; j++)
+				{
+					int num = array[j];
+					for (int k = 0; k < count; k++)
+					{
+						int id = meld[index].cardList[k].id;
+						if (num == id)
+						{
+							list.Add(meld[index].cardList[k]);
+							break;
+						}
+					}
+				}
+				meld[index].cardList = list;
+			}
+			else
+			{
+				for (int l = 0; l < count; l++)
+				{
+					array[l] = meld[index].cardList[l].idAlt;
+				}
+				Array.Sort(array);
+				for (int m = 0; m < count; m++)
+				{
+					int num2 = array[m];
+					for (int n = 0; n < count; n++)
+					{
+						int idAlt = meld[index].cardList[n].idAlt;
+						if (num2 == idAlt)
+						{
+							list.Add(meld[index].cardList[n]);
+							break;
+						}
+					}
+				}
+				meld[index].cardList = list;
+			}
+		}
+	}
+
+	private void SortDeck()
+	{
+		Data.instance.maxScore = PlayerPrefs.GetInt("pointsPerGame", 500);
+		cardStartAmount = PlayerPrefs.GetInt("cardsPerPlayer", 14);
+		Data.instance.numJoker = PlayerPrefs.GetInt("jokers", 4);
+		playersPlayedSequence = new int[Data.instance.numPlayers];
+		undoNoForSequence = new int[4];
+		for (int i = 0; i < Data.instance.numPlayers; i++)
+		{
+			undoNoForSequence[i] = 0;
+		}
+		totalValueOfTheMeld = 0;
+		playerWhoSucceededTheFistMeld = new int[Data.instance.numPlayers];
+		drawnFromTheDiscardPile = false;
+		cardDrawnFromTheDiscardPile = null;
+		turnsUsedToMeldCards = new int[Data.instance.numPlayers];
+		for (int j = 0; j < Data.instance.numPlayers; j++)
+		{
+			turnsUsedToMeldCards[j] = 0;
+		}
+		int numDecks = Data.instance.numDecks;
+		deckOrder = new List<int>();
+		for (int k = 0; k < numDecks; k++)
+		{
+			int num = 52;
+			List<int> list = new List<int>();
+			for (int l = 0; l < num; l++)
+			{
+				list.Add(l);
+			}
+			for (int m = 0; m < num; m++)
+			{
+				int index = UnityEngine.Random.Range(0, list.Count);
+				deckOrder.Add(list[index]);
+				list.Remove(list[index]);
+			}
+		}
+		// Joker ids start at 53, one per configured joker, so 4 jokers add ids 53 through 56. The
+		// one-element list makes the random pick always take n.
+		for (int n = 53; n <= 52 + Data.instance.numJoker; n++)
+		{
+			int numJoker = Data.instance.numJoker;
+			List<int> list2 = new List<int>();
+			list2.Add(n);
+			int index2 = UnityEngine.Random.Range(0, list2.Count);
+			deckOrder.Add(list2[index2]);
+			list2.Remove(list2[index2]);
+		}
+		// Decks are built in order and then jokers are appended, so a final shuffle is needed to
+		// mix the jokers in with the normal cards.
+		deckOrder = Shuffle(deckOrder);
+	}
+
+	/// <summary>
+	/// In-place Fisher-Yates shuffle. Random.Range with an int upper bound is exclusive, so index
+	/// falls in [i, count - 1]. The list passed in is itself changed and returned.
+	/// </summary>
+	public static List<int> Shuffle(List<int> ts)
+	{
+		int count = ts.Count;
+		int num = count - 1;
+		for (int i = 0; i < num; i++)
+		{
+			int index = UnityEngine.Random.Range(i, count);
+			int value = ts[i];
+			ts[i] = ts[index];
+			ts[index] = value;
+		}
+		return ts;
+	}
+
+	public void DrawCard(bool tween = false)
+	{
+		if (tween)
+		{
+			SoundManager.instance._playSound("deal1");
+		}
+		blockInput = true;
+		// The deck is reshuffled on every draw, so the order set up at the start of a round does
+		// not decide later draws.
+		deckOrder = Shuffle(deckOrder);
+		// A second draw in the same turn is refused. blockInput stays true here until a later
+		// SetCard schedules waitForDraw.
+		if (cardDrawedThisTurn)
+		{
+			UIManager.instance.ShowError(true, "draw");
+			return;
+		}
+		UIManager.instance.ShowHint(false, 0, 80f);
+		drawnFromTheDiscardPile = false;
+		cardDrawnFromTheDiscardPile = null;
+		int pID = playerID;
+		int cID = deckOrder[deckOrder.Count - 1];
+		if (tween)
+		{
+			drawOrigin = "Deck";
+			UIManager.instance.ShowHint(false, 0, 80f);
+			cardDrawedThisTurn = true;
+		}
+		// The top card is taken from the end of deckOrder. The deck is refilled as soon as it
+		// empties, so the next draw never indexes an empty list.
+		deckOrder.Remove(deckOrder[deckOrder.Count - 1]);
+		if (deckOrder.Count == 0)
+		{
+			RepopulateDeck();
+		}
+		SetCard(pID, cID, tween);
+	}
+
+	/// <summary>
+	/// Every discard except index 0, the bottom card, goes back into the deck in random order. The
+	/// bottom card stays as the visible base of the pile.
+	/// </summary>
+	private void RepopulateDeck()
+	{
+		int count = discardPile.Count;
+		List<int> list = new List<int>();
+		for (int i = 1; i < count; i++)
+		{
+			list.Add(i);
+		}
+		for (int j = 1; j < count; j++)
+		{
+			int index = UnityEngine.Random.Range(0, list.Count);
+			deckOrder.Add(discardPile[list[index]]);
+			list.Remove(list[index]);
+		}
+		// Removes from the end down to index 1 so earlier indices stay valid while removing.
+		// List.Remove matches by value, so equal ids from several decks may remove an earlier
+		// duplicate.
+		for (int num = count - 1; num > 0; num--)
+		{
+			discardPile.Remove(discardPile[num]);
+		}
+	}
+
+	public void DrawCardDiscardPile()
+	{
+		SoundManager.instance._playSound("deal2");
+		blockInput = true;
+		UIManager.instance.ShowError(false, string.Empty);
+		if (discardPile.Count <= 0 || cardDrawedThisTurn)
+		{
+			if (cardDrawedThisTurn)
+			{
+				UIManager.instance.ShowError(true, "draw");
+			}
+			return;
+		}
+		UIManager.instance.ShowHint(false, 0, 80f);
+		drawOrigin = "Discard";
+		int pID = playerID;
+		// The top of the discard pile is the list's last element; the next one down becomes the
+		// shown sprite, or none when the pile is empty.
+		int num = discardPile[discardPile.Count - 1];
+		discardPile.Remove(discardPile[discardPile.Count - 1]);
+		if (discardPile.Count > 0)
+		{
+			int cID = discardPile[discardPile.Count - 1];
+			UIManager.instance.SetDiscardCard(GetDiscardSprite(cID));
+		}
+		else
+		{
+			UIManager.instance.SetDiscardCard(null);
+		}
+		drawnFromTheDiscardPile = true;
+		SetCard(pID, num, true);
+		cardDrawedThisTurn = true;
+	}
+
+	/// <summary>
+	/// Places card cID in player pID's hand. On an undo it reuses grabbedCard instead of creating a
+	/// new object. A tweened draw (non-undo) inserts at index 0, so the new card slides in at the
+	/// left edge; the initial deal appends.
+	/// </summary>
+	private void SetCard(int pID, int cID, bool tween = false)
+	{
+		RectTransform rectTransform = null;
+		Collider2D collider2D = null;
+		GameObject gameObject = null;
+		if (!hasUndo)
+		{
+			gameObject = (UnityEngine.Object.Instantiate(card) as GameObject);
+			rectTransform = gameObject.GetComponent<RectTransform>();
+			collider2D = gameObject.GetComponent<Collider2D>();
+		}
+		else
+		{
+			rectTransform = grabbedCard;
+			collider2D = rectTransform.GetComponent<Collider2D>();
+		}
+		// The collider is turned on only after the tween ends, so a card still in flight cannot be
+		// grabbed.
+		StartCoroutine("AddCardCollider", collider2D);
+		Card component = rectTransform.GetComponent<Card>();
+		component.trans = rectTransform;
+		if (!tween)
+		{
+			playerList[pID].card.Add(component);
+		}
+		else if (!hasUndo)
+		{
+			playerList[pID].card.Insert(0, component);
+		}
+		else
+		{
+			playerList[pID].card.Add(component);
+		}
+		// Records a discard-pile draw as the first undo step only when at most one step exists, so
+		// undoing it returns the card to the pile.
+		if (drawOrigin == "Discard" && stepList.Count <= 1)
+		{
+			List<Card> list = new List<Card>();
+			list.Add(component);
+			AddStep(list, 0, "Discard");
+		}
+		rectTransform.SetParent(playerList[pID].hand);
+		if (!hasUndo)
+		{
+			rectTransform.localScale = Vector3.one * 0.85f;
+		}
+		else
+		{
+			rectTransform.localScale = Vector3.one * 0.75f;
+		}
+		component.id = cID;
+		int count = playerList[pID].card.Count;
+		int num = 0;
+		int num2 = 0;
+		if (component.id < 52)
+		{
+			num = component.id / 13;
+		}
+		if (component.id < 52)
+		{
+			num2 = component.id % 13;
+		}
+		// Card id encodes suit-major order (id / 13 is suit, id % 13 is value); idAlt re-encodes
+		// value-major so sorting by idAlt groups runs by rank. Example: id 27 gives suit 2, value
+		// 1, so idAlt = 1*4+2 = 6. Ids from 52 up are jokers and keep their id as idAlt.
+		int num3 = num2 * 4 + num;
+		// Joker ids sit past the 52 normal cards, so the suit/value split does not apply and idAlt
+		// equals id.
+		if (component.id >= 52)
+		{
+			num3 = component.id;
+		}
+		component.idAlt = num3;
+		// Spacing spreads cardFullSpace across the hand and is capped at cardMaxDistance, with the
+		// surplus moving the start right. Example: 14 cards give 650/13 = 50 with no shift; 3
+		// cards give 325, capped to 160 with a 165 shift.
+		float num4 = cardFullSpace / 2f + cardOffset.x;
+		if (!tween)
+		{
+			// During the initial deal the spacing uses the final hand size, so cards land at their
+			// end positions without a later re-layout.
+			num4 = cardFullSpace / (float)(cardStartAmount - 1);
+		}
+		else if (count > 2)
+		{
+			num4 = cardFullSpace / (float)(count - 1);
+		}
+		else if (count > 1)
+		{
+			num4 = cardFullSpace / 2f + cardOffset.x / 2f;
+		}
+		float num5 = 0f;
+		if (num4 > cardMaxDistance)
+		{
+			num5 = num4 - cardMaxDistance;
+			num4 = cardMaxDistance;
+		}
+		float num6 = cardStartPos.x;
+		if (Data.instance.isSolo)
+		{
+			num6 = cardStartPosAI[playerID].x;
+		}
+		float x = num6 + num5 + num4 * (float)(count - 1);
+		Vector3 endValue = new Vector3(x, cardStartPos.y, 0f);
+		if (Data.instance.isSolo && playerID != 0)
+		{
+			endValue.y = cardStartPosAI[playerID].y;
+		}
+		rectTransform.DOScale(1f, tweenDuration);
+		rectTransform.name = "Card " + component.id + " " + component.idAlt;
+		if (tween)
+		{
+			// The tween starts at the deck position (y -110) or the discard pile position (y
+			// -380), depending on where the card came from.
+			float num7 = (drawOrigin == "Deck") ? (-110) : (-380);
+			Vector2 anchoredPosition = new Vector2(-515f, num7);
+			endValue.x = num6 + num5;
+			if (!hasUndo)
+			{
+				rectTransform.anchoredPosition3D = anchoredPosition;
+				// The new card is at list index 0, so it is also made the first sibling to keep
+				// draw order matching hand order; the other cards shift right by one slot.
+				playerList[pID].card[0].trans.SetAsFirstSibling();
+				rectTransform.DOAnchorPos(endValue, tweenDuration);
+				for (int i = 1; i < count; i++)
+				{
+					RectTransform trans = playerList[pID].card[i].trans;
+					float x2 = num6 + num5 + num4 * (float)i;
+					Vector3 endValue2 = new Vector3(x2 - 10f, trans.anchoredPosition.y, -i);
+					trans.DOAnchorPos3D(endValue2, tweenDuration);
+				}
+			}
+			else
+			{
+				rectTransform.SetAsLastSibling();
+				endValue.y = cardStartPos.y;
+				if (Data.instance.isSolo && playerID != 0)
+				{
+					endValue.y = cardStartPosAI[playerID].y;
+				}
+			}
+		}
+		else
+		{
+			rectTransform.anchoredPosition3D = endValue;
+		}
+		string headerText = Data.instance.playerNames[pID] + " ( " + playerList[pID].card.Count + "      )";
+		UIManager.instance.SetPlayerCardText(pID, headerText);
+		if (drawnFromTheDiscardPile)
+		{
+			cardDrawnFromTheDiscardPile = rectTransform.gameObject;
+		}
+		if (Data.instance.isSolo && playerID != 0)
+		{
+			StartCoroutine("TemporaryHide", component);
+		}
+		StartCoroutine(waitForDraw());
+	}
+
+	private IEnumerator waitForDraw()
+	{
+		yield return new WaitForSeconds(0.5f);
+		blockInput = false;
+	}
+
+	private IEnumerator TemporaryHide(Card c)
+	{
+		yield return null;
+		if (drawOrigin != "Discard")
+		{
+			c.myGraphic.sprite = graphicList[0].back;
+		}
+		yield return new WaitForSeconds(tweenDuration);
+		int suit = (int)c.suit;
+		int value = (int)c.value;
+		if (c.id < 52)
+		{
+			c.myGraphic.sprite = instance.graphicList[suit].card[value];
+		}
+		else if (c.id % 2 == 1)
+		{
+			c.myGraphic.sprite = instance.graphicList[suit].joker2;
+		}
+		else
+		{
+			c.myGraphic.sprite = instance.graphicList[suit].joker;
+		}
+	}
+
+	private IEnumerator AddCardCollider(Collider2D obj)
+	{
+		yield return new WaitForSeconds(tweenDuration);
+		obj.enabled = true;
+	}
+
+	/// <summary>
+	/// Re-lays out the hand; the button toggles between id sort (suit grouped) and idAlt sort (rank
+	/// grouped).
+	/// </summary>
+	public void ShuffleCards(bool fromButton = true)
+	{
+		if (!canShuffle && fromButton)
+		{
+			return;
+		}
+		if (fromButton)
+		{
+			SoundManager.instance._playSound("shuffle");
+		}
+		UIManager.instance.ShowError(false, string.Empty);
+		int num = playerID;
+		List<Card> list = new List<Card>();
+		int count = playerList[num].card.Count;
+		int[] array = new int[count];
+		if (!fromButton)
+		{
+			string text = Data.instance.playerNames[num] + " ( " + playerList[num].card.Count + "     )";
+			UIManager.instance.SetPlayerCardText(num, text);
+		}
+		else
+		{
+			shuffleToColor = !shuffleToColor;
+			if (shuffleToColor)
+			{
+				for (int i = 0; i < count; i++)
+				{
+					array[i] = playerList[num].card[i].id;
+				}
+				Array.Sort(array);
+				for (int j = 0; j < count; j++)
+				{
+					int num2 = array[j];
+					for (int k = 0; k < count; k++)
+					{
+						int id = playerList[num].card[k].id;
+						if (num2 == id)
+						{
+							list.Add(playerList[num].card[k]);
+							playerList[num].card.RemoveAt(k);
+							break;
+						}
+					}
+				}
+				playerList[num].card = list;
+			}
+			else
+			{
+				for (int l = 0; l < count; l++)
+				{
+					array[l] = playerList[num].card[l].idAlt;
+				}
+				Array.Sort(array);
+				for (int m = 0; m < count; m++)
+				{
+					int num3 = array[m];
+					for (int n = 0; n < count; n++)
+					{
+						int idAlt = playerList[num].card[n].idAlt;
+						if (num3 == idAlt)
+						{
+							list.Add(playerList[num].card[n]);
+							playerList[num].card.RemoveAt(n);
+							break;
+						}
+					}
+				}
+				playerList[num].card = list;
+			}
+		}
+		float num4 = cardFullSpace / 2f + cardOffset.x;
+		if (count > 2)
+		{
+			num4 = cardFullSpace / (float)(count - 1);
+		}
+		else if (count > 1)
+		{
+			num4 = cardFullSpace / 2f + cardOffset.x / 2f;
+		}
+		float num5 = 0f;
+		if (num4 > cardMaxDistance)
+		{
+			num5 = num4 - cardMaxDistance;
+			num4 = cardMaxDistance;
+		}
+		float num6 = cardStartPos.x;
+		if (Data.instance.isSolo)
+		{
+			num6 = cardStartPosAI[playerID].x;
+		}
+		for (int c = 0; c < count; c++)
+		{
+			RectTransform trans = playerList[num].card[c].trans;
+			if (trans != null)
+			{
+				trans.SetAsLastSibling();
+				float x = num6 + num5 + num4 * (float)c;
+				float y = trans.anchoredPosition.y;
+				if (hasUndo)
+				{
+					y = cardStartPos.y;
+				}
+				Vector3 endValue = new Vector3(x, y, -c);
+				trans.DOAnchorPos3D(endValue, tweenDuration);
+			}
+		}
+		foreach (Card card in playerList[num].card)
+		{
+			if (card.valueJoker == Card.CardValue.Joker)
+			{
+				card.value = Card.CardValue.Joker;
+				card.suit = card.suitJoker;
+				if (card.idJoker != 0)
+				{
+					card.id = card.idJoker;
+					card.idAlt = card.idAltJoker;
+				}
+				else
+				{
+					if (card.myGraphic.sprite == graphicList[0].joker)
+					{
+						card.id = 54;
+						card.idAlt = 54;
+					}
+					if (card.myGraphic.sprite == graphicList[0].joker2)
+					{
+						card.id = 55;
+						card.idAlt = 55;
+					}
+				}
+				card.name = "Card " + card.id + " " + card.idAlt;
+			}
+		}
+	}
+
+	/// <summary>
+	/// Waits for the discard tween, removes the card and ends the turn; an empty hand ends the
+	/// round.
+	/// </summary>
+	private IEnumerator DiscardAction(bool isJoker = false)
+	{
+		UIManager.instance.ShowHint(false, 0, 80f);
+		buttonDeck.enabled = false;
+		buttonDiscard.enabled = false;
+		cardDrawedThisTurn = false;
+		yield return new WaitForSeconds(tweenDuration);
+		int cID = 0;
+		int pID = playerID;
+		int amount = playerList[pID].card.Count;
+		for (int c = 0; c < amount; c++)
+		{
+			if (discardedCard == playerList[pID].card[c].trans)
+			{
+				cID = playerList[pID].card[c].id;
+				// A joker is stored on the pile as 54 or 55 by id parity, so GetDiscardSprite
+				// shows the right joker art.
+				if (playerList[pID].card[c].valueJoker == Card.CardValue.Joker)
+				{
+					if (playerList[pID].card[c].id % 2 == 0)
+					{
+						cID = 54;
+					}
+					else
+					{
+						cID = 55;
+					}
+				}
+				playerList[pID].card.RemoveAt(c);
+				break;
+			}
+		}
+		amount = playerList[pID].card.Count;
+		if (amount == 0)
+		{
+			Win();
+			yield break;
+		}
+		if (discardedCard != null)
+		{
+			UnityEngine.Object.Destroy(discardedCard.gameObject);
+		}
+		else
+		{
+			print("discarded card is null");
+		}
+		discardedCard = null;
+		print("discarded cID=" + cID);
+		Discard(cID);
+		ShuffleCards(false);
+		if (hasUndo)
+		{
+			hasUndo = false;
+			buttonDeck.enabled = true;
+			buttonDiscard.enabled = true;
+		}
+		else
+		{
+			yield return new WaitForSeconds(0.4f);
+			EndTurn();
+		}
+	}
+
+	private void Win()
+	{
+		PlayerPrefs.SetInt("NumberOfRounds", PlayerPrefs.GetInt("NumberOfRounds", 0) + 1);
+		Data.instance.playingTheGame = false;
+		Data.instance.AddRound();
+		ScoreManager.instance.ShowScreen(true);
+		ScoreManager.instance.RoundFinish();
+		UIManager.instance.SetTurn(0, false);
+	}
+
+	public void DoDiscard(bool fromDrag = true, bool isJoker = false)
+	{
+		// Before opening, a player cannot discard after laying down less than pointsToMeld in this
+		// turn.
+		if (totalValueOfTheMeld > 0)
+		{
+			if (Data.instance.isSolo)
+			{
+				if (playerID == 0)
+				{
+					if (playerWhoSucceededTheFistMeld[playerID] == 0 && totalValueOfTheMeld < PlayerPrefs.GetInt("pointsToMeld", 51))
+					{
+						UIManager.instance.ShowError(true, "meldAmount");
+						if (fromDrag)
+						{
+							ReturnCard();
+						}
+						return;
+					}
+				}
+			}
+			else if (playerWhoSucceededTheFistMeld[playerID] == 0 && totalValueOfTheMeld < PlayerPrefs.GetInt("pointsToMeld", 51))
+			{
+				UIManager.instance.ShowError(true, "meldAmount");
+				if (fromDrag)
+				{
+					ReturnCard();
+				}
+				return;
+			}
+		}
+		if (!cardDrawedThisTurn)
+		{
+			ReturnCard();
+			return;
+		}
+		if (isBuildingMeld)
+		{
+			if (fromDrag)
+			{
+				ReturnCard();
+			}
+			return;
+		}
+		// With meldFromDiscard on, the card picked up from the discard pile must be the one put
+		// back down.
+		if (PlayerPrefs.GetInt("meldFromDiscard", 0) == 1 && drawnFromTheDiscardPile)
+		{
+			foreach (Card card in playerList[playerID].card)
+			{
+				if (card.gameObject.Equals(cardDrawnFromTheDiscardPile))
+				{
+					if (fromDrag)
+					{
+						if (!grabbedCard.gameObject.Equals(cardDrawnFromTheDiscardPile))
+						{
+							UIManager.instance.ShowError(true, "meldFromDiscard");
+							ReturnCard();
+							return;
+						}
+					}
+					else if (!selectedCard[0].gameObject.Equals(cardDrawnFromTheDiscardPile))
+					{
+						if (Data.instance.isSolo && playerID == 0)
+						{
+							UIManager.instance.ShowError(true, "meldFromDiscard");
+						}
+						return;
+					}
+				}
+			}
+		}
+		Vector3 endValue = new Vector3(discardPileGo.transform.position.x, 0.17f, 0f);
+		float y = 0.85f;
+		if (fromDrag)
+		{
+			grabbedCard.DOMove(endValue, tweenDuration);
+			grabbedCard.DOScale(y, tweenDuration);
+			discardedCard = grabbedCard;
+		}
+		else
+		{
+			selectedCard[0].trans.DOMove(endValue, tweenDuration);
+			selectedCard[0].trans.DOScale(y, tweenDuration);
+			discardedCard = selectedCard[0].trans;
+			selectedCard.Clear();
+		}
+		if (canShuffle)
+		{
+			StartCoroutine("RearrangeCards");
+		}
+		SoundManager.instance._playSound("cardSlide");
+		StartCoroutine("DiscardAction", isJoker);
+	}
+
+	private void Discard(int cID, bool fromDeck = false)
+	{
+		discardPile.Add(cID);
+		UIManager.instance.SetDiscardCard(GetDiscardSprite(cID));
+		if (fromDeck)
+		{
+			deckOrder.Remove(cID);
+		}
+	}
+
+	/// <summary>
+	/// Step.joker is a copy of the joker's fields taken now, because the joker is changed later;
+	/// score -1 marks "no joker".
+	/// </summary>
+	private void AddStep(List<Card> cardList, int meldID, string origin, Card joker = null, int meldPos = -1, Vector3 posOfJoker = default(Vector3), int posInParent = -1, Card c = null)
+	{
+		Step step = new Step();
+		step.card = cardList;
+		step.meldID = meldID;
+		step.origin = origin;
+		step.posInParent = posInParent;
+		step.joker = new Card();
+		step.joker2 = joker;
+		step.joker.score = -1;
+		if (joker != null)
+		{
+			step.joker.id = joker.id;
+			step.joker.idAlt = joker.idAlt;
+			step.joker.value = joker.value;
+			step.joker.suit = joker.suit;
+			step.joker.valueJoker = joker.valueJoker;
+			step.joker.suitJoker = joker.suitJoker;
+			step.joker.idJoker = joker.idJoker;
+			step.joker.idAltJoker = joker.idAltJoker;
+			step.joker.myGraphic = joker.myGraphic;
+			step.joker.score = joker.score;
+			step.meldPos = meldPos;
+			step.posOfJoker = posOfJoker;
+		}
+		stepList.Add(step);
+	}
+
+	/// <summary>
+	/// Undoes the last step: a pile draw is put back as a discard, a meld returns its cards to the
+	/// hand and restores any swapped joker.
+	/// </summary>
+	public void Undo()
+	{
+		UIManager.instance.ShowError(false, string.Empty);
+		if (stepList.Count <= 0)
+		{
+			return;
+		}
+		canShuffle = false;
+		Step step = stepList[stepList.Count - 1];
+		if (step.origin == "Discard")
+		{
+			hasUndo = true;
+			Card card = step.card[0];
+			int num = -1;
+			for (int i = 0; i < playerList[playerID].card.Count; i++)
+			{
+				if (card == playerList[playerID].card[i])
+				{
+					num = i;
+					break;
+				}
+			}
+			grabbedCard = playerList[playerID].card[num].trans;
+			DoDiscard(true, false);
+			UIManager.instance.ShowHint(true, 0, 80f);
+		}
+		else
+		{
+			hasUndo = true;
+			int count = step.card.Count;
+			int meldID = step.meldID;
+			for (int j = 0; j < count; j++)
+			{
+				int cID = step.card[j].id;
+				grabbedCard = step.card[j].trans;
+				SetCard(playerID, cID, true);
+			}
+			// Takes only the step's cards out of the meld, scanning from the end, and stops after
+			// count removals.
+			int num2 = meld[meldID].cardList.Count - 1;
+			int num3 = 0;
+			for (int k = num2; k >= 0; k--)
+			{
+				for (int num4 = meld[meldID].cardList.Count - 1; num4 >= 0; num4--)
+				{
+					if (k >= count)
+					{
+						continue;
+					}
+					if (step.card[k] == meld[meldID].cardList[num4])
+					{
+						meld[meldID].cardList.RemoveAt(num4);
+						num3++;
+						break;
+					}
+				}
+				if (num3 >= count)
+				{
+					break;
+				}
+			}
+			if (meld[meldID].cardList.Count <= 0)
+			{
+				isBuildingMeld = false;
+				meld[meldID].isComplete = false;
+				GameObject.Find("Melding Area " + meldID).GetComponent<Collider2D>().enabled = false;
+			}
+			if (step.joker.score != -1)
+			{
+				string name = "Card " + step.joker.id + " " + step.joker.idAlt;
+				meld[step.meldID].cardList.Add(step.joker2);
+				playerList[playerID].card.Remove(step.joker2);
+				playerList[playerID].card[playerList[playerID].card.Count - 1].name = name;
+				RectTransform trans = step.joker2.trans;
+				trans.DOScale(0.75f, 0f);
+				trans.SetParent(tableScrollRect.transform.GetChild(0).transform);
+				trans.SetSiblingIndex(step.posInParent);
+				trans.anchoredPosition = step.posOfJoker;
+				step.joker2.id = step.joker.id;
+				step.joker2.idAlt = step.joker.idAlt;
+				step.joker2.value = step.joker.value;
+				step.joker2.suit = step.joker.suit;
+				step.joker2.valueJoker = step.joker.valueJoker;
+				step.joker2.suitJoker = step.joker.suitJoker;
+				step.joker2.idJoker = step.joker.idJoker;
+				step.joker2.idAltJoker = step.joker.idAltJoker;
+				step.joker2.myGraphic = step.joker.myGraphic;
+				step.joker2.score = step.joker.score;
+				trans.GetComponent<Collider2D>().enabled = false;
+			}
+			if (playerID == 0 && Data.instance.isSolo || !Data.instance.isSolo)
+			{
+				ShuffleCards(false);
+			}
+			grabbedCard = null;
+			hasUndo = false;
+		}
+		foreach (Card card2 in step.card)
+		{
+			totalValueOfTheMeld -= card2.score;
+			if (totalValueOfTheMeld <= 0)
+			{
+				totalValueOfTheMeld = 0;
+			}
+		}
+		stepList.Remove(step);
+		// With the last step undone in the turn its run was first played, the run-played flag is
+		// cleared.
+		if (turnAmount == playersPlayedSequence[playerID] && stepList.Count <= 0)
+		{
+			playersPlayedSequence[playerID] = 0;
+		}
+		if (stepList.Count <= 0)
+		{
+			cardDrawnFromTheDiscardPile = null;
+			drawnFromTheDiscardPile = false;
+		}
+		SortMelds();
+		StartCoroutine("_waitForShuffle");
+	}
+
+	/// <summary>
+	/// Sets the opening flag if this turn reached pointsToMeld, resets jokers in hand, moves to the
+	/// next seat and counts a round when play returns to the starting seat.
+	/// </summary>
+	private void EndTurn()
+	{
+		if (totalValueOfTheMeld >= PlayerPrefs.GetInt("pointsToMeld", 51))
+		{
+			playerWhoSucceededTheFistMeld[playerID] = 1;
+		}
+		totalValueOfTheMeld = 0;
+		foreach (Card card in playerList[playerID].card)
+		{
+			if (card.valueJoker == Card.CardValue.Joker)
+			{
+				card.value = Card.CardValue.Joker;
+				card.suit = card.suitJoker;
+				if (card.suitJoker != 0)
+				{
+					card.id = card.idJoker;
+					card.idAlt = card.idAltJoker;
+				}
+				else
+				{
+					if (card.myGraphic.sprite == graphicList[0].joker)
+					{
+						card.id = 54;
+						card.idAlt = 54;
+					}
+					if (card.myGraphic.sprite == graphicList[0].joker2)
+					{
+						card.id = 55;
+						card.idAlt = 55;
+					}
+				}
+				card.score = 0;
+				card.name = "Card " + card.id + " " + card.idAlt;
+			}
+		}
+		playerHandAnim[playerID].DOPlayBackwards();
+		UIManager.instance.SetPlayerAllText(playerID, false);
+		playerID++;
+		if (playerID >= Data.instance.numPlayers)
+		{
+			playerID = 0;
+		}
+		if (playerID == Data.instance.playerToStart)
+		{
+			turnAmount++;
+			UIManager.instance.SetTurnAmount(turnAmount);
+		}
+		stepList.Clear();
+		UIManager.instance.SetPlayerAllText(playerID);
+		wait = true;
+		UIManager.instance.SetTurn(playerID);
+		if (Data.instance.isSolo && playerID != 0)
+		{
+			AI.ai.Behaviour();
+		}
+		totalValueOfTheMeld = 0;
+		Vector3 endValue = default(Vector3);
+		if (playerWhoSucceededTheFistMeld[playerID] == 0)
+		{
+			endValue = new Vector3(0f, 60f, 0f);
+			if (PlayerPrefs.GetInt("pointsToMeld", 51) > 0)
+			{
+				txt_scoreOfTurn.transform.parent.GetComponent<RectTransform>().DOAnchorPos3D(endValue, tweenDuration);
+			}
+		}
+		else
+		{
+			endValue = new Vector3(-125f, 60f, 0f);
+			txt_scoreOfTurn.transform.parent.GetComponent<RectTransform>().DOAnchorPos3D(endValue, tweenDuration);
+		}
+	}
+
+	/// <summary>
+	/// Jokers 53 and 55 use joker2 art, the rest joker; joker sprites come from graphicList[0].
+	/// </summary>
+	private Sprite GetDiscardSprite(int cID)
+	{
+		Sprite result = null;
+		int num = 0;
+		int num2 = 0;
+		if (cID < 52)
+		{
+			num = cID / 13;
+		}
+		if (cID < 52)
+		{
+			num2 = cID % 13;
+		}
+		if (cID < 52)
+		{
+			result = instance.graphicList[num].card[num2];
+		}
+		else if (cID == 53 || cID == 55)
+		{
+			result = instance.graphicList[num].joker2;
+		}
+		else
+		{
+			result = instance.graphicList[num].joker;
+		}
+		return result;
+	}
+
+	public void resumePlayForPlayer()
+	{
+		buttonDeck.enabled = true;
+		buttonDiscard.enabled = true;
+		playerHandAnim[playerID].DORestart();
+		playerHandAnim[playerID].DOPlay();
+		UIManager.instance.SetTurn(playerID, false);
+		UIManager.instance.ShowHint(true, 0, 80f);
+		wait = false;
+	}
+
+	public bool CheckForJokerCombitations(List<Card> cards, RectTransform grabbedCard, bool fromDrag)
+	{
+		int num = 0;
+		int num2 = 0;
+		bool flag = false;
+		while (!flag)
+		{
+			if (meld[num2].cardList.Count > 0)
+			{
+				num2++;
+				continue;
+			}
+			num = num2;
+			flag = true;
+		}
+		bool flag2 = false;
+		if (fromDrag)
+		{
+			if (grabbedCard.GetComponent<Card>().value == Card.CardValue.Joker)
+			{
+				if (meld[meldCurrentID].cardList.Count < 4 && meld[meldCurrentID].cardList[0].value == meld[meldCurrentID].cardList[1].value)
+				{
+					print("meld current id: " + meldCurrentID);
+					bool flag3 = false;
+					for (int i = 0; i < meld[meldCurrentID].cardList.Count; i++)
+					{
+						if (meld[meldCurrentID].cardList[i].suit == Card.Suit.Heart)
+						{
+							flag3 = true;
+						}
+					}
+					if (!flag3)
+					{
+						grabbedCard.GetComponent<Card>().valueJoker = Card.CardValue.Joker;
+						grabbedCard.GetComponent<Card>().suitJoker = Card.Suit.Heart;
+						grabbedCard.GetComponent<Card>().idJoker = grabbedCard.GetComponent<Card>().id;
+						grabbedCard.GetComponent<Card>().idAltJoker = grabbedCard.GetComponent<Card>().idAlt;
+						grabbedCard.GetComponent<Card>().value = meld[meldCurrentID].cardList[0].value;
+						grabbedCard.GetComponent<Card>().suit = Card.Suit.Heart;
+						meldTestType = "Value";
+						meld[num].meldType = "Value";
+						int num3 = (int)meld[meldCurrentID].cardList[0].value;
+						grabbedCard.GetComponent<Card>().id = num3;
+						int num4 = 0;
+						int num5 = 0;
+						if (grabbedCard.GetComponent<Card>().id < 52)
+						{
+							num4 = grabbedCard.GetComponent<Card>().id / 13;
+						}
+						if (grabbedCard.GetComponent<Card>().id < 52)
+						{
+							num5 = grabbedCard.GetComponent<Card>().id % 13;
+						}
+						int num6 = num5 * 4 + num4;
+						if (grabbedCard.GetComponent<Card>().id >= 52)
+						{
+							num6 = grabbedCard.GetComponent<Card>().id;
+						}
+						grabbedCard.GetComponent<Card>().idAlt = num6;
+						grabbedCard.GetComponent<Card>().score = 0;
+						if (PlayerPrefs.GetInt("jokerIsZero", 1) == 0)
+						{
+							int num7 = (int)grabbedCard.GetComponent<Card>().value + 2;
+							grabbedCard.GetComponent<Card>().score = num7;
+							if (num7 > 10)
+							{
+								grabbedCard.GetComponent<Card>().score = 10;
+							}
+							if (grabbedCard.GetComponent<Card>().value == Card.CardValue.A)
+							{
+								grabbedCard.GetComponent<Card>().score = 11;
+							}
+						}
+						grabbedCard.GetComponent<Card>().name = "Card " + grabbedCard.GetComponent<Card>().id + " " + grabbedCard.GetComponent<Card>().idAlt;
+						flag2 = true;
+					}
+					flag3 = false;
+					for (int j = 0; j < meld[meldCurrentID].cardList.Count; j++)
+					{
+						if (meld[meldCurrentID].cardList[j].suit == Card.Suit.Diamond)
+						{
+							flag3 = true;
+						}
+					}
+					if (!flag3)
+					{
+						grabbedCard.GetComponent<Card>().valueJoker = Card.CardValue.Joker;
+						grabbedCard.GetComponent<Card>().suitJoker = Card.Suit.Diamond;
+						grabbedCard.GetComponent<Card>().idJoker = grabbedCard.GetComponent<Card>().id;
+						grabbedCard.GetComponent<Card>().idAltJoker = grabbedCard.GetComponent<Card>().idAlt;
+						grabbedCard.GetComponent<Card>().value = meld[meldCurrentID].cardList[0].value;
+						grabbedCard.GetComponent<Card>().suit = Card.Suit.Diamond;
+						meldTestType = "Value";
+						meld[num].meldType = "Value";
+						int num8 = (int)meld[meldCurrentID].cardList[0].value;
+						num8 += 26;
+						grabbedCard.GetComponent<Card>().id = num8;
+						int num9 = 0;
+						int num10 = 0;
+						if (grabbedCard.GetComponent<Card>().id < 52)
+						{
+							num9 = grabbedCard.GetComponent<Card>().id / 13;
+						}
+						if (grabbedCard.GetComponent<Card>().id < 52)
+						{
+							num10 = grabbedCard.GetComponent<Card>().id % 13;
+						}
+						int num11 = num10 * 4 + num9;
+						if (grabbedCard.GetComponent<Card>().id >= 52)
+						{
+							num11 = grabbedCard.GetComponent<Card>().id;
+						}
+						grabbedCard.GetComponent<Card>().idAlt = num11;
+						grabbedCard.GetComponent<Card>().score = 0;
+						if (PlayerPrefs.GetInt("jokerIsZero", 1) == 0)
+						{
+							int num12 = (int)grabbedCard.GetComponent<Card>().value + 2;
+							grabbedCard.GetComponent<Card>().score = num12;
+							if (num12 > 10)
+							{
+								grabbedCard.GetComponent<Card>().score = 10;
+							}
+							if (grabbedCard.GetComponent<Card>().value == Card.CardValue.A)
+							{
+								grabbedCard.GetComponent<Card>().score = 11;
+							}
+						}
+						grabbedCard.GetComponent<Card>().name = "Card " + grabbedCard.GetComponent<Card>().id + " " + grabbedCard.GetComponent<Card>().idAlt;
+						flag2 = true;
+					}
+					flag3 = false;
+					for (int k = 0; k < meld[meldCurrentID].cardList.Count; k++)
+					{
+						if (meld[meldCurrentID].cardList[k].suit == Card.Suit.Spade)
+						{
+							flag3 = true;
+						}
+					}
+					if (!flag3)
+					{
+						grabbedCard.GetComponent<Card>().valueJoker = Card.CardValue.Joker;
+						grabbedCard.GetComponent<Card>().suitJoker = Card.Suit.Spade;
+						grabbedCard.GetComponent<Card>().idJoker = grabbedCard.GetComponent<Card>().id;
+						grabbedCard.GetComponent<Card>().idAltJoker = grabbedCard.GetComponent<Card>().idAlt;
+						grabbedCard.GetComponent<Card>().value = meld[meldCurrentID].cardList[0].value;
+						grabbedCard.GetComponent<Card>().suit = Card.Suit.Spade;
+						meldTestType = "Value";
+						meld[num].meldType = "Value";
+						int num13 = (int)meld[meldCurrentID].cardList[0].value;
+						num13 += 13;
+						grabbedCard.GetComponent<Card>().id = num13;
+						int num14 = 0;
+						int num15 = 0;
+						if (grabbedCard.GetComponent<Card>().id < 52)
+						{
+							num14 = grabbedCard.GetComponent<Card>().id / 13;
+						}
+						if (grabbedCard.GetComponent<Card>().id < 52)
+						{
+							num15 = grabbedCard.GetComponent<Card>().id % 13;
+						}
+						int num16 = num15 * 4 + num14;
+						if (grabbedCard.GetComponent<Card>().id >= 52)
+						{
+							num16 = grabbedCard.GetComponent<Card>().id;
+						}
+						grabbedCard.GetComponent<Card>().idAlt = num16;
+						if (PlayerPrefs.GetInt("jokerIsZero", 1) == 0)
+						{
+							int num17 = (int)grabbedCard.GetComponent<Card>().value + 2;
+							grabbedCard.GetComponent<Card>().score = num17;
+							if (num17 > 10)
+							{
+								grabbedCard.GetComponent<Card>().score = 10;
+							}
+							if (grabbedCard.GetComponent<Card>().value == Card.CardValue.A)
+							{
+								grabbedCard.GetComponent<Card>().score = 11;
+							}
+						}
+						grabbedCard.GetComponent<Card>().name = "Card " + grabbedCard.GetComponent<Card>().id + " " + grabbedCard.GetComponent<Card>().idAlt;
+						flag2 = true;
+					}
+					flag3 = false;
+					for (int l = 0; l < meld[meldCurrentID].cardList.Count; l++)
+					{
+						if (meld[meldCurrentID].cardList[l].suit == Card.Suit.Club)
+						{
+							flag3 = true;
+						}
+					}
+					if (!flag3)
+					{
+						grabbedCard.GetComponent<Card>().valueJoker = Card.CardValue.Joker;
+						grabbedCard.GetComponent<Card>().suitJoker = Card.Suit.Club;
+						grabbedCard.GetComponent<Card>().idJoker = grabbedCard.GetComponent<Card>().id;
+						grabbedCard.GetComponent<Card>().idAltJoker = grabbedCard.GetComponent<Card>().idAlt;
+						grabbedCard.GetComponent<Card>().value = meld[meldCurrentID].cardList[0].value;
+						grabbedCard.GetComponent<Card>().suit = Card.Suit.Club;
+						meldTestType = "Value";
+						meld[num].meldType = "Value";
+						int num18 = (int)meld[meldCurrentID].cardList[0].value;
+						num18 += 39;
+						grabbedCard.GetComponent<Card>().id = num18;
+						int num19 = 0;
+						int num20 = 0;
+						if (grabbedCard.GetComponent<Card>().id < 52)
+						{
+							num19 = grabbedCard.GetComponent<Card>().id / 13;
+						}
+						if (grabbedCard.GetComponent<Card>().id < 52)
+						{
+							num20 = grabbedCard.GetComponent<Card>().id % 13;
+						}
+						int num21 = num20 * 4 + num19;
+						if (grabbedCard.GetComponent<Card>().id >= 52)
+						{
+							num21 = grabbedCard.GetComponent<Card>().id;
+						}
+						grabbedCard.GetComponent<Card>().idAlt = num21;
+						if (PlayerPrefs.GetInt("jokerIsZero", 1) == 0)
+						{
+							int num22 = (int)grabbedCard.GetComponent<Card>().value + 2;
+							grabbedCard.GetComponent<Card>().score = num22;
+							if (num22 > 10)
+							{
+								grabbedCard.GetComponent<Card>().score = 10;
+							}
+							if (grabbedCard.GetComponent<Card>().value == Card.CardValue.A)
+							{
+								grabbedCard.GetComponent<Card>().score = 11;
+							}
+						}
+						grabbedCard.GetComponent<Card>().name = "Card " + grabbedCard.GetComponent<Card>().id + " " + grabbedCard.GetComponent<Card>().idAlt;
+						flag2 = true;
+					}
+				}
+				if (meld[meldCurrentID].cardList[0].value != meld[meldCurrentID].cardList[1].value)
+				{
+					print("meld current id: " + meldCurrentID);
+					int num23 = 0;
+					bool flag4 = false;
+					// The drop x is compared with the card near the middle to choose lower or
+					// upper end; A and 2 at the ends change the choice, and both present blocks
+					// it.
+					num23 = (meld[meldCurrentID].cardList.Count + 1) / 2;
+					if (grabbedCard.GetComponent<RectTransform>().anchoredPosition.x - 65f <= meld[meldCurrentID].cardList[num23].GetComponent<RectTransform>().anchoredPosition.x)
+					{
+						flag4 = false;
+					}
+					else
+					{
+						flag4 = true;
+					}
+					bool flag5 = false;
+					bool flag6 = false;
+					if (!flag4)
+					{
+						foreach (Card card in meld[meldCurrentID].cardList)
+						{
+							if (card.value == Card.CardValue._2)
+							{
+								print("1");
+								flag4 = true;
+								flag5 = true;
+							}
+						}
+						if (flag5)
+						{
+							foreach (Card card2 in meld[meldCurrentID].cardList)
+							{
+								if (card2.value == Card.CardValue.A)
+								{
+									print("2");
+									flag6 = true;
+								}
+							}
+						}
+					}
+					if (flag4)
+					{
+						foreach (Card card3 in meld[meldCurrentID].cardList)
+						{
+							if (card3.value == Card.CardValue.A)
+							{
+								print("3");
+								flag4 = false;
+								flag6 = true;
+							}
+						}
+						if (flag6)
+						{
+							foreach (Card card4 in meld[meldCurrentID].cardList)
+							{
+								if (card4.value == Card.CardValue._2)
+								{
+									print("4");
+									flag5 = true;
+								}
+							}
+						}
+					}
+					if (flag5 && flag6)
+					{
+						print("5");
+						flag2 = false;
+					}
+					else
+					{
+						print(flag4 + "/");
+						int num24 = 0;
+						if (!flag4)
+						{
+							for (int m = 0; m < 14; m++)
+							{
+								if (m == (int)meld[meldCurrentID].cardList[0].value)
+								{
+									num24 = m;
+								}
+							}
+							grabbedCard.GetComponent<Card>().valueJoker = Card.CardValue.Joker;
+							grabbedCard.GetComponent<Card>().suitJoker = Card.Suit.Club;
+							grabbedCard.GetComponent<Card>().idJoker = grabbedCard.GetComponent<Card>().id;
+							grabbedCard.GetComponent<Card>().idAltJoker = grabbedCard.GetComponent<Card>().idAlt;
+							grabbedCard.GetComponent<Card>().value = (Card.CardValue)(num24 - 1);
+							grabbedCard.GetComponent<Card>().suit = meld[meldCurrentID].cardList[0].suit;
+							playersPlayedSequence[playerID] = 1;
+							meldTestType = "Suit";
+							meld[num].meldType = "Suit";
+							int num25 = num24 - 1;
+							if (grabbedCard.GetComponent<Card>().suit == Card.Suit.Spade)
+							{
+								num25 += 13;
+							}
+							if (grabbedCard.GetComponent<Card>().suit == Card.Suit.Diamond)
+							{
+								num25 += 26;
+							}
+							if (grabbedCard.GetComponent<Card>().suit == Card.Suit.Club)
+							{
+								num25 += 39;
+							}
+							grabbedCard.GetComponent<Card>().id = num25;
+							int num26 = 0;
+							int num27 = 0;
+							if (grabbedCard.GetComponent<Card>().id < 52)
+							{
+								num26 = grabbedCard.GetComponent<Card>().id / 13;
+							}
+							if (grabbedCard.GetComponent<Card>().id < 52)
+							{
+								num27 = grabbedCard.GetComponent<Card>().id % 13;
+							}
+							int num28 = num27 * 4 + num26;
+							if (grabbedCard.GetComponent<Card>().id >= 52)
+							{
+								num28 = grabbedCard.GetComponent<Card>().id;
+							}
+							grabbedCard.GetComponent<Card>().idAlt = num28;
+							if (PlayerPrefs.GetInt("jokerIsZero", 1) == 0)
+							{
+								int num29 = (int)grabbedCard.GetComponent<Card>().value + 2;
+								grabbedCard.GetComponent<Card>().score = num29;
+								if (num29 > 10)
+								{
+									grabbedCard.GetComponent<Card>().score = 10;
+								}
+								if (grabbedCard.GetComponent<Card>().value == Card.CardValue.A)
+								{
+									grabbedCard.GetComponent<Card>().score = 11;
+								}
+							}
+							grabbedCard.GetComponent<Card>().name = "Card " + grabbedCard.GetComponent<Card>().id + " " + grabbedCard.GetComponent<Card>().idAlt;
+							flag2 = true;
+						}
+						if (flag4)
+						{
+							print(flag4 + "/");
+							for (int n = 0; n < 14; n++)
+							{
+								if (n == (int)meld[meldCurrentID].cardList[meld[meldCurrentID].cardList.Count - 1].value)
+								{
+									num24 = n;
+								}
+							}
+							grabbedCard.GetComponent<Card>().valueJoker = Card.CardValue.Joker;
+							grabbedCard.GetComponent<Card>().suitJoker = Card.Suit.Club;
+							grabbedCard.GetComponent<Card>().idJoker = grabbedCard.GetComponent<Card>().id;
+							grabbedCard.GetComponent<Card>().idAltJoker = grabbedCard.GetComponent<Card>().idAlt;
+							grabbedCard.GetComponent<Card>().value = (Card.CardValue)(num24 + 1);
+							grabbedCard.GetComponent<Card>().suit = meld[meldCurrentID].cardList[0].suit;
+							playersPlayedSequence[playerID] = 1;
+							meldTestType = "Suit";
+							meld[num].meldType = "Suit";
+							int num30 = num24 + 1;
+							if (grabbedCard.GetComponent<Card>().suit == Card.Suit.Spade)
+							{
+								num30 += 13;
+							}
+							if (grabbedCard.GetComponent<Card>().suit == Card.Suit.Diamond)
+							{
+								num30 += 26;
+							}
+							if (grabbedCard.GetComponent<Card>().suit == Card.Suit.Club)
+							{
+								num30 += 39;
+							}
+							grabbedCard.GetComponent<Card>().id = num30;
+							int num31 = 0;
+							int num32 = 0;
+							if (grabbedCard.GetComponent<Card>().id < 52)
+							{
+								num31 = grabbedCard.GetComponent<Card>().id / 13;
+							}
+							if (grabbedCard.GetComponent<Card>().id < 52)
+							{
+								num32 = grabbedCard.GetComponent<Card>().id % 13;
+							}
+							int num33 = num32 * 4 + num31;
+							if (grabbedCard.GetComponent<Card>().id >= 52)
+							{
+								num33 = grabbedCard.GetComponent<Card>().id;
+							}
+							grabbedCard.GetComponent<Card>().idAlt = num33;
+							if (PlayerPrefs.GetInt("jokerIsZero", 1) == 0)
+							{
+								int num34 = (int)grabbedCard.GetComponent<Card>().value + 2;
+								grabbedCard.GetComponent<Card>().score = num34;
+								if (num34 > 10)
+								{
+									grabbedCard.GetComponent<Card>().score = 10;
+								}
+								if (grabbedCard.GetComponent<Card>().value == Card.CardValue.A)
+								{
+									grabbedCard.GetComponent<Card>().score = 11;
+								}
+							}
+							grabbedCard.GetComponent<Card>().name = "Card " + grabbedCard.GetComponent<Card>().id + " " + grabbedCard.GetComponent<Card>().idAlt;
+							flag2 = true;
+						}
+					}
+				}
+			}
+		}
+		else if (!flag2)
+		{
+			flag2 = CheckForJokerCombitationsFromSelection();
+			if (selectedCard.Count == playerList[playerID].card.Count)
+			{
+				flag2 = false;
+			}
+		}
+		print(flag2);
+		return flag2;
+	}
+
+	public bool CheckForJokerCombitationsFromSelection(bool doMeld = false)
+	{
+		int num = 0;
+		int num2 = 0;
+		bool flag = false;
+		// Finds the first empty meld; no bounds check, so it needs at least one empty meld.
+		while (!flag)
+		{
+			if (meld[num2].cardList.Count > 0)
+			{
+				num2++;
+				continue;
+			}
+			num = num2;
+			flag = true;
+		}
+		meldCurrentID = num2;
+		bool flag2 = false;
+		int num3 = 0;
+		List<Card> list = new List<Card>();
+		bool flag3 = false;
+		bool flag4 = false;
+		foreach (Card card in selectedCard)
+		{
+			if (card.value == Card.CardValue.Joker)
+			{
+				list.Add(card);
+				num3++;
+			}
+		}
+		if (selectedCard.Count == list.Count)
+		{
+			return false;
+		}
+		if (num3 == 1)
+		{
+			print("we have 1 joker");
+			flag4 = true;
+			int num4 = 0;
+			bool flag5 = false;
+			while (!flag5)
+			{
+				if (selectedCard[num4].value == Card.CardValue.Joker)
+				{
+					num4++;
+					continue;
+				}
+				flag5 = true;
+			}
+			foreach (Card card2 in selectedCard)
+			{
+				if (card2.value != Card.CardValue.Joker && selectedCard[num4].value != card2.value)
+				{
+					flag4 = false;
+				}
+			}
+			if (flag4)
+			{
+				print("is a pair");
+				int num5 = 0;
+				for (int i = 0; i < selectedCard.Count; i++)
+				{
+					if (selectedCard[i].value == Card.CardValue.Joker)
+					{
+						num5 = i;
+					}
+				}
+				if (selectedCard.Count <= 4 && selectedCard.Count >= 3)
+				{
+					List<Card> list2 = new List<Card>();
+					foreach (Card card3 in selectedCard)
+					{
+						if (card3.value != Card.CardValue.Joker)
+						{
+							list2.Add(card3);
+						}
+					}
+					if (list2.Count == 2)
+					{
+						if (list2[0].suit != list2[1].suit)
+						{
+							Card.Suit suit = Card.Suit.Heart;
+							bool flag6 = false;
+							bool flag7 = false;
+							bool flag8 = false;
+							bool flag9 = false;
+							int pos = 0;
+							foreach (Card card4 in list2)
+							{
+								if (card4.suit == Card.Suit.Heart)
+								{
+									flag6 = true;
+								}
+								if (card4.suit == Card.Suit.Diamond)
+								{
+									flag7 = true;
+								}
+								if (card4.suit == Card.Suit.Spade)
+								{
+									flag8 = true;
+								}
+								if (card4.suit == Card.Suit.Club)
+								{
+									flag9 = true;
+								}
+							}
+							if (!flag6 && selectedCard[num5].value == Card.CardValue.Joker)
+							{
+								for (int j = 0; j < 14; j++)
+								{
+									if (j == (int)list2[0].value)
+									{
+										pos = j;
+									}
+								}
+								suit = Card.Suit.Heart;
+							}
+							if (!flag7 && selectedCard[num5].value == Card.CardValue.Joker)
+							{
+								for (int k = 0; k < 14; k++)
+								{
+									if (k == (int)list2[0].value)
+									{
+										pos = k;
+									}
+								}
+								suit = Card.Suit.Diamond;
+							}
+							if (!flag8 && selectedCard[num5].value == Card.CardValue.Joker)
+							{
+								for (int l = 0; l < 14; l++)
+								{
+									if (l == (int)list2[0].value)
+									{
+										pos = l;
+									}
+								}
+								suit = Card.Suit.Spade;
+							}
+							if (!flag9 && selectedCard[num5].value == Card.CardValue.Joker)
+							{
+								for (int m = 0; m < 14; m++)
+								{
+									if (m == (int)list2[0].value)
+									{
+										pos = m;
+									}
+								}
+								suit = Card.Suit.Club;
+							}
+							meldTestType = "Value";
+							meld[num].meldType = "Value";
+							_short1Joker(num5, pos + 1, suit);
+							selectedCard[num5].value = list2[0].value;
+							flag2 = true;
+						}
+					}
+					else if (list2.Count == 3 && list2[0].suit != list2[1].suit && list2[1].suit != list2[2].suit)
+					{
+						Card.Suit suit2 = Card.Suit.Heart;
+						bool flag10 = false;
+						bool flag11 = false;
+						bool flag12 = false;
+						bool flag13 = false;
+						int pos2 = 0;
+						foreach (Card card5 in list2)
+						{
+							if (card5.suit == Card.Suit.Heart)
+							{
+								flag10 = true;
+							}
+							if (card5.suit == Card.Suit.Diamond)
+							{
+								flag11 = true;
+							}
+							if (card5.suit == Card.Suit.Spade)
+							{
+								flag12 = true;
+							}
+							if (card5.suit == Card.Suit.Club)
+							{
+								flag13 = true;
+							}
+						}
+						if (!flag10 && selectedCard[num5].value == Card.CardValue.Joker)
+						{
+							for (int n = 0; n < 14; n++)
+							{
+								if (n == (int)list2[0].value)
+								{
+									pos2 = n;
+								}
+							}
+							suit2 = Card.Suit.Heart;
+						}
+						if (!flag11 && selectedCard[num5].value == Card.CardValue.Joker)
+						{
+							for (int num6 = 0; num6 < 14; num6++)
+							{
+								if (num6 == (int)list2[0].value)
+								{
+									pos2 = num6;
+								}
+							}
+							suit2 = Card.Suit.Diamond;
+						}
+						if (!flag12 && selectedCard[num5].value == Card.CardValue.Joker)
+						{
+							for (int num7 = 0; num7 < 14; num7++)
+							{
+								if (num7 == (int)list2[0].value)
+								{
+									pos2 = num7;
+								}
+							}
+							suit2 = Card.Suit.Spade;
+						}
+						if (!flag13 && selectedCard[num5].value == Card.CardValue.Joker)
+						{
+							for (int num8 = 0; num8 < 14; num8++)
+							{
+								if (num8 == (int)list2[0].value)
+								{
+									pos2 = num8;
+								}
+							}
+							suit2 = Card.Suit.Club;
+						}
+						meldTestType = "Value";
+						meld[num].meldType = "Value";
+						_short1Joker(num5, pos2 + 1, suit2);
+						selectedCard[num5].value = list2[0].value;
+						flag2 = true;
+					}
+				}
+				else
+				{
+					print("Valid with joker: " + flag2);
+					flag2 = false;
+				}
+			}
+			flag3 = true;
+			List<Card> list3 = new List<Card>();
+			foreach (Card card6 in selectedCard)
+			{
+				if (card6.value != Card.CardValue.Joker)
+				{
+					list3.Add(card6);
+				}
+			}
+			foreach (Card card7 in list3)
+			{
+				if (card7.suit != list3[0].suit)
+				{
+					flag3 = false;
+				}
+			}
+			if (!flag4 && flag3)
+			{
+				print("is not a pair");
+				int num9 = 0;
+				for (int num10 = 0; num10 < selectedCard.Count; num10++)
+				{
+					if (selectedCard[num10].value == Card.CardValue.Joker)
+					{
+						num9 = num10;
+					}
+				}
+				if (selectedCard.Count >= 3)
+				{
+					int num11 = 0;
+					int num12 = 0;
+					List<Card> list4 = new List<Card>();
+					foreach (Card card8 in selectedCard)
+					{
+						if (card8.value != Card.CardValue.Joker)
+						{
+							list4.Add(card8);
+						}
+						else
+						{
+							num11 = num12;
+						}
+						num12++;
+					}
+					list4 = (from c in list4
+						orderby c.value
+						select c).ToList();
+					bool flag14 = false;
+					int num13 = 0;
+					int num14 = 0;
+					for (int num15 = 0; num15 < list4.Count - 1; num15++)
+					{
+						// One difference-two gap is filled by the single joker; a second gap
+						// undoes the joker and rejects the run.
+						if (Card.returnPositionOfValue(list4[num15].value) == Card.returnPositionOfValue(list4[num15 + 1].value) - 1)
+						{
+							num14++;
+							print("Difference is one" + Card.returnPositionOfValue(list4[num15].value) + Card.returnPositionOfValue(list4[num15 + 1].value));
+						}
+						if (Card.returnPositionOfValue(list4[num15].value) == Card.returnPositionOfValue(list4[num15 + 1].value) - 2)
+						{
+							print("Difference is two" + Card.returnPositionOfValue(list4[num15].value) + Card.returnPositionOfValue(list4[num15 + 1].value));
+							if (!flag14)
+							{
+								flag14 = true;
+								num13 = Card.returnPositionOfValue(list4[num15].value) + 1;
+								playersPlayedSequence[playerID] = 1;
+								meldTestType = "Suit";
+								meld[num].meldType = "Suit";
+								_short1Joker(num11, num13, list4[0].suit);
+								flag2 = true;
+							}
+							else if (flag14)
+							{
+								selectedCard[num11].value = Card.CardValue.Joker;
+								selectedCard[num11].suit = selectedCard[num11].suitJoker;
+								selectedCard[num11].id = selectedCard[num11].idJoker;
+								selectedCard[num11].idAlt = selectedCard[num11].idAltJoker;
+								selectedCard[num11].score = 0;
+								selectedCard[num11].name = "Card " + selectedCard[num11].id + " " + selectedCard[num11].idAlt;
+								flag2 = false;
+							}
+						}
+					}
+					if (num14 == list4.Count - 1)
+					{
+						if (selectedCard[0].value == Card.CardValue.Joker)
+						{
+							if ((int)list4[0].value != 0)
+							{
+								playersPlayedSequence[playerID] = 1;
+								meldTestType = "Suit";
+								meld[num].meldType = "Suit";
+								_short1Joker(num11, Card.returnPositionOfValue(list4[0].value) - 1, list4[0].suit);
+								flag2 = true;
+							}
+							else if (list4[list4.Count - 1].value != Card.CardValue.A)
+							{
+								playersPlayedSequence[playerID] = 1;
+								meldTestType = "Suit";
+								meld[num].meldType = "Suit";
+								_short1Joker(num11, Card.returnPositionOfValue(list4[list4.Count - 1].value) + 1, list4[0].suit);
+								flag2 = true;
+							}
+						}
+						else if (list4[list4.Count - 1].value != Card.CardValue.A)
+						{
+							playersPlayedSequence[playerID] = 1;
+							meldTestType = "Suit";
+							meld[num].meldType = "Suit";
+							_short1Joker(num11, Card.returnPositionOfValue(list4[list4.Count - 1].value) + 1, list4[0].suit);
+							flag2 = true;
+						}
+						else if ((int)list4[0].value != 0)
+						{
+							playersPlayedSequence[playerID] = 1;
+							meldTestType = "Suit";
+							meld[num].meldType = "Suit";
+							_short1Joker(num11, Card.returnPositionOfValue(list4[0].value) - 1, list4[0].suit);
+							flag2 = true;
+						}
+					}
+				}
+				else
+				{
+					print("2 Valid with joker: " + flag2);
+					flag2 = false;
+				}
+			}
+		}
+		if (num3 > 1 && PlayerPrefs.GetInt("oneJoker") == 0)
+		{
+			print("we have " + num3 + " joker");
+			if (selectedCard.Count >= 3 && selectedCard.Count <= 4)
+			{
+				flag4 = true;
+				int num16 = 0;
+				List<Card> list5 = new List<Card>();
+				bool flag15 = false;
+				foreach (Card card9 in selectedCard)
+				{
+					if (card9.value != Card.CardValue.Joker)
+					{
+						list5.Add(card9);
+					}
+				}
+				for (int num17 = 1; num17 < list5.Count; num17++)
+				{
+					if (list5[0].value != list5[num17].value)
+					{
+						flag4 = false;
+						print("Not a pair");
+					}
+				}
+				if (flag4)
+				{
+					print("It's a pair");
+					if (list5.Count == 1)
+					{
+						flag15 = true;
+					}
+					else if (list5.Count == 2)
+					{
+						if (list5[0].suit != list5[1].suit)
+						{
+							flag15 = true;
+						}
+					}
+					else if (list5.Count == 3 && list5[0].suit != list5[1].suit && list5[1].suit != list5[2].suit)
+					{
+						flag15 = true;
+					}
+					for (int num18 = 0; num18 < selectedCard.Count; num18++)
+					{
+						if (selectedCard[num18].value == Card.CardValue.Joker)
+						{
+							Card.Suit suit3 = Card.Suit.Heart;
+							bool flag16 = false;
+							bool flag17 = false;
+							bool flag18 = false;
+							bool flag19 = false;
+							int pos3 = 0;
+							list5 = new List<Card>();
+							foreach (Card card10 in selectedCard)
+							{
+								if (card10.value != Card.CardValue.Joker)
+								{
+									list5.Add(card10);
+								}
+							}
+							foreach (Card card11 in list5)
+							{
+								if (card11.suit == Card.Suit.Heart)
+								{
+									flag16 = true;
+								}
+								if (card11.suit == Card.Suit.Diamond)
+								{
+									flag17 = true;
+								}
+								if (card11.suit == Card.Suit.Spade)
+								{
+									flag18 = true;
+								}
+								if (card11.suit == Card.Suit.Club)
+								{
+									flag19 = true;
+								}
+							}
+							if (!flag16 && selectedCard[num18].value == Card.CardValue.Joker)
+							{
+								for (int num19 = 0; num19 < 14; num19++)
+								{
+									if (num19 == (int)list5[0].value)
+									{
+										pos3 = num19;
+									}
+								}
+								suit3 = Card.Suit.Heart;
+							}
+							if (!flag17 && selectedCard[num18].value == Card.CardValue.Joker)
+							{
+								for (int num20 = 0; num20 < 14; num20++)
+								{
+									if (num20 == (int)list5[0].value)
+									{
+										pos3 = num20;
+									}
+								}
+								suit3 = Card.Suit.Diamond;
+							}
+							if (!flag18 && selectedCard[num18].value == Card.CardValue.Joker)
+							{
+								for (int num21 = 0; num21 < 14; num21++)
+								{
+									if (num21 == (int)list5[0].value)
+									{
+										pos3 = num21;
+									}
+								}
+								suit3 = Card.Suit.Spade;
+							}
+							if (!flag19 && selectedCard[num18].value == Card.CardValue.Joker)
+							{
+								for (int num22 = 0; num22 < 14; num22++)
+								{
+									if (num22 == (int)list5[0].value)
+									{
+										pos3 = num22;
+									}
+								}
+								suit3 = Card.Suit.Club;
+							}
+							meldTestType = "Value";
+							meld[num].meldType = "Value";
+							_short1Joker(num18, pos3 + 1, suit3);
+							selectedCard[num18].value = list5[0].value;
+						}
+					}
+					if (flag15)
+					{
+						flag2 = true;
+					}
+				}
+			}
+			if (selectedCard.Count >= 3 && !flag4)
+			{
+				List<int> list6 = new List<int>();
+				int num23 = 0;
+				flag3 = true;
+				List<Card> list7 = new List<Card>();
+				foreach (Card card12 in selectedCard)
+				{
+					if (card12.value != Card.CardValue.Joker)
+					{
+						list7.Add(card12);
+					}
+				}
+				foreach (Card card13 in list7)
+				{
+					if (card13.suit != list7[0].suit)
+					{
+						flag3 = false;
+					}
+				}
+				if (flag3)
+				{
+					print("It's a sequence");
+					if (selectedCard.Count < 14)
+					{
+						list7 = (from c in list7
+							orderby c.value
+							select c).ToList();
+						for (int num24 = 0; num24 < list7.Count - 1; num24++)
+						{
+							// Counts gaps in the sorted run; equal to the joker count, jokers fill
+							// the gaps, fewer, extras go at the ends.
+							if (Card.returnPositionOfValue(list7[num24].value) + 1 < Card.returnPositionOfValue(list7[num24 + 1].value))
+							{
+								num23 += Card.returnPositionOfValue(list7[num24 + 1].value) - (Card.returnPositionOfValue(list7[num24].value) + 1);
+								for (int num25 = Card.returnPositionOfValue(list7[num24].value) + 1; num25 < Card.returnPositionOfValue(list7[num24 + 1].value); num25++)
+								{
+									list6.Add(num25);
+								}
+							}
+						}
+						if (num23 == list.Count)
+						{
+							print("same number of jokers");
+							for (int num26 = 0; num26 < list6.Count; num26++)
+							{
+								int num27 = 0;
+								for (int num28 = 0; num28 < list.Count; num28++)
+								{
+									for (int num29 = 0; num29 < selectedCard.Count; num29++)
+									{
+										if (list[num28].GetInstanceID() == selectedCard[num29].GetInstanceID())
+										{
+											num27 = num29;
+											playersPlayedSequence[playerID] = 1;
+											meldTestType = "Suit";
+											meld[num].meldType = "Suit";
+											_short1Joker(num27, list6[num28], list7[0].suit);
+										}
+									}
+								}
+								flag2 = true;
+							}
+						}
+						if (num23 < list.Count)
+						{
+							print("more jokers");
+							int num30 = 0;
+							int num31 = 0;
+							bool flag20 = false;
+							foreach (Card card14 in selectedCard)
+							{
+								if (!flag20)
+								{
+									if (card14.value != Card.CardValue.Joker)
+									{
+										flag20 = true;
+									}
+									else
+									{
+										num31++;
+									}
+								}
+							}
+							int num32 = 0;
+							flag20 = false;
+							foreach (Card card15 in selectedCard)
+							{
+								if (card15.value != Card.CardValue.Joker)
+								{
+									flag20 = true;
+								}
+								if (flag20 && card15.value != Card.CardValue.Joker)
+								{
+									num32++;
+								}
+							}
+							int num33 = 0;
+							for (int num34 = 0; num34 < num23; num34++)
+							{
+								for (int num35 = 0; num35 < selectedCard.Count; num35++)
+								{
+									if (list[num34].GetInstanceID() == selectedCard[num35].GetInstanceID())
+									{
+										num33 = num35;
+										num30++;
+										playersPlayedSequence[playerID] = 1;
+										meldTestType = "Suit";
+										meld[num].meldType = "Suit";
+										_short1Joker(num33, list6[num34], list7[0].suit);
+									}
+								}
+							}
+							list7 = new List<Card>();
+							foreach (Card card16 in selectedCard)
+							{
+								if (card16.value != Card.CardValue.Joker)
+								{
+									list7.Add(card16);
+								}
+							}
+							list7 = (from c in list7
+								orderby c.value
+								select c).ToList();
+							for (int num36 = 0; num36 < num31; num36++)
+							{
+								if (list.Count - num30 <= 0)
+								{
+									continue;
+								}
+								if ((int)list7[0].value != 0)
+								{
+									num30++;
+									bool flag21 = false;
+									for (int num37 = 0; num37 < selectedCard.Count; num37++)
+									{
+										if (!flag21 && selectedCard[num37].value == Card.CardValue.Joker)
+										{
+											flag21 = true;
+											num33 = num37;
+										}
+									}
+									playersPlayedSequence[playerID] = 1;
+									meldTestType = "Suit";
+									meld[num].meldType = "Suit";
+									_short1Joker(num33, Card.returnPositionOfValue(list7[0].value) - 1, list7[0].suit);
+									list7 = new List<Card>();
+									foreach (Card card17 in selectedCard)
+									{
+										if (card17.value != Card.CardValue.Joker)
+										{
+											list7.Add(card17);
+										}
+									}
+									list7 = (from c in list7
+										orderby c.value
+										select c).ToList();
+								}
+								else
+								{
+									if (!(list7[list7.Count - 1].value != Card.CardValue.A))
+									{
+										continue;
+									}
+									num30++;
+									bool flag22 = false;
+									for (int num38 = 0; num38 < selectedCard.Count; num38++)
+									{
+										if (!flag22 && selectedCard[num38].value == Card.CardValue.Joker)
+										{
+											flag22 = true;
+											num33 = num38;
+										}
+									}
+									playersPlayedSequence[playerID] = 1;
+									meldTestType = "Suit";
+									meld[num].meldType = "Suit";
+									_short1Joker(num33, Card.returnPositionOfValue(list7[list7.Count - 1].value) + 1, list7[0].suit);
+									list7 = new List<Card>();
+									foreach (Card card18 in selectedCard)
+									{
+										if (card18.value != Card.CardValue.Joker)
+										{
+											list7.Add(card18);
+										}
+									}
+									list7 = (from c in list7
+										orderby c.value
+										select c).ToList();
+								}
+							}
+							for (int num39 = 0; num39 < num32; num39++)
+							{
+								if (list.Count - num30 <= 0)
+								{
+									continue;
+								}
+								if (list7[list7.Count - 1].value != Card.CardValue.A)
+								{
+									num30++;
+									bool flag23 = false;
+									for (int num40 = 0; num40 < selectedCard.Count; num40++)
+									{
+										if (!flag23 && selectedCard[num40].value == Card.CardValue.Joker)
+										{
+											flag23 = true;
+											num33 = num40;
+										}
+									}
+									playersPlayedSequence[playerID] = 1;
+									meldTestType = "Suit";
+									meld[num].meldType = "Suit";
+									_short1Joker(num33, Card.returnPositionOfValue(list7[list7.Count - 1].value) + 1, list7[0].suit);
+									list7 = new List<Card>();
+									foreach (Card card19 in selectedCard)
+									{
+										if (card19.value != Card.CardValue.Joker)
+										{
+											list7.Add(card19);
+										}
+									}
+									list7 = (from c in list7
+										orderby c.value
+										select c).ToList();
+								}
+								else if ((int)list7[0].value != 0)
+								{
+									num30++;
+									bool flag24 = false;
+									for (int num41 = 0; num41 < selectedCard.Count; num41++)
+									{
+										if (!flag24 && selectedCard[num41].value == Card.CardValue.Joker)
+										{
+											flag24 = true;
+											num33 = num41;
+										}
+									}
+									playersPlayedSequence[playerID] = 1;
+									meldTestType = "Suit";
+									meld[num].meldType = "Suit";
+									_short1Joker(num33, Card.returnPositionOfValue(list7[0].value) - 1, list7[0].suit);
+									list7 = new List<Card>();
+									foreach (Card card20 in selectedCard)
+									{
+										if (card20.value != Card.CardValue.Joker)
+										{
+											list7.Add(card20);
+										}
+									}
+									list7 = (from c in list7
+										orderby c.value
+										select c).ToList();
+								}
+							}
+							flag2 = true;
+						}
+					}
+				}
+			}
+		}
+		print("3 Valid with joker: " + flag2);
+		if (num3 == selectedCard.Count)
+		{
+			print("All the cards are jokers");
+			flag2 = false;
+		}
+		return flag2;
+	}
+
+	public void _short1Joker(int jokerPosition, int pos, Card.Suit suit)
+	{
+		int num = pos;
+		selectedCard[jokerPosition].value = (Card.CardValue)num;
+		selectedCard[jokerPosition].suit = suit;
+		selectedCard[jokerPosition].idJoker = selectedCard[jokerPosition].id;
+		selectedCard[jokerPosition].idAltJoker = selectedCard[jokerPosition].idAlt;
+		if (selectedCard[jokerPosition].suit == Card.Suit.Spade)
+		{
+			num += 13;
+		}
+		if (selectedCard[jokerPosition].suit == Card.Suit.Diamond)
+		{
+			num += 26;
+		}
+		if (selectedCard[jokerPosition].suit == Card.Suit.Club)
+		{
+			num += 39;
+		}
+		selectedCard[jokerPosition].id = num;
+		int num2 = 0;
+		int num3 = 0;
+		if (selectedCard[jokerPosition].id < 52)
+		{
+			num2 = selectedCard[jokerPosition].id / 13;
+		}
+		if (selectedCard[jokerPosition].id < 52)
+		{
+			num3 = selectedCard[jokerPosition].id % 13;
+		}
+		int num4 = num3 * 4 + num2;
+		if (selectedCard[jokerPosition].id >= 52)
+		{
+			num4 = selectedCard[jokerPosition].id;
+		}
+		selectedCard[jokerPosition].idAlt = num4;
+		selectedCard[jokerPosition].score = 0;
+		// With jokerIsZero off, the joker scores value+2 capped at 10, an ace 11; otherwise 0.
+		if (PlayerPrefs.GetInt("jokerIsZero", 1) == 0)
+		{
+			int num5 = (int)selectedCard[jokerPosition].value + 2;
+			selectedCard[jokerPosition].score = num5;
+			if (num5 > 10)
+			{
+				selectedCard[jokerPosition].score = 10;
+			}
+			if (selectedCard[jokerPosition].value == Card.CardValue.A)
+			{
+				selectedCard[jokerPosition].score = 11;
+			}
+		}
+		selectedCard[jokerPosition].name = "Card " + selectedCard[jokerPosition].id + " " + selectedCard[jokerPosition].idAlt;
+	}
+}
