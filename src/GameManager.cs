@@ -2738,7 +2738,7 @@ public class GameManager : MonoBehaviour
 					{
 						foreach (Card card in meld[meldCurrentID].cardList)
 						{
-							if (card.value == Card.CardValue._2)
+							if (card.value == Card.CardValue.C2)
 							{
 								print("1");
 								flag4 = true;
@@ -2772,7 +2772,7 @@ public class GameManager : MonoBehaviour
 						{
 							foreach (Card card4 in meld[meldCurrentID].cardList)
 							{
-								if (card4.value == Card.CardValue._2)
+								if (card4.value == Card.CardValue.C2)
 								{
 									print("4");
 									flag5 = true;

@@ -86,7 +86,7 @@ public class UIManager : MonoBehaviour
 		playerCards[id].text = txt;
 	}
 
-	public void SetPlayerAllText(int id, bool isOn)
+	public void SetPlayerAllText(int id, bool isOn = true)
 	{
 		if(isOn)
 		{
@@ -102,7 +102,7 @@ public class UIManager : MonoBehaviour
 		}
 	}
 
-	public void SetTurn(int id, bool isOn)
+	public void SetTurn(int id, bool isOn = true)
 	{
 		// Clears the AI block first. In solo mode only a non-zero id turns it back on, so it stays
 		// up exactly while another seat is playing.
