@@ -70,6 +70,7 @@ public class Advertisment : MonoBehaviour
         }
 
         _loadAdmobInterstitial();
+        _loadAdmobRewardedVideo();
     }
 
     public void _showAdmobBanner()
