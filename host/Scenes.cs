@@ -186,7 +186,7 @@ public static class Scenes
         menu.rulesRect = rulesPanel.transform;
         Rules rules = rulesPanel.AddComponent<Rules>();
         rules.rulesButton = LocalizedButton("Rules Tab", rulesPanel.transform, "rules", rules.showRules).transform;
-        rules.scoreButton = LocalizedButton("Scoring Tab", rulesPanel.transform, "points_calculation", rules.showPoints).transform;
+        rules.scoreButton = LocalizedButton("Score Tab", rulesPanel.transform, "points_calculation", rules.showPoints).transform;
         rules.rulesButton.anchoredPosition = new Vector2(100f, 56f);
         rules.scoreButton.anchoredPosition = new Vector2(100f, -30f);
         rules.scroll = Make("Rules Scroll", rulesPanel.transform).AddComponent<ScrollRect>();
