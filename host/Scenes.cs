@@ -130,7 +130,7 @@ public static class Scenes
         Make("Advertisment", null).AddComponent<Advertisment>();
 
         Transform canvas = Canvas();
-        Menu menu = Make("Menu", canvas).AddComponent<Menu>();
+        Menu menu = Make("Menu Controller", canvas).AddComponent<Menu>();
         menu.duration = 0.5f;
         menu.fade = Anim(Hidden("Fade", canvas), Vector3.zero, 1f);
         menu.darkBackground = Hidden("Dark Background", canvas);
