@@ -73,7 +73,9 @@ public abstract class HostTest : IDisposable
 
     protected static int Id(string card)
     {
-        if (card.StartsWith("Joker")) return 53;
+        // Even joker ids show the first joker picture, odd ones the second.
+        if (card == "Joker") return 54;
+        if (card == "Joker2") return 53;
         string value = card.Substring(0, card.Length - 1);
         return Array.IndexOf(suits, card.Substring(card.Length - 1)) * 13 + Array.IndexOf(values, value);
     }
