@@ -97,13 +97,14 @@ public abstract class HostTest : IDisposable
     protected static void Give(params string[] cards) { Give(0, cards); }
 
     /// <summary>The position of a card in the hand in play, counted from 1 left to right, as tap counts.</summary>
-    protected static int Pos(string card)
+    protected static int Pos(string card) { return Pos(t => t.GetComponent<Image>().sprite.name == card); }
+
+    protected static int Pos(Func<Transform, bool> match)
     {
         List<Transform> cards = new List<Transform>();
         Transform hand = Gm.playerList[Gm.playerID].hand;
         for (int i = 0; i < hand.childCount; i++) cards.Add(hand.GetChild(i));
-        cards = cards.OrderBy(t => t.position.x).ToList();
-        return cards.FindIndex(t => t.GetComponent<Image>().sprite.name == card) + 1;
+        return cards.OrderBy(t => t.position.x).ToList().FindIndex(t => match(t)) + 1;
     }
 
     protected void Tap(params string[] cards)
