@@ -68,7 +68,7 @@ public static class Host
                 Slider slider = target.GetComponentInParent<Slider>();
                 InputField field = target.GetComponentInParent<InputField>();
                 if (slider != null)
-                    slider.value = float.Parse(value, CultureInfo.InvariantCulture);
+                    slider.value = Number(value);
                 else if (field != null)
                     field.text = value;
                 else
@@ -86,7 +86,7 @@ public static class Host
                 Press(PointOn(card), end, 12);
                 break;
             case "wait":
-                int frames = (int)Math.Ceiling(float.Parse(rest, CultureInfo.InvariantCulture) / EngineLoop.step);
+                int frames = (int)Math.Ceiling(Number(rest) / EngineLoop.step);
                 for (int i = 0; i < frames; i++)
                     EngineLoop.Frame();
                 break;
@@ -96,6 +96,14 @@ public static class Host
                 throw new ArgumentException("unknown command: " + words[0]);
         }
         Settle();
+    }
+
+    static float Number(string text)
+    {
+        float number;
+        if (!float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out number))
+            throw new ArgumentException("not a number: " + text);
+        return number;
     }
 
     static void Settle()

@@ -79,10 +79,15 @@ namespace UnityEngine
 
     public static class Debug
     {
-        /// <summary>Written to Player.log in Application.persistentDataPath, as a Unity player does.</summary>
+        static bool started;
+
+        /// <summary>Written to Player.log in Application.persistentDataPath, begun anew each run as a Unity player does.</summary>
         public static void Log(object message)
         {
-            File.AppendAllText(Path.Combine(Application.persistentDataPath, "Player.log"), message + Environment.NewLine);
+            string path = Path.Combine(Application.persistentDataPath, "Player.log");
+            if (!started) File.WriteAllText(path, string.Empty);
+            started = true;
+            File.AppendAllText(path, message + Environment.NewLine);
         }
 
         public static void LogError(object message) { Console.Error.WriteLine(message); }
