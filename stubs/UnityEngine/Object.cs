@@ -29,12 +29,6 @@ namespace UnityEngine
 
         public static bool operator !=(Object a, Object b) { return !(a == b); }
 
-        public override bool Equals(object other) { return ReferenceEquals(this, other); }
-
-        public override int GetHashCode() { return instanceId; }
-
-        public override string ToString() { return objectName; }
-
         public static void print(object message) { Debug.Log(message); }
 
         /// <summary>Takes effect at the end of the frame, as in Unity.</summary>
