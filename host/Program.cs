@@ -134,25 +134,27 @@ public static class Host
         throw new ArgumentException("nothing named " + words);
     }
 
-    static bool Blocked(GameObject go)
+    /// <summary>True when a CanvasGroup on the object or a parent meets the test.</summary>
+    static bool UnderGroup(GameObject go, Func<CanvasGroup, bool> test)
     {
         for (Transform t = go.transform; t != null; t = t.parent)
         {
             CanvasGroup g = t.GetComponent<CanvasGroup>();
-            if (g != null && !g.blocksRaycasts)
+            if (g != null && test(g))
                 return true;
         }
         return false;
     }
 
+    static bool Blocked(GameObject go)
+    {
+        return UnderGroup(go, g => !g.blocksRaycasts);
+    }
+
     static bool Hidden(GameObject go)
     {
-        for (Transform t = go.transform; t != null; t = t.parent)
-        {
-            CanvasGroup g = t.GetComponent<CanvasGroup>();
-            if (g != null && g.alpha == 0f)
-                return true;
-        }
+        if (UnderGroup(go, g => g.alpha == 0f))
+            return true;
         RectTransform canvas = go.transform.root.GetComponent<RectTransform>();
         Vector3 p = go.transform.position, c = canvas.position, s = canvas.localScale;
         return Math.Abs(p.x - c.x) > canvas.sizeDelta.x * s.x / 2f || Math.Abs(p.y - c.y) > canvas.sizeDelta.y * s.y / 2f;
