@@ -71,10 +71,8 @@ public class GameTests : HostTest
     {
         Give(new[] { "QH", "KH", "AH", "10S", "10D", "10C" }.Concat(more).ToArray());
         Run("click Deck Pile");
-        Tap("QH", "KH", "AH");
-        Run("click Hint");
-        Tap("10S", "10D", "10C");
-        Run("click Hint");
+        Meld("QH", "KH", "AH");
+        Meld("10S", "10D", "10C");
     }
 
     [Fact]
@@ -85,8 +83,7 @@ public class GameTests : HostTest
         Run("drag " + Pos("JH") + " Melding Area 0");
         Assert.Equal(new[] { "JH", "QH", "KH", "AH" }, Names(Gm.meld[0].cardList));
 
-        Tap("5S", "Joker", "7S");
-        Run("click Hint");
+        Meld("5S", "Joker", "7S");
         Assert.Equal(3, Gm.meld[2].cardList.Count);
         Assert.Contains(Gm.meld[2].cardList, c => c.valueJoker == Card.CardValue.Joker);
 
@@ -116,8 +113,8 @@ public class GameTests : HostTest
         StartSolo();
         Give("7H", "8H", "9H");
         Run("click Deck Pile");
-        Tap("7H", "8H", "9H");
-        Run("click Hint", "click Undo");
+        Meld("7H", "8H", "9H");
+        Run("click Undo");
         Assert.Empty(Gm.meld[0].cardList);
         Assert.Equal(15, Hand().Count);
         Assert.Equal(0, Gm.totalValueOfTheMeld);

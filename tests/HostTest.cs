@@ -112,6 +112,13 @@ public abstract class HostTest : IDisposable
         foreach (string c in cards) Run("tap " + Pos(c));
     }
 
+    /// <summary>Selects the cards and presses the hint button, which melds them.</summary>
+    protected string Meld(params string[] cards)
+    {
+        Tap(cards);
+        return Run("click Hint");
+    }
+
     protected static string[] Names(IEnumerable<Card> cards)
     {
         return cards.Select(c => c.myGraphic.sprite.name).ToArray();

@@ -38,13 +38,11 @@ public class RuleTests : HostTest
         StartSolo();
         Give("7H", "Joker", "9H", "7S", "7D", "Joker2");
         Run("click Deck Pile");
-        Tap("7H", "Joker", "9H");
-        Run("click Hint");
+        Meld("7H", "Joker", "9H");
         Assert.Equal(new[] { Card.CardValue.C7, Card.CardValue.C8, Card.CardValue.C9 }, Gm.meld[0].cardList.Select(c => c.value));
         Assert.All(Gm.meld[0].cardList, c => Assert.Equal(Card.Suit.Heart, c.suit));
 
-        Tap("7S", "7D", "Joker2");
-        Run("click Hint");
+        Meld("7S", "7D", "Joker2");
         Assert.Equal(3, Gm.meld[1].cardList.Count);
         Assert.All(Gm.meld[1].cardList, c => Assert.Equal(Card.CardValue.C7, c.value));
     }
@@ -55,8 +53,7 @@ public class RuleTests : HostTest
         StartSolo();
         Give("7H", "8H", "9H", "10H");
         Run("click Deck Pile");
-        Tap("7H", "8H", "9H");
-        Run("click Hint");
+        Meld("7H", "8H", "9H");
         Run("drag " + Pos("10H") + " Discard Pile");
         Assert.Equal("You need to meld at least 51 points for the first meld.", Error);
         Assert.Equal(12, Hand().Count);
@@ -84,8 +81,7 @@ public class RuleTests : HostTest
             StartSolo();
             Give(cards);
             Run("click Deck Pile");
-            Tap(cards);
-            Run("click Hint");
+            Meld(cards);
             Assert.Equal(error, Error);
             Assert.Empty(Gm.meld[0].cardList);
         }
