@@ -853,8 +853,8 @@ public class AI : MonoBehaviour
 
 								if (GameManager.instance.meld[i].cardList[GameManager.instance.meld[i].cardList.Count - 1].value != Card.CardValue.A) {
 									// Picks a suit not yet in the set by walking Heart, Spade,
-									// Diamond, Club in turn. The last assignment that matches
-									// wins.
+									// Diamond, Club in turn: each loop moves on from the suit
+									// picked so far when the set holds it.
 									Card.Suit j = Card.Suit.Heart;
 									foreach (Card card in GameManager.instance.meld[i].cardList) {
 										if ((int)card.suit == 0) {
@@ -862,12 +862,12 @@ public class AI : MonoBehaviour
 										}
 									}
 									foreach (Card card in GameManager.instance.meld[i].cardList) {
-										if (card.suit == Card.Suit.Spade) {
+										if (card.suit == j) {
 											j = Card.Suit.Diamond;
 										}
 									}
 									foreach (Card card in GameManager.instance.meld[i].cardList) {
-										if (card.suit == Card.Suit.Diamond) {
+										if (card.suit == j) {
 											j = Card.Suit.Club;
 										}
 									}
@@ -894,12 +894,12 @@ public class AI : MonoBehaviour
 										}
 									}
 									foreach (Card card in GameManager.instance.meld[i].cardList) {
-										if (card.suit == Card.Suit.Spade) {
+										if (card.suit == j) {
 											j = Card.Suit.Diamond;
 										}
 									}
 									foreach (Card card in GameManager.instance.meld[i].cardList) {
-										if (card.suit == Card.Suit.Diamond) {
+										if (card.suit == j) {
 											j = Card.Suit.Club;
 										}
 									}
@@ -1034,7 +1034,7 @@ public class AI : MonoBehaviour
 				}
 			}
 		}
-		highest = 0;
+		highest = -1;
 		//yet no cards to discard
 		//try to discard a joker but one with
 		//the least score
@@ -1086,7 +1086,7 @@ public class AI : MonoBehaviour
 		}
 		bool wasJoker = false;
 		// Jokers are taken out of the candidates. If none are left, the highest-positioned
-		// non-joker in the hand is used instead.
+		// non-joker in the hand is used instead, or a joker when the hand holds nothing else.
 		if (PlayerPrefs.GetInt("meldFromDiscard") == 0 || (PlayerPrefs.GetInt("meldFromDiscard") == 1 && (drawnCardWasMelded || GameManager.instance.cardDrawnFromTheDiscardPile == null))) {
 			for (int i = 0; i < optionToDiscard.Count; i++) {
 				if (optionToDiscard[i].valueJoker == Card.CardValue.Joker) {
@@ -1099,7 +1099,7 @@ public class AI : MonoBehaviour
 			if (optionToDiscard.Count == 0) {
 				print(GameManager.instance.playerID);
 				foreach (Card card in GameManager.instance.playerList[GameManager.instance.playerID].card) {
-					if (card.valueJoker != Card.CardValue.Joker) {
+					if (card.valueJoker != Card.CardValue.Joker || optionToDiscard.Count == 0) {
 						print("Added the other cards");
 						print("Value Joker:  " + card.valueJoker);
 						optionToDiscard.Add(card);
