@@ -268,6 +268,7 @@ public class AI : MonoBehaviour
 			MonoBehaviour.print("The AI can use a Joker, draw it");
 			drawFromDiscard = true;
 			DrawCard(true);
+			yield return null;
 			canUseTheJoker = true;
 		}
 		if (!drawFromDiscard) {
@@ -313,6 +314,7 @@ public class AI : MonoBehaviour
 								cardOption[suit, value].available = true;
 								drawFromDiscard = true;
 								DrawCard(true);
+								yield return null;
 							}
 							break;
 						}
