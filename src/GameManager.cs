@@ -1199,6 +1199,7 @@ public class GameManager : MonoBehaviour
 				{
 					UIManager.instance.ShowError(true, "oneJoker");
 					ReturnCard();
+					canShuffle = true;
 					flag = false;
 					return;
 				}
