@@ -216,7 +216,7 @@ public static class Scenes
             Click(b, () => menu.SetPlayerAmount(amount));
         }
         Transform names = menu.holder[2].transform;
-        menu.nameHolder = Make("Name Holder", names).transform;
+        menu.nameHolder = Make("Name Holder", names).AddComponent<VerticalLayoutGroup>().transform;
         Field("Name Field", menu.nameHolder);
         GameObject nameObj = Make("Name Field", null);
         nameObj.AddComponent<Image>();

@@ -161,7 +161,9 @@ public class GameTests : HostTest
     [Fact]
     public void PassAndPlayHandsOverBehindTheTurnScreen()
     {
-        Run("click New Game", "click Pass&Play", "click 2 Players", "set Player 1 Ann", "set Player 2 Bob", "click Let's Go");
+        string names = Run("click New Game", "click Pass&Play", "click 2 Players", "set Player 1 Ann", "set Player 2 Bob");
+        Assert.Contains("Name Field(Clone) = \"Ann\"\n  Name Label: Player 1\n  Name Field(Clone) = \"Bob\"\n  Name Label: Player 2", names.Replace("\r", ""));
+        Run("click Let's Go");
         Assert.Contains("Click To Continue: Click to continue", Run("tap", "click Deck Pile", "drag 1 Discard Pile"));
         Assert.Equal(1, Gm.playerID);
         Assert.Contains("Turn Text: It's Bob's turn to play", Host.Screen());

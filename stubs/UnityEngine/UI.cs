@@ -148,6 +148,27 @@ namespace UnityEngine.UI
         }
     }
 
+    /// <summary>
+    /// Places the active children of its object one under another, a row apart from the top of its
+    /// rect, each frame (Unity's layout rebuild, without the child sizes).
+    /// </summary>
+    public class VerticalLayoutGroup : MonoBehaviour
+    {
+        const float row = 150f;
+
+        void Update()
+        {
+            float y = (transform.sizeDelta.y - row) / 2f;
+            for (int i = 0; i < transform.childCount; i++)
+            {
+                Transform child = transform.GetChild(i);
+                if (!child.gameObject.activeSelf) continue;
+                child.localPosition = new Vector3(child.localPosition.x, y, child.localPosition.z);
+                y -= row;
+            }
+        }
+    }
+
     public class InputField : Behaviour
     {
         public class OnChangeEvent : UnityEvent<string> { }
