@@ -124,7 +124,7 @@ namespace UnityEngine
 
         public static void SetString(string key, string value) { Data.strings[key] = value; Save(); }
 
-        public static void DeleteAll() { store = new Store(); Save(); }
+        public static void DeleteAll() { store = new Store(); loadedFrom = FilePath; Save(); }
     }
 
     public enum SystemLanguage { English, French }
