@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 using UnityEngine.SceneManagement;
 using GoogleMobileAds.Api;
 
@@ -307,7 +308,7 @@ public class Advertisment : MonoBehaviour
             // An empty "initialTime" means no hour was ever granted, so the ad may show.
             if (!PlayerPrefs.GetString("initialTime", string.Empty).Equals(string.Empty))
             {
-                DateTime initialTime = Convert.ToDateTime(PlayerPrefs.GetString("initialTime", string.Empty));
+                DateTime initialTime = Convert.ToDateTime(PlayerPrefs.GetString("initialTime", string.Empty), CultureInfo.InvariantCulture);
                 DateTime currentTime = DateTime.Now;
                 // Within 60 minutes of the last hourly reward nothing is shown and no handler is
                 // swapped. Example: a reward at 10:00 blocks this until just after 11:00.
@@ -433,9 +434,9 @@ public class Advertisment : MonoBehaviour
             rewardBasedVideo = RewardBasedVideoAd.Instance;
         }
 
-        // DateTime.Now.ToString() uses the current culture, and checkHourly and
-        // _showAdmobRewardedVideo parse it back with Convert.ToDateTime.
-        PlayerPrefs.SetString("initialTime", DateTime.Now.ToString());
+        // Written in the invariant culture, as checkHourly, _showAdmobRewardedVideo and
+        // Menu.updateTime parse it back, so a change of the device's locale still reads it.
+        PlayerPrefs.SetString("initialTime", DateTime.Now.ToString(CultureInfo.InvariantCulture));
 
         _hideAdmobBanner();
     }
@@ -448,7 +449,7 @@ public class Advertisment : MonoBehaviour
     {
         if (!PlayerPrefs.GetString("initialTime", string.Empty).Equals(string.Empty))
         {
-            DateTime initialTime = Convert.ToDateTime(PlayerPrefs.GetString("initialTime", string.Empty));
+            DateTime initialTime = Convert.ToDateTime(PlayerPrefs.GetString("initialTime", string.Empty), CultureInfo.InvariantCulture);
             DateTime currentTime = DateTime.Now;
             if ((currentTime - initialTime).TotalMinutes <= 60f)
             {

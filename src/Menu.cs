@@ -505,9 +505,8 @@ public class Menu : MonoBehaviour {
 
         if (!PlayerPrefs.GetString("initialTime", string.Empty).Equals(string.Empty))
         {
-            // Convert.ToDateTime parses with the current culture and throws if the stored text
-            // cannot be parsed.
-            System.DateTime oldDate = System.Convert.ToDateTime(PlayerPrefs.GetString("initialTime", string.Empty));
+            // Parsed in the invariant culture that Advertisment writes it in.
+            System.DateTime oldDate = System.Convert.ToDateTime(PlayerPrefs.GetString("initialTime", string.Empty), System.Globalization.CultureInfo.InvariantCulture);
             System.DateTime currentDate = System.DateTime.Now;
 
             System.TimeSpan difference = currentDate - oldDate;

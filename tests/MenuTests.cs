@@ -1,4 +1,5 @@
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -168,6 +169,26 @@ public class MenuTests : HostTest
 
         StartSolo();
         Assert.DoesNotContain("[ads] interstitial shown", output.ToString());
+    }
+
+    [Fact]
+    public void TheAdFreeHourSurvivesAChangeOfTheDevicesLocale()
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        try
+        {
+            CultureInfo.CurrentCulture = new CultureInfo("en-US");
+            Run("click Disable Ads 1 Hour");
+            CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
+            Launch();
+            Assert.Matches(new Regex("Disable Ads Countdown: 0[01] h : [0-5][0-9] m"), Host.Screen());
+            StartSolo();
+            Assert.DoesNotContain("[ads] interstitial shown", output.ToString());
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 }
 
