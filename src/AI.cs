@@ -168,9 +168,9 @@ public class AI : MonoBehaviour
 			if (PlayerPrefs.GetInt("noJokersInTheFirstMeld", 0) == 0 || (PlayerPrefs.GetInt("noJokersInTheFirstMeld", 0) == 1 && GameManager.instance.playerWhoSucceededTheFistMeld[playerID] == 1)) {
 				for (int suitPos = 0; suitPos < suitAmount; suitPos++) {
 					// Bounds are chosen so that every index checked stays inside 0..12. Here
-					// valuePos runs from 11 down to 3, so valuePos-3 is at least 0.
-					for (int valuePos = valueAmount - 2; valuePos > 2; valuePos--) {
-						if (!cardOption[suitPos, valuePos].available && availableJokers.Count > 0 && cardOption[suitPos, valuePos - 2].available && cardOption[suitPos, valuePos - 2].inUse == false && cardOption[suitPos, valuePos - 3].available && cardOption[suitPos, valuePos - 3].inUse == false) {
+					// valuePos runs from 11 down to 2, so valuePos-2 is at least 0.
+					for (int valuePos = valueAmount - 2; valuePos > 1; valuePos--) {
+						if (!cardOption[suitPos, valuePos].available && availableJokers.Count > 0 && cardOption[suitPos, valuePos - 1].available && cardOption[suitPos, valuePos - 1].inUse == false && cardOption[suitPos, valuePos - 2].available && cardOption[suitPos, valuePos - 2].inUse == false) {
 							// With oneJoker at its default of 1, replacedJoker limits the whole
 							// call to a single joker placement.
 							if (PlayerPrefs.GetInt("oneJoker", 1) == 0 || (PlayerPrefs.GetInt("oneJoker", 1) == 1 && !replacedJoker)) {

@@ -45,6 +45,16 @@ public class AiTests : HostTest
     }
 
     [Fact]
+    public void AJokerExtendsTwoRunningCardsIntoARun()
+    {
+        GiveComputer("3H", "4H", "Joker", "9S", "QD", "7C");
+        Give("KC");
+        Run("click Deck Pile", "drag " + Pos("KC") + " Discard Pile");
+        Assert.Equal(new[] { Card.CardValue.C3, Card.CardValue.C4, Card.CardValue.C5 }, Gm.meld[0].cardList.Select(c => c.value));
+        Assert.Equal(0, Gm.playerID);
+    }
+
+    [Fact]
     public void AHandOfOnlyJokersDiscardsAJoker()
     {
         GiveComputer("Joker2");
