@@ -102,6 +102,10 @@ public class Advertisment : MonoBehaviour
 
         print("Admob showing banner.");
 
+        if (bannerView != null)
+        {
+            bannerView.Destroy();
+        }
         bannerView = new BannerView(bannerAppId, AdSize.SmartBanner, AdPosition.Bottom);
                 
         // A stored 1 requests personalized ads with npa "0". Any other value, including a missing
@@ -132,7 +136,7 @@ public class Advertisment : MonoBehaviour
 		bannerView.OnAdOpening += HandleOnAdOpenedBanner;
 		bannerView.OnAdClosed += HandleOnAdClosedBanner;
 		// showingAdmobBanner is set only in the load callback, so calling this again before that
-		// callback can create a second banner.
+		// callback destroys the banner still loading and creates another.
 		bannerView.LoadAd(requestBan);
     }
 
@@ -175,6 +179,10 @@ public class Advertisment : MonoBehaviour
 
         print("Admob interstitial is being loaded");
 
+        if (interstitial != null)
+        {
+            interstitial.Destroy();
+        }
         interstitial = new InterstitialAd(interstitialAppId);
 
         if (PlayerPrefs.GetInt("ShowPersonalizedAds", -1) == 1)
@@ -317,11 +325,6 @@ public class Advertisment : MonoBehaviour
                     return;
                 }
             }
-
-            // This swap makes the next reward grant the ad-free hour instead of hints. Only
-            // _loadAdmobRewardedVideo swaps it back.
-            rewardBasedVideo.OnAdRewarded += HandleRewardBasedVideoRewardedHourly;
-            rewardBasedVideo.OnAdRewarded -= HandleRewardBasedVideoRewarded;
         }
         
         if (PlayerPrefs.GetInt("Subscription", 0) == 1 ||
@@ -340,6 +343,13 @@ public class Advertisment : MonoBehaviour
 
         if (rewardBasedVideo != null && rewardBasedVideo.IsLoaded())
         {
+            if (hourly == 1)
+            {
+                // This swap makes this video's reward grant the ad-free hour instead of hints.
+                // Only _loadAdmobRewardedVideo, run when the video closes, swaps it back.
+                rewardBasedVideo.OnAdRewarded += HandleRewardBasedVideoRewardedHourly;
+                rewardBasedVideo.OnAdRewarded -= HandleRewardBasedVideoRewarded;
+            }
             rewardBasedVideo.Show();
         }
     }
@@ -353,10 +363,10 @@ public class Advertisment : MonoBehaviour
 	void HandleOnAdFailedToLoadBanner(object sender, AdFailedToLoadEventArgs e)
 	{
         // A failed load leaves showingAdmobBanner false, so this builds a new BannerView and
-        // requests again. There is no delay or retry limit.
+        // requests again one second later, as the rewarded video's retry does.
         if (!showingAdmobBanner)
         {
-            _showAdmobBanner();
+            Invoke("_showAdmobBanner", 1f);
         }
 
     }
@@ -393,7 +403,7 @@ public class Advertisment : MonoBehaviour
     {
         print("Admob interstitial failed to load");
 
-        _loadAdmobInterstitial();
+        Invoke("_loadAdmobInterstitial", 1f);
     }
 
     public void HandleRewardBasedVideoClosed(object sender, EventArgs args)

@@ -85,6 +85,8 @@ namespace GoogleMobileAds.Api
             OnAdOpening?.Invoke(this, EventArgs.Empty);
             OnAdClosed?.Invoke(this, EventArgs.Empty);
         }
+
+        public void Destroy() { Console.WriteLine("[ads] interstitial destroyed"); }
     }
 
     public class RewardBasedVideoAd

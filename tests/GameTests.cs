@@ -35,6 +35,7 @@ public class GameTests : HostTest
         Assert.Contains("Hint Text: DRAW", screen);
         Assert.Contains("Round: ROUND 1", screen);
         Assert.Contains("[ads] interstitial shown", output.ToString());
+        Assert.Contains("[ads] interstitial destroyed", output.ToString());
     }
 
     [Fact]
