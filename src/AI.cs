@@ -59,7 +59,9 @@ public class AI : MonoBehaviour
 		yield return new WaitForSeconds(0.3f);
 		playerID = GameManager.instance.playerID;
 		player = GameManager.instance.playerList[playerID];
-		// Must run before CheckMeld because it rebuilds cardOption from the current hand.
+		// Must run before CheckMeld because it rebuilds cardOption from the current hand. The
+		// last turn's draw is forgotten first, so GetCard weighs this turn's discard top.
+		drawFromDiscard = false;
 		GetCard();
 		// Turns on the gizmo drawing, which is only valid once cardOption exists.
 		test = true;
@@ -246,7 +248,7 @@ public class AI : MonoBehaviour
 						}
 					}
 				}
-				for (int suitPos = 2; suitPos < suitAmount - 1; suitPos++) {
+				for (int suitPos = 2; suitPos < suitAmount; suitPos++) {
 					for (int valuePos = 0; valuePos < valueAmount - 1; valuePos++) {
 						if (!cardOption[suitPos, valuePos].available && availableJokers.Count > 0 && cardOption[suitPos - 2, valuePos].available && cardOption[suitPos - 2, valuePos].inUse == false && cardOption[suitPos - 1, valuePos].available && cardOption[suitPos - 1, valuePos].inUse == false) {
 							if (PlayerPrefs.GetInt("oneJoker", 1) == 0 || (PlayerPrefs.GetInt("oneJoker", 1) == 1 && !replacedJoker)) {
@@ -297,7 +299,7 @@ public class AI : MonoBehaviour
 			}
 			if (canDraw) {
 				foreach (Card card in GameManager.instance.playerList[playerID].card) {
-					if ((int)card.value == GameManager.instance.discardPile[GameManager.instance.discardPile.Count - 1]) {
+					if (card.id == GameManager.instance.discardPile[GameManager.instance.discardPile.Count - 1]) {
 						canDraw = false;
 						break;
 					}
@@ -806,7 +808,7 @@ public class AI : MonoBehaviour
 									} else if (value == frontOption) {
 										GameManager.instance.grabbedCard = player.card[ii].trans;
 										GameManager.instance.meldCurrentID = i;
-										if (GameManager.instance.playerList[playerID].card.Count > 1) {
+										if (GameManager.instance.playerList[playerID].card.Count > 1 && !cardOption[(int)player.card[ii].suit, (int)player.card[ii].value].inUse) {
 											cardOption[(int)player.card[ii].suit, (int)player.card[ii].value].inUse = true;
 											if (GameManager.instance.grabbedCard != null && player.card[ii].trans != null) {
 												GameManager.instance.DoMeld(true);
@@ -1151,7 +1153,7 @@ public class AI : MonoBehaviour
 			cardRef.id = GameManager.instance.discardPile[GameManager.instance.discardPile.Count - 1];
 
 			int suit2 = 0;
-			int value2 = 0;
+			int value2 = (int)Card.CardValue.Joker;
 			if (cardRef.id < 52) {
 				suit2 = cardRef.id / 13;
 			}
