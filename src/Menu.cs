@@ -360,12 +360,9 @@ public class Menu : MonoBehaviour {
     public void SetPlayerAmount(int amount)
     {
 
-        // This runs before the blockInput check, so it happens even while input is blocked.
-        Data.instance.createResultList(amount);
-
-
         if (blockInput)
             return;
+        Data.instance.createResultList(amount);
         Data.instance.numPlayers = amount;
 
         string type = string.Empty;
