@@ -263,7 +263,7 @@ public class GameManager : MonoBehaviour
 	{
 		// Counts play time in whole seconds, at most one step per wall-clock second, stored per
 		// player count.
-		if (Data.instance.playingTheGame && Data.instance.isSolo && (int)Time.time > lastTime + 1)
+		if (Data.instance.playingTheGame && Data.instance.isSolo && (int)Time.time > lastTime)
 		{
 			lastTime = (int)Time.time;
 			PlayerPrefs.SetInt("totalAmountOfTimeInGame" + Data.instance.numPlayers + "Solo", PlayerPrefs.GetInt("totalAmountOfTimeInGame" + Data.instance.numPlayers + "Solo", 0) + 1);
@@ -1419,7 +1419,7 @@ public class GameManager : MonoBehaviour
 		UIManager.instance.ShowHint(false, 1, 80f);
 		// Re-derives each meld's type from its first two cards, since joker swaps may have changed
 		// it.
-		for (int num45 = 0; num45 < meld.Length - 1; num45++)
+		for (int num45 = 0; num45 < meld.Length; num45++)
 		{
 			if (meld[num45].cardList.Count >= 3)
 			{
@@ -1594,8 +1594,8 @@ public class GameManager : MonoBehaviour
 		// The deck is reshuffled on every draw, so the order set up at the start of a round does
 		// not decide later draws.
 		deckOrder = Shuffle(deckOrder);
-		// A second draw in the same turn is refused. blockInput stays true here until a later
-		// SetCard schedules waitForDraw.
+		// A second draw in the same turn is refused. ShowError sets blockInput back to false, so
+		// the player can still meld and discard.
 		if (cardDrawedThisTurn)
 		{
 			UIManager.instance.ShowError(true, "draw");
@@ -2312,7 +2312,7 @@ public class GameManager : MonoBehaviour
 				string name = "Card " + step.joker.id + " " + step.joker.idAlt;
 				meld[step.meldID].cardList.Add(step.joker2);
 				playerList[playerID].card.Remove(step.joker2);
-				playerList[playerID].card[playerList[playerID].card.Count - 1].name = name;
+				step.joker2.name = name;
 				RectTransform trans = step.joker2.trans;
 				trans.DOScale(0.75f, 0f);
 				trans.SetParent(tableScrollRect.transform.GetChild(0).transform);
@@ -3306,7 +3306,7 @@ public class GameManager : MonoBehaviour
 				}
 			}
 		}
-		if (num3 > 1 && PlayerPrefs.GetInt("oneJoker") == 0)
+		if (num3 > 1 && PlayerPrefs.GetInt("oneJoker", 1) == 0)
 		{
 			print("we have " + num3 + " joker");
 			if (selectedCard.Count >= 3 && selectedCard.Count <= 4)

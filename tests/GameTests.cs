@@ -247,9 +247,10 @@ public class GameTests : HostTest
     public void TimeInGameIsCountedWhileSoloPlayRuns()
     {
         StartSolo();
+        int before = PlayerPrefs.GetInt("totalAmountOfTimeInGame2Solo", 0);
         Run("wait 10");
         int counted = PlayerPrefs.GetInt("totalAmountOfTimeInGame2Solo", 0);
-        Assert.InRange(counted, 4, 6);
+        Assert.InRange(counted - before, 9, 11);
         Run("click Pause", "wait 10");
         Assert.Equal(counted, PlayerPrefs.GetInt("totalAmountOfTimeInGame2Solo", 0));
     }
