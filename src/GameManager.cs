@@ -290,15 +290,15 @@ public class GameManager : MonoBehaviour
 			if (Input.GetMouseButtonDown(0))
 			{
 				Vector3 mousePosition = Input.mousePosition;
-				Vector3 vector = Camera.main.ScreenToWorldPoint(mousePosition);
-				RaycastHit2D raycastHit2D = Physics2D.Raycast(vector, Vector2.zero);
+				Vector3 touchPoint = Camera.main.ScreenToWorldPoint(mousePosition);
+				RaycastHit2D raycastHit2D = Physics2D.Raycast(touchPoint, Vector2.zero);
 				// Meld area colliders lie over the hand; this one is disabled briefly and the
 				// raycast repeated so a card underneath can still be hit.
 				if (raycastHit2D.collider != null && raycastHit2D.transform.parent.name.Contains("Melding"))
 				{
 					Collider2D collider = raycastHit2D.collider;
 					collider.enabled = false;
-					raycastHit2D = Physics2D.Raycast(vector, Vector2.zero);
+					raycastHit2D = Physics2D.Raycast(touchPoint, Vector2.zero);
 					collider.enabled = true;
 				}
 				if (raycastHit2D.collider != null && grabbedCard == null && !raycastHit2D.transform.parent.name.Equals("Melding TableScroll") && !raycastHit2D.transform.parent.name.Contains("Melding") && raycastHit2D.collider.CompareTag("Card") && !raycastHit2D.transform.parent.name.Contains("Table") && !raycastHit2D.transform.parent.name.Contains("Melding"))
@@ -308,13 +308,13 @@ public class GameManager : MonoBehaviour
 					// The world-to-anchored scale differs between iPad and other devices, so the
 					// same factor must be used here and in the drag step below, or the offset
 					// drifts.
-					int num = 75;
+					int worldToCanvas = 75;
 					if (SystemInfo.deviceModel.Contains("iPad"))
 					{
-						num = 100;
+						worldToCanvas = 100;
 					}
-					Vector2 b = new Vector2(vector.x * (float)num - cardOffset.x, vector.y * (float)num - cardOffset.y);
-					offset = grabbedCard.anchoredPosition - b;
+					Vector2 touchOnCanvas = new Vector2(touchPoint.x * worldToCanvas - cardOffset.x, touchPoint.y * worldToCanvas - cardOffset.y);
+					offset = grabbedCard.anchoredPosition - touchOnCanvas;
 				}
 				StartCoroutine("TouchDuration");
 			}
@@ -324,16 +324,16 @@ public class GameManager : MonoBehaviour
 				if (touchDuration > touchValue)
 				{
 					Vector3 mousePosition2 = Input.mousePosition;
-					Vector3 vector2 = Camera.main.ScreenToWorldPoint(mousePosition2);
-					int num2 = 75;
+					Vector3 dragPoint = Camera.main.ScreenToWorldPoint(mousePosition2);
+					int worldToCanvas = 75;
 					if (SystemInfo.deviceModel.Contains("iPad"))
 					{
-						num2 = 100;
+						worldToCanvas = 100;
 					}
-					Vector3 vector3 = new Vector3(vector2.x * (float)num2 - cardOffset.x, vector2.y * (float)num2 - cardOffset.y, 0f);
-					vector3.x += offset.x;
-					vector3.y += offset.y;
-					grabbedCard.anchoredPosition = vector3;
+					Vector3 dragPos = new Vector3(dragPoint.x * worldToCanvas - cardOffset.x, dragPoint.y * worldToCanvas - cardOffset.y, 0f);
+					dragPos.x += offset.x;
+					dragPos.y += offset.y;
+					grabbedCard.anchoredPosition = dragPos;
 				}
 				// The 25-unit dead zone stops a card swapping neighbours on small jitter. A swap
 				// moves the neighbour into the dragged card's old slot, then swaps the two entries
@@ -345,9 +345,9 @@ public class GameManager : MonoBehaviour
 					{
 						int id = grabbedCard.GetComponent<Card>().id;
 						int id2 = grabbedCard.parent.GetChild(siblingIndex + 1).GetComponent<Card>().id;
-						Vector3 vector4 = new Vector3(selectedCardStartX, startPos, grabbedCard.anchoredPosition3D.z);
+						Vector3 slotPos = new Vector3(selectedCardStartX, startPos, grabbedCard.anchoredPosition3D.z);
 						selectedCardStartX = grabbedCard.parent.GetChild(siblingIndex + 1).GetComponent<Card>().trans.anchoredPosition.x;
-						grabbedCard.parent.GetChild(siblingIndex + 1).GetComponent<Card>().trans.anchoredPosition3D = vector4;
+						grabbedCard.parent.GetChild(siblingIndex + 1).GetComponent<Card>().trans.anchoredPosition3D = slotPos;
 						grabbedCard.transform.SetSiblingIndex(grabbedCard.transform.GetSiblingIndex() + 1);
 						grabbedCard.parent.GetChild(siblingIndex + 1).GetComponent<Card>().trans.anchoredPosition3D = new Vector3(grabbedCard.anchoredPosition.x, grabbedCard.anchoredPosition.y, grabbedCard.parent.GetChild(siblingIndex).GetComponent<Card>().trans.anchoredPosition3D.z - 1f);
 						int count = playerList[playerID].card.Count;
@@ -370,9 +370,9 @@ public class GameManager : MonoBehaviour
 					{
 						int id3 = grabbedCard.GetComponent<Card>().id;
 						int id4 = grabbedCard.parent.GetChild(siblingIndex2 - 1).GetComponent<Card>().id;
-						Vector3 vector5 = new Vector3(selectedCardStartX, startPos, grabbedCard.anchoredPosition3D.z);
+						Vector3 slotPos = new Vector3(selectedCardStartX, startPos, grabbedCard.anchoredPosition3D.z);
 						selectedCardStartX = grabbedCard.parent.GetChild(siblingIndex2 - 1).GetComponent<Card>().trans.anchoredPosition.x;
-						grabbedCard.parent.GetChild(siblingIndex2 - 1).GetComponent<Card>().trans.anchoredPosition3D = vector5;
+						grabbedCard.parent.GetChild(siblingIndex2 - 1).GetComponent<Card>().trans.anchoredPosition3D = slotPos;
 						grabbedCard.transform.SetSiblingIndex(grabbedCard.transform.GetSiblingIndex() - 1);
 						grabbedCard.parent.GetChild(siblingIndex2 - 1).GetComponent<Card>().trans.anchoredPosition3D = new Vector3(grabbedCard.anchoredPosition.x, grabbedCard.anchoredPosition.y, grabbedCard.parent.GetChild(siblingIndex2).GetComponent<Card>().trans.anchoredPosition3D.z + 1f);
 						int count2 = playerList[playerID].card.Count;
@@ -389,7 +389,7 @@ public class GameManager : MonoBehaviour
 					}
 				}
 			}
-			bool flag = true;
+			bool enableCollider = true;
 			if (Input.GetMouseButtonUp(0))
 			{
 				if (grabbedCard != null)
@@ -398,20 +398,19 @@ public class GameManager : MonoBehaviour
 					// selection; a longer hold is a drag whose drop target is found by raycast.
 					if (touchDuration < touchValue)
 					{
-						int count3 = selectedCard.Count;
-						Card component = grabbedCard.GetComponent<Card>();
-						bool flag2 = false;
+						Card tappedCard = grabbedCard.GetComponent<Card>();
+						bool isSelected = false;
 						for (int k = 0; k < selectedCard.Count; k++)
 						{
-							if (component == selectedCard[k])
+							if (tappedCard == selectedCard[k])
 							{
-								flag2 = true;
+								isSelected = true;
 								break;
 							}
 						}
-						if (!flag2)
+						if (!isSelected)
 						{
-							selectedCard.Add(component);
+							selectedCard.Add(tappedCard);
 							Vector2 endValue = new Vector2(selectedCardStartX, endPosYTemp);
 							if (SystemInfo.deviceModel.Contains("iPad"))
 							{
@@ -421,27 +420,27 @@ public class GameManager : MonoBehaviour
 						}
 						else
 						{
-							selectedCard.Remove(component);
+							selectedCard.Remove(tappedCard);
 							Vector2 endValue2 = new Vector2(selectedCardStartX, cardStartPos.y);
 							grabbedCard.DOAnchorPos(endValue2, tweenDuration);
 						}
 						if (selectedCard.Count == 1)
 						{
-							float x = selectedCard[0].trans.anchoredPosition.x + 108f;
+							float x = selectedCard[0].trans.anchoredPosition.x + cardOffset.x;
 							UIManager.instance.ShowHint(true, 1, x);
 						}
 						else if (selectedCard.Count > 2)
 						{
-							float num3 = 0f;
+							float hintX = 0f;
 							for (int l = 0; l < selectedCard.Count; l++)
 							{
-								num3 += selectedCard[l].trans.anchoredPosition.x;
+								hintX += selectedCard[l].trans.anchoredPosition.x;
 							}
 							// The hint x is the mean selected x plus the 108 card offset added
 							// once per card, so it sits over the middle of the selection.
-							num3 += (float)(108 * selectedCard.Count);
-							num3 /= (float)selectedCard.Count;
-							UIManager.instance.ShowHint(true, 2, num3);
+							hintX += cardOffset.x * selectedCard.Count;
+							hintX /= selectedCard.Count;
+							UIManager.instance.ShowHint(true, 2, hintX);
 						}
 						else
 						{
@@ -451,21 +450,21 @@ public class GameManager : MonoBehaviour
 					else
 					{
 						// The dragged card's own collider is disabled so the drop raycast hits
-						// what lies beneath it. It is not turned back on after a discard (flag
-						// false) because that card is about to be destroyed.
+						// what lies beneath it. It is not turned back on after a discard
+						// (enableCollider false) because that card is about to be destroyed.
 						grabbedCard.GetComponent<Collider2D>().enabled = false;
 						Vector3 mousePosition3 = Input.mousePosition;
-						Vector3 vector6 = Camera.main.ScreenToWorldPoint(mousePosition3);
-						RaycastHit2D raycastHit2D2 = Physics2D.Raycast(vector6, Vector2.zero);
-						if (raycastHit2D2.collider != null)
+						Vector3 dropPoint = Camera.main.ScreenToWorldPoint(mousePosition3);
+						RaycastHit2D dropHit = Physics2D.Raycast(dropPoint, Vector2.zero);
+						if (dropHit.collider != null)
 						{
-							meldDropArea = raycastHit2D2.collider.tag;
-							if (raycastHit2D2.collider.CompareTag("Discard"))
+							meldDropArea = dropHit.collider.tag;
+							if (dropHit.collider.CompareTag("Discard"))
 							{
-								flag = false;
+								enableCollider = false;
 								DoDiscard();
 							}
-							else if (raycastHit2D2.collider.CompareTag("Table"))
+							else if (dropHit.collider.CompareTag("Table"))
 							{
 								if (!isBuildingMeld)
 								{
@@ -481,11 +480,11 @@ public class GameManager : MonoBehaviour
 									ReturnCard();
 								}
 							}
-							else if (raycastHit2D2.collider.CompareTag("Meld"))
+							else if (dropHit.collider.CompareTag("Meld"))
 							{
 								// Meld area objects must be named with the index as the third
 								// space-separated token, since int.Parse throws on any other form.
-								meldCurrentID = int.Parse(raycastHit2D2.collider.name.Split(' ')[2]);
+								meldCurrentID = int.Parse(dropHit.collider.name.Split(' ')[2]);
 								if (TestMeld(true))
 								{
 									DoMeld(true);
@@ -499,7 +498,7 @@ public class GameManager : MonoBehaviour
 									ReturnCard();
 								}
 							}
-							else if (raycastHit2D2.collider.CompareTag("Card"))
+							else if (dropHit.collider.CompareTag("Card"))
 							{
 								selectedCard.Remove(grabbedCard.GetComponent<Card>());
 								if(selectedCard.Count < 3)
@@ -521,7 +520,7 @@ public class GameManager : MonoBehaviour
 					}
 					if (grabbedCard != null)
 					{
-						if (flag)
+						if (enableCollider)
 						{
 							grabbedCard.GetComponent<Collider2D>().enabled = true;
 						}
@@ -539,16 +538,16 @@ public class GameManager : MonoBehaviour
 		{
 			return;
 		}
-		int num = int.Parse(grabbedCard.name.Split(' ')[1]);
-		int num2 = 0;
+		int cardId = int.Parse(grabbedCard.name.Split(' ')[1]);
+		int handIndex = 0;
 		int count = playerList[playerID].card.Count;
 		for (int i = 0; i < count; i++)
 		{
 			// Matching both id and sibling position tells apart duplicate ids when several decks
 			// are in play.
-			if (num == playerList[playerID].card[i].id && grabbedCard.gameObject == playerHandAnim[playerID].transform.GetChild(i).gameObject)
+			if (cardId == playerList[playerID].card[i].id && grabbedCard.gameObject == playerHandAnim[playerID].transform.GetChild(i).gameObject)
 			{
-				num2 = i;
+				handIndex = i;
 				break;
 			}
 		}
@@ -564,25 +563,25 @@ public class GameManager : MonoBehaviour
 				break;
 			}
 		}
-		// Same spread rule as SetCard: a card goes back to the slot of its list index num2, so
+		// Same spread rule as SetCard: a card goes back to the slot of its list index handIndex, so
 		// reordering the list while dragging decides where it lands.
-		float num3 = cardFullSpace / 2f + cardOffset.x;
+		float spacing = cardFullSpace / 2f + cardOffset.x;
 		if (count > 2)
 		{
-			num3 = cardFullSpace / (float)(count - 1);
+			spacing = cardFullSpace / (count - 1);
 		}
 		else if (count > 1)
 		{
-			num3 = cardFullSpace / 2f + cardOffset.x / 2f;
+			spacing = cardFullSpace / 2f + cardOffset.x / 2f;
 		}
-		float num4 = 0f;
-		if (num3 > cardMaxDistance)
+		float startShift = 0f;
+		if (spacing > cardMaxDistance)
 		{
-			num4 = num3 - cardMaxDistance;
-			num3 = cardMaxDistance;
+			startShift = spacing - cardMaxDistance;
+			spacing = cardMaxDistance;
 		}
-		float x = cardStartPos.x + num4 + num3 * (float)num2;
-		Vector3 endValue = new Vector3(x, cardStartPos.y, -num2);
+		float x = cardStartPos.x + startShift + spacing * handIndex;
+		Vector3 endValue = new Vector3(x, cardStartPos.y, -handIndex);
 		grabbedCard.DOAnchorPos3D(endValue, tweenDuration);
 		grabbedCard.GetComponent<Collider2D>().enabled = true;
 		grabbedCard = null;
@@ -603,8 +602,7 @@ public class GameManager : MonoBehaviour
 					rect.DOAnchorPos3D(endPos, 0f);
 					yield return null;
 				}
-				int num = i;
-				i = num + 1;
+				i++;
 			}
 		}
 		else
@@ -619,8 +617,7 @@ public class GameManager : MonoBehaviour
 					rect2.DOAnchorPos3D(endPos2, 0f);
 					yield return null;
 				}
-				int num = i;
-				i = num + 1;
+				i++;
 			}
 		}
 		grabbedCard = null;
@@ -649,8 +646,7 @@ public class GameManager : MonoBehaviour
 							yield return null;
 						}
 					}
-					int num = i;
-					i = num + 1;
+					i++;
 				}
 			}
 		}
@@ -670,8 +666,7 @@ public class GameManager : MonoBehaviour
 							yield return null;
 						}
 					}
-					int num = i;
-					i = num + 1;
+					i++;
 				}
 			}
 		}
@@ -680,7 +675,7 @@ public class GameManager : MonoBehaviour
 		float incX = cardFullSpace / 2f + cardOffset.x;
 		if (amount > 2)
 		{
-			incX = cardFullSpace / (float)(amount - 1);
+			incX = cardFullSpace / (amount - 1);
 		}
 		else if (amount > 1)
 		{
@@ -701,7 +696,7 @@ public class GameManager : MonoBehaviour
 		{
 			RectTransform rect = playerList[playerID].card[c].trans;
 			rect.SetAsLastSibling();
-			float posX = startX + startIncrement + incX * (float)c;
+			float posX = startX + startIncrement + incX * c;
 			float posY = rect.anchoredPosition.y;
 			if (hasUndo)
 			{
@@ -723,20 +718,20 @@ public class GameManager : MonoBehaviour
 			return false;
 		}
 		int index = meldCurrentID;
-		int num = 0;
-		bool flag = false;
-		bool flag2 = false;
+		int cardsUsed = 0;
+		bool isValid = false;
+		bool replacesJoker = false;
 		if (!fromDrag)
 		{
-			int num2 = 0;
+			int matchCount = 0;
 			// A new meld needs a non-empty selection; selectedCard[0] throws on an empty list.
-			int num3 = (int)selectedCard[0].value;
+			int firstValue = (int)selectedCard[0].value;
 			for (int i = 0; i < selectedCard.Count; i++)
 			{
-				int num4 = (int)selectedCard[i].value;
-				if (num3 == num4)
+				int cardValue = (int)selectedCard[i].value;
+				if (firstValue == cardValue)
 				{
-					num2++;
+					matchCount++;
 				}
 			}
 			if (playerWhoSucceededTheFistMeld[playerID] == 0)
@@ -751,53 +746,53 @@ public class GameManager : MonoBehaviour
 					}
 				}
 			}
-			num = selectedCard.Count;
+			cardsUsed = selectedCard.Count;
 			// Two or more cards matching the first card's value mark a same-value set, valid only
 			// if every card matches.
-			if (num2 >= 2)
+			if (matchCount >= 2)
 			{
-				flag = (num2 == selectedCard.Count);
+				isValid = (matchCount == selectedCard.Count);
 				meldTestType = "Value";
 			}
 			else
 			{
-				num2 = 0;
-				int[] array = new int[selectedCard.Count];
+				matchCount = 0;
+				int[] values = new int[selectedCard.Count];
 				for (int k = 0; k < selectedCard.Count; k++)
 				{
-					num2 = 0;
-					int num5 = (int)selectedCard[k].suit;
+					matchCount = 0;
+					int suit = (int)selectedCard[k].suit;
 					for (int l = 0; l < selectedCard.Count; l++)
 					{
-						int num6 = (int)selectedCard[l].suit;
-						if (num5 == num6)
+						int otherSuit = (int)selectedCard[l].suit;
+						if (suit == otherSuit)
 						{
-							num2++;
+							matchCount++;
 						}
 					}
-					if (num2 >= selectedCard.Count)
+					if (matchCount >= selectedCard.Count)
 					{
 						break;
 					}
 				}
-				if (num2 >= 3)
+				if (matchCount >= 3)
 				{
 					for (int m = 0; m < selectedCard.Count; m++)
 					{
-						array[m] = (int)selectedCard[m].value;
+						values[m] = (int)selectedCard[m].value;
 					}
-					Array.Sort(array);
+					Array.Sort(values);
 					// A run counts +1 steps between sorted values, so repeated values or gaps
-					// leave num2 below Count.
-					num2 = 1;
+					// leave matchCount below Count.
+					matchCount = 1;
 					for (int n = 0; n < selectedCard.Count - 1; n++)
 					{
-						if (array[n] + 1 == array[n + 1])
+						if (values[n] + 1 == values[n + 1])
 						{
-							num2++;
+							matchCount++;
 						}
 					}
-					flag = (num2 == selectedCard.Count);
+					isValid = (matchCount == selectedCard.Count);
 					playersPlayedSequence[playerID] = 1;
 					meldTestType = "Suit";
 					meld[index].meldType = meldTestType;
@@ -810,9 +805,9 @@ public class GameManager : MonoBehaviour
 			int count = meld[meldCurrentID].cardList.Count;
 			// The run check compares against the first and last card, so the meld list must
 			// already be sorted ascending.
-			int num7 = (int)meld[meldCurrentID].cardList[count - 1].value;
-			int num8 = (int)grabbedCard.GetComponent<Card>().value;
-			num = 1;
+			int lastValue = (int)meld[meldCurrentID].cardList[count - 1].value;
+			int grabbedValue = (int)grabbedCard.GetComponent<Card>().value;
+			cardsUsed = 1;
 			// Before the opening score is reached, a player may not add to existing melds.
 			if (playerWhoSucceededTheFistMeld[playerID] == 0 && totalValueOfTheMeld < PlayerPrefs.GetInt("pointsToMeld", 51))
 			{
@@ -838,159 +833,159 @@ public class GameManager : MonoBehaviour
 				print("No jokers in the first meld");
 				return false;
 			}
-			if (num7 == num8)
+			if (lastValue == grabbedValue)
 			{
-				flag = true;
+				isValid = true;
 			}
 			else
 			{
-				int num9 = (int)meld[meldCurrentID].cardList[count - 1].suit;
-				int num10 = (int)grabbedCard.GetComponent<Card>().suit;
-				if (num9 == num10)
+				int lastSuit = (int)meld[meldCurrentID].cardList[count - 1].suit;
+				int grabbedSuit = (int)grabbedCard.GetComponent<Card>().suit;
+				if (lastSuit == grabbedSuit)
 				{
-					int num11 = (int)meld[meldCurrentID].cardList[0].value - 1;
-					int num12 = (int)meld[meldCurrentID].cardList[count - 1].value + 1;
-					if (num8 == num11)
+					int belowFirst = (int)meld[meldCurrentID].cardList[0].value - 1;
+					int aboveLast = (int)meld[meldCurrentID].cardList[count - 1].value + 1;
+					if (grabbedValue == belowFirst)
 					{
-						flag = true;
+						isValid = true;
 						playersPlayedSequence[playerID] = 1;
 					}
-					else if (num8 == num12)
+					else if (grabbedValue == aboveLast)
 					{
-						flag = true;
+						isValid = true;
 						playersPlayedSequence[playerID] = 1;
 					}
 				}
 			}
-			flag2 = false;
-			for (int num13 = 0; num13 < meld[index].cardList.Count; num13++)
+			replacesJoker = false;
+			for (int i = 0; i < meld[index].cardList.Count; i++)
 			{
-				if (flag2 || meld[index].cardList[num13].valueJoker != Card.CardValue.Joker)
+				if (replacesJoker || meld[index].cardList[i].valueJoker != Card.CardValue.Joker)
 				{
 					continue;
 				}
 				if (meld[index].cardList[0].value == meld[index].cardList[1].value)
 				{
-					bool flag3 = true;
+					bool fitsSet = true;
 					foreach (Card card in meld[index].cardList)
 					{
 						if (card.value != grabbedCard.GetComponent<Card>().value && card.valueJoker != Card.CardValue.Joker)
 						{
-							flag3 = false;
+							fitsSet = false;
 						}
 						if (card.suit == grabbedCard.GetComponent<Card>().suit && card.valueJoker != Card.CardValue.Joker)
 						{
-							flag3 = false;
+							fitsSet = false;
 						}
 					}
-					if (flag3)
+					if (fitsSet)
 					{
-						flag2 = true;
+						replacesJoker = true;
 					}
 				}
-				else if (meld[index].cardList[num13].value == grabbedCard.GetComponent<Card>().value && meld[index].cardList[num13].suit == grabbedCard.GetComponent<Card>().suit)
+				else if (meld[index].cardList[i].value == grabbedCard.GetComponent<Card>().value && meld[index].cardList[i].suit == grabbedCard.GetComponent<Card>().suit)
 				{
-					flag2 = true;
+					replacesJoker = true;
 				}
 			}
 		}
 		// A meld may not use the player's whole hand; one card must stay to discard.
-		int num14 = playerList[playerID].card.Count - num;
-		if (num14 <= 0)
+		int cardsLeft = playerList[playerID].card.Count - cardsUsed;
+		if (cardsLeft <= 0)
 		{
 			print("this meld is invalid");
-			flag = false;
+			isValid = false;
 		}
 		if (!fromDrag)
 		{
-			for (int num15 = 0; num15 < selectedCard.Count; num15++)
+			for (int i = 0; i < selectedCard.Count; i++)
 			{
-				for (int num16 = num15 + 1; num16 < selectedCard.Count; num16++)
+				for (int j = i + 1; j < selectedCard.Count; j++)
 				{
-					if (selectedCard[num15].value == selectedCard[num16].value && selectedCard[num15].suit == selectedCard[num16].suit)
+					if (selectedCard[i].value == selectedCard[j].value && selectedCard[i].suit == selectedCard[j].suit)
 					{
-						flag = false;
+						isValid = false;
 					}
 				}
 			}
 		}
 		if (fromDrag)
 		{
-			for (int num17 = 0; num17 < meld[meldCurrentID].cardList.Count; num17++)
+			for (int i = 0; i < meld[meldCurrentID].cardList.Count; i++)
 			{
-				if (grabbedCard.GetComponent<Card>().value == meld[meldCurrentID].cardList[num17].value && grabbedCard.GetComponent<Card>().suit == meld[meldCurrentID].cardList[num17].suit)
+				if (grabbedCard.GetComponent<Card>().value == meld[meldCurrentID].cardList[i].value && grabbedCard.GetComponent<Card>().suit == meld[meldCurrentID].cardList[i].suit)
 				{
-					flag = false;
+					isValid = false;
 				}
 			}
-			for (int num18 = 0; num18 < meld[meldCurrentID].cardList.Count; num18++)
+			for (int i = 0; i < meld[meldCurrentID].cardList.Count; i++)
 			{
-				for (int num19 = num18 + 1; num19 < meld[meldCurrentID].cardList.Count; num19++)
+				for (int j = i + 1; j < meld[meldCurrentID].cardList.Count; j++)
 				{
-					if (meld[meldCurrentID].cardList[num18].value == meld[meldCurrentID].cardList[num19].value && meld[meldCurrentID].cardList[num18].value != grabbedCard.GetComponent<Card>().value)
+					if (meld[meldCurrentID].cardList[i].value == meld[meldCurrentID].cardList[j].value && meld[meldCurrentID].cardList[i].value != grabbedCard.GetComponent<Card>().value)
 					{
-						flag = false;
+						isValid = false;
 					}
-					if (meld[meldCurrentID].cardList[num18].suit == meld[meldCurrentID].cardList[num19].suit && meld[meldCurrentID].cardList[num18].suit != grabbedCard.GetComponent<Card>().suit)
+					if (meld[meldCurrentID].cardList[i].suit == meld[meldCurrentID].cardList[j].suit && meld[meldCurrentID].cardList[i].suit != grabbedCard.GetComponent<Card>().suit)
 					{
-						flag = false;
+						isValid = false;
 					}
 				}
 			}
 		}
 		if (grabbedCard != null && grabbedCard.GetComponent<Card>().valueJoker == Card.CardValue.Joker)
 		{
-			flag = false;
+			isValid = false;
 		}
 		// When plain rules fail, joker placements are tried; this can change the joker card in
 		// place.
-		if (!flag)
+		if (!isValid)
 		{
-			flag = CheckForJokerCombitations(selectedCard, grabbedCard, fromDrag);
+			isValid = CheckForJokerCombitations(selectedCard, grabbedCard, fromDrag);
 		}
 		else
 		{
 			print("Card was added");
 		}
-		if (flag2)
+		if (replacesJoker)
 		{
 			print("validated");
-			flag = true;
+			isValid = true;
 		}
-		int num20 = 0;
+		int jokerCount = 0;
 		if (!fromDrag)
 		{
-			num20 = 0;
-			for (int num21 = 0; num21 < selectedCard.Count; num21++)
+			jokerCount = 0;
+			for (int i = 0; i < selectedCard.Count; i++)
 			{
-				if (selectedCard[num21].value == Card.CardValue.Joker)
+				if (selectedCard[i].value == Card.CardValue.Joker)
 				{
-					num20++;
+					jokerCount++;
 				}
 			}
 		}
 		if (fromDrag)
 		{
-			num20 = 0;
-			for (int num22 = 0; num22 < meld[meldCurrentID].cardList.Count; num22++)
+			jokerCount = 0;
+			for (int i = 0; i < meld[meldCurrentID].cardList.Count; i++)
 			{
-				if (meld[meldCurrentID].cardList[num22].value == Card.CardValue.Joker)
+				if (meld[meldCurrentID].cardList[i].value == Card.CardValue.Joker)
 				{
-					num20++;
+					jokerCount++;
 				}
 			}
 			if (grabbedCard.GetComponent<Card>().value == Card.CardValue.Joker)
 			{
-				num20++;
+				jokerCount++;
 			}
 		}
 		// With the oneJoker rule on (default 1), more than one joker in a meld is refused.
-		if (num20 > 1 && PlayerPrefs.GetInt("oneJoker", 1) == 1)
+		if (jokerCount > 1 && PlayerPrefs.GetInt("oneJoker", 1) == 1)
 		{
-			flag = false;
+			isValid = false;
 			UIManager.instance.ShowError(true, "oneJoker");
 		}
-		return flag;
+		return isValid;
 	}
 
 	/// <summary>
@@ -1009,7 +1004,7 @@ public class GameManager : MonoBehaviour
 			ReturnCard();
 			return;
 		}
-		bool flag = true;
+		bool canMeld = true;
 		if (PlayerPrefs.GetInt("sequenceRequired", 0) != 0 && playersPlayedSequence[playerID] == 0)
 		{
 			if (playerID == 0)
@@ -1035,130 +1030,130 @@ public class GameManager : MonoBehaviour
 				return;
 			}
 			canShuffle = false;
-			int num = 0;
-			// Uses the first free meld slot; if all are complete, num stays 0 and overwrites slot
-			// 0.
+			int meldIndex = 0;
+			// Uses the first free meld slot; if all are complete, meldIndex stays 0
+			// and overwrites slot 0.
 			for (int i = 0; i < meld.Length; i++)
 			{
 				if (!meld[i].isComplete)
 				{
-					num = i;
+					meldIndex = i;
 					break;
 				}
 			}
 			SoundManager.instance._playSound("cardSlide");
-			GameObject.Find("Melding Area " + num).GetComponent<Collider2D>().enabled = true;
-			meld[num].isComplete = true;
-			meld[num].meldType = meldTestType;
+			GameObject.Find("Melding Area " + meldIndex).GetComponent<Collider2D>().enabled = true;
+			meld[meldIndex].isComplete = true;
+			meld[meldIndex].meldType = meldTestType;
 			for (int j = 0; j < selectedCard.Count; j++)
 			{
-				meld[num].cardList.Add(selectedCard[j]);
+				meld[meldIndex].cardList.Add(selectedCard[j]);
 			}
-			int count = meld[num].cardList.Count;
-			int[] array = new int[count];
-			List<Card> list = new List<Card>();
+			int count = meld[meldIndex].cardList.Count;
+			int[] ids = new int[count];
+			List<Card> sorted = new List<Card>();
 			if (meldTestType == "Value")
 			{
 				for (int k = 0; k < count; k++)
 				{
-					array[k] = meld[num].cardList[k].id;
+					ids[k] = meld[meldIndex].cardList[k].id;
 				}
-				Array.Sort(array);
+				Array.Sort(ids);
 				for (int l = 0; l < count; l++)
 				{
-					int num2 = array[l];
+					int sortedId = ids[l];
 					for (int m = 0; m < count; m++)
 					{
-						int id = meld[num].cardList[m].id;
-						if (num2 == id)
+						int id = meld[meldIndex].cardList[m].id;
+						if (sortedId == id)
 						{
-							list.Add(meld[num].cardList[m]);
+							sorted.Add(meld[meldIndex].cardList[m]);
 							break;
 						}
 					}
 				}
-				meld[num].cardList = list;
+				meld[meldIndex].cardList = sorted;
 			}
 			else
 			{
 				for (int n = 0; n < count; n++)
 				{
-					array[n] = meld[num].cardList[n].idAlt;
+					ids[n] = meld[meldIndex].cardList[n].idAlt;
 				}
-				Array.Sort(array);
-				for (int num3 = 0; num3 < count; num3++)
+				Array.Sort(ids);
+				for (int i = 0; i < count; i++)
 				{
-					int num4 = array[num3];
-					for (int num5 = 0; num5 < count; num5++)
+					int sortedId = ids[i];
+					for (int j = 0; j < count; j++)
 					{
-						int idAlt = meld[num].cardList[num5].idAlt;
-						if (num4 == idAlt)
+						int idAlt = meld[meldIndex].cardList[j].idAlt;
+						if (sortedId == idAlt)
 						{
-							list.Add(meld[num].cardList[num5]);
+							sorted.Add(meld[meldIndex].cardList[j]);
 							break;
 						}
 					}
 				}
-				meld[num].cardList = list;
+				meld[meldIndex].cardList = sorted;
 				if (playersPlayedSequence[playerID] == 0)
 				{
 					playersPlayedSequence[playerID] = turnAmount;
 				}
 			}
-			for (int num6 = 0; num6 < selectedCard.Count; num6++)
+			for (int i = 0; i < selectedCard.Count; i++)
 			{
-				for (int num7 = 0; num7 < playerList[playerID].card.Count; num7++)
+				for (int j = 0; j < playerList[playerID].card.Count; j++)
 				{
-					if (selectedCard[num6] == playerList[playerID].card[num7])
+					if (selectedCard[i] == playerList[playerID].card[j])
 					{
-						playerList[playerID].card.RemoveAt(num7);
+						playerList[playerID].card.RemoveAt(j);
 						break;
 					}
 				}
 			}
 			// Table height grows one 250-unit row per 3 melds, at least 500. Example: meld 7 gives
 			// (7/3+1)*250 = 750.
-			float num8 = (float)(num / 3 + 1) * 250f;
-			if (num8 < 500f)
+			float tableHeight = (meldIndex / 3 + 1) * 250f;
+			if (tableHeight < 500f)
 			{
-				num8 = 500f;
+				tableHeight = 500f;
 			}
-			tableScrollRect.transform.GetChild(0).GetComponent<RectTransform>().sizeDelta = new Vector2(1050f, num8);
-			int num9 = num % 3;
-			int num10 = num / 3;
+			tableScrollRect.transform.GetChild(0).GetComponent<RectTransform>().sizeDelta = new Vector2(1050f, tableHeight);
+			int column = meldIndex % 3;
+			int row = meldIndex / 3;
 			// Cards in a meld share 170 units. Example: 4 cards sit 170/3 ≈ 56.7 apart.
-			float num11 = 170f;
-			float num12 = 0f;
-			if (meld[num].cardList.Count > 1)
+			float meldWidth = 170f;
+			float spacing = 0f;
+			if (meld[meldIndex].cardList.Count > 1)
 			{
-				num12 = num11 / (float)(meld[num].cardList.Count - 1);
+				spacing = meldWidth / (meld[meldIndex].cardList.Count - 1);
 			}
-			float num13 = 0f;
-			if (num12 > num11)
+			float startShift = 0f;
+			if (spacing > meldWidth)
 			{
-				num13 = num12 - num11;
-				num12 = num11;
+				startShift = spacing - meldWidth;
+				spacing = meldWidth;
 			}
-			RectTransform component = GameObject.Find("Table").GetComponent<RectTransform>();
-			for (int num14 = 0; num14 < selectedCard.Count; num14++)
+			RectTransform table = GameObject.Find("Table").GetComponent<RectTransform>();
+			for (int i = 0; i < selectedCard.Count; i++)
 			{
-				RectTransform trans = meld[num].cardList[num14].trans;
-				trans.SetParent(component);
-				float num15 = meldStartPos.x + num13 + num12 * (float)num14 + meldPosInc.x * (float)num9;
-				float num16 = meldStartPos.y + meldPosInc.y * (float)num10;
-				Vector3 endValue = new Vector3(num15, num16, -num14);
+				RectTransform trans = meld[meldIndex].cardList[i].trans;
+				trans.SetParent(table);
+				float x = meldStartPos.x + startShift + spacing * i + meldPosInc.x * column;
+				float y = meldStartPos.y + meldPosInc.y * row;
+				Vector3 endValue = new Vector3(x, y, -i);
 				trans.DOAnchorPos3D(endValue, tweenDuration);
 				trans.DOScale(0.75f, tweenDuration);
 				trans.DOAnchorPos3D(endValue, tweenDuration);
 				trans.GetComponent<Collider2D>().enabled = false;
-				totalValueOfTheMeld += selectedCard[num14].score;
+				totalValueOfTheMeld += selectedCard[i].score;
 			}
 			selectedCard.Clear();
-			meld[num].isComplete = true;
+			meld[meldIndex].isComplete = true;
 			ShuffleCards(false);
-			List<Card> list2 = new List<Card>();
-			list2.AddRange(list);
-			AddStep(list2, num, "Meld");
+			List<Card> stepCards = new List<Card>();
+			stepCards.AddRange(sorted);
+			AddStep(stepCards, meldIndex, "Meld");
 			if (!fromDrag && meldTestType != "Value" && PlayerPrefs.GetInt("sequenceRequired", 0) == 1)
 			{
 				undoNoForSequence[playerID] = stepList.Count;
@@ -1179,238 +1174,234 @@ public class GameManager : MonoBehaviour
 				return;
 			}
 			canShuffle = false;
-			int num17 = 0;
-			num17 = meldCurrentID;
-			if (meld[num17].cardList.Count == 0)
+			int meldIndex = meldCurrentID;
+			if (meld[meldIndex].cardList.Count == 0)
 			{
 				isBuildingMeld = true;
 			}
 			if (grabbedCard != null && grabbedCard.GetComponent<Card>().valueJoker == Card.CardValue.Joker)
 			{
-				int num18 = 0;
-				for (int num19 = 0; num19 < meld[num17].cardList.Count; num19++)
+				int jokerCount = 0;
+				for (int i = 0; i < meld[meldIndex].cardList.Count; i++)
 				{
-					if (meld[num17].cardList[num19].valueJoker == Card.CardValue.Joker)
+					if (meld[meldIndex].cardList[i].valueJoker == Card.CardValue.Joker)
 					{
-						num18++;
+						jokerCount++;
 					}
 				}
-				if (num18 >= 1 && PlayerPrefs.GetInt("oneJoker", 1) == 1)
+				if (jokerCount >= 1 && PlayerPrefs.GetInt("oneJoker", 1) == 1)
 				{
 					UIManager.instance.ShowError(true, "oneJoker");
 					ReturnCard();
 					canShuffle = true;
-					flag = false;
+					canMeld = false;
 					return;
 				}
 			}
 			SoundManager.instance._playSound("cardSlide");
-			Card card = null;
+			Card swappedJoker = null;
 			Vector3 posOfJoker = Vector3.zero;
-			int num20 = -1;
-			bool flag2 = false;
-			int num21 = 0;
-			int num22 = 0;
-			if (flag)
+			int jokerSibling = -1;
+			bool jokerSwapped = false;
+			int handX = 0;
+			int handY = 0;
+			if (canMeld)
 			{
-				for (int num23 = 0; num23 < meld[num17].cardList.Count; num23++)
+				for (int i = 0; i < meld[meldIndex].cardList.Count; i++)
 				{
-					if (!flag2 && meld[num17].cardList[num23].valueJoker == Card.CardValue.Joker && grabbedCard != null && meld[num17].cardList[num23].value == grabbedCard.GetComponent<Card>().value && meld[num17].cardList[num23].suit == grabbedCard.GetComponent<Card>().suit && grabbedCard.GetComponent<Card>().valueJoker != Card.CardValue.Joker)
+					if (!jokerSwapped && meld[meldIndex].cardList[i].valueJoker == Card.CardValue.Joker && grabbedCard != null && meld[meldIndex].cardList[i].value == grabbedCard.GetComponent<Card>().value && meld[meldIndex].cardList[i].suit == grabbedCard.GetComponent<Card>().suit && grabbedCard.GetComponent<Card>().valueJoker != Card.CardValue.Joker)
 					{
 						print("pro: " + grabbedCard.GetComponent<Card>().value + grabbedCard.GetComponent<Card>().suit);
-						playerList[playerID].card.Add(meld[num17].cardList[num23]);
-						RectTransform trans3 = meld[num17].cardList[num23].trans;
-						posOfJoker = trans3.anchoredPosition;
-						num20 = trans3.transform.GetSiblingIndex();
-						trans3.SetParent(playerHandAnim[playerID].transform);
-						trans3.SetAsLastSibling();
-						trans3.DOScale(1f, 0f);
+						playerList[playerID].card.Add(meld[meldIndex].cardList[i]);
+						RectTransform jokerTrans = meld[meldIndex].cardList[i].trans;
+						posOfJoker = jokerTrans.anchoredPosition;
+						jokerSibling = jokerTrans.transform.GetSiblingIndex();
+						jokerTrans.SetParent(playerHandAnim[playerID].transform);
+						jokerTrans.SetAsLastSibling();
+						jokerTrans.DOScale(1f, 0f);
 						if (Data.instance.isSolo)
 						{
 							if (playerID == 0)
 							{
-								num21 = 0;
-								num22 = startPos;
+								handX = 0;
+								handY = startPos;
 							}
 							if (playerID == 1)
 							{
-								num21 = 0;
-								num22 = 550;
+								handX = 0;
+								handY = 550;
 							}
 							if (playerID == 2)
 							{
-								num21 = 1100;
-								num22 = 550;
+								handX = 1100;
+								handY = 550;
 							}
 							if (playerID == 3)
 							{
-								num21 = 1110;
-								num22 = -800;
+								handX = 1110;
+								handY = -800;
 							}
 						}
 						else
 						{
-							num21 = 0;
-							num22 = startPos;
+							handX = 0;
+							handY = startPos;
 						}
-						trans3.anchoredPosition = new Vector3(num21, num22, 0f);
-						trans3.DOAnchorPos3D(new Vector3(num21, num22, 0f), 0f, true);
-						trans3.GetComponent<Collider2D>().enabled = true;
-						card = meld[num17].cardList[num23];
-						meld[num17].cardList.Remove(meld[num17].cardList[num23]);
-						flag2 = true;
+						jokerTrans.anchoredPosition = new Vector3(handX, handY, 0f);
+						jokerTrans.DOAnchorPos3D(new Vector3(handX, handY, 0f), 0f, true);
+						jokerTrans.GetComponent<Collider2D>().enabled = true;
+						swappedJoker = meld[meldIndex].cardList[i];
+						meld[meldIndex].cardList.Remove(meld[meldIndex].cardList[i]);
+						jokerSwapped = true;
 					}
 				}
-				meld[num17].cardList.Add(grabbedCard.GetComponent<Card>());
+				meld[meldIndex].cardList.Add(grabbedCard.GetComponent<Card>());
 			}
-			int count2 = meld[num17].cardList.Count;
-			int[] array2 = new int[count2];
-			List<Card> list3 = new List<Card>();
-			if (count2 > 1)
+			int count = meld[meldIndex].cardList.Count;
+			int[] ids = new int[count];
+			List<Card> sorted = new List<Card>();
+			if (count > 1)
 			{
 				if (meldTestType == "Value")
 				{
-					for (int num24 = 0; num24 < count2; num24++)
+					for (int i = 0; i < count; i++)
 					{
-						array2[num24] = meld[num17].cardList[num24].id;
+						ids[i] = meld[meldIndex].cardList[i].id;
 					}
-					Array.Sort(array2);
-					for (int num25 = 0; num25 < count2; num25++)
+					Array.Sort(ids);
+					for (int j = 0; j < count; j++)
 					{
-						int num26 = array2[num25];
-						for (int num27 = 0; num27 < count2; num27++)
+						int sortedId = ids[j];
+						for (int k = 0; k < count; k++)
 						{
-							int id2 = meld[num17].cardList[num27].id;
-							if (num26 == id2)
+							int id = meld[meldIndex].cardList[k].id;
+							if (sortedId == id)
 							{
-								list3.Add(meld[num17].cardList[num27]);
+								sorted.Add(meld[meldIndex].cardList[k]);
 								break;
 							}
 						}
 					}
-					meld[num17].cardList = list3;
+					meld[meldIndex].cardList = sorted;
 				}
 				else
 				{
-					for (int num28 = 0; num28 < count2; num28++)
+					for (int i = 0; i < count; i++)
 					{
-						array2[num28] = meld[num17].cardList[num28].idAlt;
+						ids[i] = meld[meldIndex].cardList[i].idAlt;
 					}
-					Array.Sort(array2);
-					for (int num29 = 0; num29 < count2; num29++)
+					Array.Sort(ids);
+					for (int j = 0; j < count; j++)
 					{
-						int num30 = array2[num29];
-						for (int num31 = 0; num31 < count2; num31++)
+						int sortedId = ids[j];
+						for (int k = 0; k < count; k++)
 						{
-							int idAlt2 = meld[num17].cardList[num31].idAlt;
-							if (num30 == idAlt2)
+							int idAlt = meld[meldIndex].cardList[k].idAlt;
+							if (sortedId == idAlt)
 							{
-								list3.Add(meld[num17].cardList[num31]);
+								sorted.Add(meld[meldIndex].cardList[k]);
 								break;
 							}
 						}
 					}
-					meld[num17].cardList = list3;
+					meld[meldIndex].cardList = sorted;
 				}
 			}
-			Card component = grabbedCard.GetComponent<Card>();
-			for (int num32 = 0; num32 < playerList[playerID].card.Count; num32++)
+			Card placedCard = grabbedCard.GetComponent<Card>();
+			for (int i = 0; i < playerList[playerID].card.Count; i++)
 			{
-				if (component == playerList[playerID].card[num32])
+				if (placedCard == playerList[playerID].card[i])
 				{
-					playerList[playerID].card.RemoveAt(num32);
+					playerList[playerID].card.RemoveAt(i);
 					break;
 				}
 			}
-			Meld[] array3 = meld;
-			foreach (Meld suitMeld in array3)
+			foreach (Meld suitMeld in meld)
 			{
 				if (!(suitMeld.meldType == "Suit"))
 				{
 					continue;
 				}
-				for (int num33 = 0; num33 < suitMeld.cardList.Count; num33++)
+				for (int i = 0; i < suitMeld.cardList.Count; i++)
 				{
-					if (suitMeld.cardList[num33] == null)
+					if (suitMeld.cardList[i] == null)
 					{
-						suitMeld.cardList.RemoveAt(num33);
+						suitMeld.cardList.RemoveAt(i);
 					}
 				}
 			}
-			Meld[] array4 = meld;
-			foreach (Meld meld2 in array4)
+			foreach (Meld meld2 in meld)
 			{
-				bool flag3 = false;
+				bool removed = false;
 				// Removes repeated references to the same card object until none remain.
 				do
 				{
-					flag3 = false;
-					for (int num34 = 0; num34 < meld2.cardList.Count - 1; num34++)
+					removed = false;
+					for (int i = 0; i < meld2.cardList.Count - 1; i++)
 					{
-						for (int num35 = num34 + 1; num35 < meld2.cardList.Count; num35++)
+						for (int j = i + 1; j < meld2.cardList.Count; j++)
 						{
-							if (meld2.cardList[num34].GetInstanceID() == meld2.cardList[num35].GetInstanceID())
+							if (meld2.cardList[i].GetInstanceID() == meld2.cardList[j].GetInstanceID())
 							{
-								meld2.cardList.RemoveAt(num35);
-								flag3 = true;
+								meld2.cardList.RemoveAt(j);
+								removed = true;
 								break;
 							}
 						}
-						if (flag3)
+						if (removed)
 						{
 							break;
 						}
 					}
 				}
-				while (flag3);
+				while (removed);
 			}
-			int num36 = num17 % 3;
-			int num37 = num17 / 3;
-			float num38 = 170f;
-			float num39 = 0f;
-			if (meld[num17].cardList.Count > 1)
+			int column = meldIndex % 3;
+			int row = meldIndex / 3;
+			float meldWidth = 170f;
+			float spacing = 0f;
+			if (meld[meldIndex].cardList.Count > 1)
 			{
-				num39 = num38 / (float)(meld[num17].cardList.Count - 1);
+				spacing = meldWidth / (meld[meldIndex].cardList.Count - 1);
 			}
-			float num40 = 0f;
-			if (num39 > num38)
+			float startShift = 0f;
+			if (spacing > meldWidth)
 			{
-				num40 = num39 - num38;
-				num39 = num38;
+				startShift = spacing - meldWidth;
+				spacing = meldWidth;
 			}
-			RectTransform component2 = GameObject.Find("Table").GetComponent<RectTransform>();
-			for (int num41 = 0; num41 < count2; num41++)
+			RectTransform table = GameObject.Find("Table").GetComponent<RectTransform>();
+			for (int i = 0; i < count; i++)
 			{
-				RectTransform trans2 = meld[num17].cardList[num41].trans;
-				trans2.SetParent(component2);
-				trans2.SetAsLastSibling();
-				float num42 = meldStartPos.x + num40 + num39 * (float)num41 + meldPosInc.x * (float)num36;
-				float num43 = meldStartPos.y + meldPosInc.y * (float)num37;
-				Vector3 endValue2 = new Vector3(num42, num43, -num41);
-				trans2.DOAnchorPos3D(endValue2, tweenDuration);
-				trans2.DOScale(0.75f, tweenDuration);
-				trans2.DOAnchorPos3D(endValue2, tweenDuration);
-				trans2.GetComponent<Collider2D>().enabled = false;
+				RectTransform trans = meld[meldIndex].cardList[i].trans;
+				trans.SetParent(table);
+				trans.SetAsLastSibling();
+				float x = meldStartPos.x + startShift + spacing * i + meldPosInc.x * column;
+				float y = meldStartPos.y + meldPosInc.y * row;
+				Vector3 endValue = new Vector3(x, y, -i);
+				trans.DOAnchorPos3D(endValue, tweenDuration);
+				trans.DOScale(0.75f, tweenDuration);
+				trans.DOAnchorPos3D(endValue, tweenDuration);
+				trans.GetComponent<Collider2D>().enabled = false;
 			}
 			totalValueOfTheMeld += grabbedCard.GetComponent<Card>().score;
 			grabbedCard.GetComponent<Collider2D>().enabled = false;
 			grabbedCard = null;
 			selectedCard.Clear();
 			Invoke("ShuffleCardsIn", 0.5f);
-			if (meld[num17].cardList.Count > 2)
+			if (meld[meldIndex].cardList.Count > 2)
 			{
 				isBuildingMeld = false;
-				meld[num17].isComplete = true;
+				meld[meldIndex].isComplete = true;
 			}
-			int num44 = 0;
-			num44 = ((!(meldDropArea == "Table")) ? meldCurrentID : num17);
-			List<Card> list4 = new List<Card>();
-			list4.Add(component);
+			int stepMeldID = (meldDropArea == "Table") ? meldIndex : meldCurrentID;
+			List<Card> stepCards = new List<Card>();
+			stepCards.Add(placedCard);
 			if (!Data.instance.isSolo || instance.playerID == 0)
 			{
-				if (flag)
+				if (canMeld)
 				{
-					AddStep(list4, num44, "Meld", card, num17, posOfJoker, num20);
+					AddStep(stepCards, stepMeldID, "Meld", swappedJoker, meldIndex, posOfJoker, jokerSibling);
 				}
 			}
 			StartCoroutine("_waitForShuffle");
@@ -1419,17 +1410,17 @@ public class GameManager : MonoBehaviour
 		UIManager.instance.ShowHint(false, 1, 80f);
 		// Re-derives each meld's type from its first two cards, since joker swaps may have changed
 		// it.
-		for (int num45 = 0; num45 < meld.Length; num45++)
+		for (int i = 0; i < meld.Length; i++)
 		{
-			if (meld[num45].cardList.Count >= 3)
+			if (meld[i].cardList.Count >= 3)
 			{
-				if (meld[num45].cardList[0].value == meld[num45].cardList[1].value)
+				if (meld[i].cardList[0].value == meld[i].cardList[1].value)
 				{
-					meld[num45].meldType = "Value";
+					meld[i].meldType = "Value";
 				}
-				else if (meld[num45].cardList[0].suit == meld[num45].cardList[1].suit)
+				else if (meld[i].cardList[0].suit == meld[i].cardList[1].suit)
 				{
-					meld[num45].meldType = "Suit";
+					meld[i].meldType = "Suit";
 				}
 			}
 		}
