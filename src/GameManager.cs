@@ -1466,11 +1466,11 @@ public class GameManager : MonoBehaviour
 				Array.Sort(array);
 				for (int j = 0; j < count; j++)
 				{
-					int num = array[j];
+					int sortedId = array[j];
 					for (int k = 0; k < count; k++)
 					{
 						int id = meld[index].cardList[k].id;
-						if (num == id)
+						if (sortedId == id)
 						{
 							list.Add(meld[index].cardList[k]);
 							break;
@@ -1488,11 +1488,11 @@ public class GameManager : MonoBehaviour
 				Array.Sort(array);
 				for (int m = 0; m < count; m++)
 				{
-					int num2 = array[m];
+					int sortedId = array[m];
 					for (int n = 0; n < count; n++)
 					{
 						int idAlt = meld[index].cardList[n].idAlt;
-						if (num2 == idAlt)
+						if (sortedId == idAlt)
 						{
 							list.Add(meld[index].cardList[n]);
 							break;
@@ -1528,13 +1528,13 @@ public class GameManager : MonoBehaviour
 		deckOrder = new List<int>();
 		for (int k = 0; k < numDecks; k++)
 		{
-			int num = 52;
+			int cardsPerDeck = 52;
 			List<int> list = new List<int>();
-			for (int l = 0; l < num; l++)
+			for (int l = 0; l < cardsPerDeck; l++)
 			{
 				list.Add(l);
 			}
-			for (int m = 0; m < num; m++)
+			for (int m = 0; m < cardsPerDeck; m++)
 			{
 				int index = UnityEngine.Random.Range(0, list.Count);
 				deckOrder.Add(list[index]);
@@ -1545,7 +1545,6 @@ public class GameManager : MonoBehaviour
 		// one-element list makes the random pick always take n.
 		for (int n = 53; n <= 52 + Data.instance.numJoker; n++)
 		{
-			int numJoker = Data.instance.numJoker;
 			List<int> list2 = new List<int>();
 			list2.Add(n);
 			int index2 = UnityEngine.Random.Range(0, list2.Count);
@@ -1634,9 +1633,9 @@ public class GameManager : MonoBehaviour
 		// Removes from the end down to index 1 so earlier indices stay valid while removing.
 		// List.Remove matches by value, so equal ids from several decks may remove an earlier
 		// duplicate.
-		for (int num = count - 1; num > 0; num--)
+		for (int i = count - 1; i > 0; i--)
 		{
-			discardPile.Remove(discardPile[num]);
+			discardPile.Remove(discardPile[i]);
 		}
 	}
 
@@ -1658,7 +1657,7 @@ public class GameManager : MonoBehaviour
 		int pID = playerID;
 		// The top of the discard pile is the list's last element; the next one down becomes the
 		// shown sprite, or none when the pile is empty.
-		int num = discardPile[discardPile.Count - 1];
+		int topId = discardPile[discardPile.Count - 1];
 		discardPile.Remove(discardPile[discardPile.Count - 1]);
 		if (discardPile.Count > 0)
 		{
@@ -1670,7 +1669,7 @@ public class GameManager : MonoBehaviour
 			UIManager.instance.SetDiscardCard(null);
 		}
 		drawnFromTheDiscardPile = true;
-		SetCard(pID, num, true);
+		SetCard(pID, topId, true);
 		cardDrawedThisTurn = true;
 	}
 
@@ -1683,12 +1682,12 @@ public class GameManager : MonoBehaviour
 	{
 		RectTransform rectTransform = null;
 		Collider2D collider2D = null;
-		GameObject gameObject = null;
+		GameObject cardObject = null;
 		if (!hasUndo)
 		{
-			gameObject = (UnityEngine.Object.Instantiate(card) as GameObject);
-			rectTransform = gameObject.GetComponent<RectTransform>();
-			collider2D = gameObject.GetComponent<Collider2D>();
+			cardObject = UnityEngine.Object.Instantiate(card);
+			rectTransform = cardObject.GetComponent<RectTransform>();
+			collider2D = cardObject.GetComponent<Collider2D>();
 		}
 		else
 		{
@@ -1716,9 +1715,9 @@ public class GameManager : MonoBehaviour
 		// undoing it returns the card to the pile.
 		if (drawOrigin == "Discard" && stepList.Count <= 1)
 		{
-			List<Card> list = new List<Card>();
-			list.Add(component);
-			AddStep(list, 0, "Discard");
+			List<Card> stepCards = new List<Card>();
+			stepCards.Add(component);
+			AddStep(stepCards, 0, "Discard");
 		}
 		rectTransform.SetParent(playerList[pID].hand);
 		if (!hasUndo)
@@ -1731,57 +1730,57 @@ public class GameManager : MonoBehaviour
 		}
 		component.id = cID;
 		int count = playerList[pID].card.Count;
-		int num = 0;
-		int num2 = 0;
+		int suitPos = 0;
+		int valuePos = 0;
 		if (component.id < 52)
 		{
-			num = component.id / 13;
+			suitPos = component.id / 13;
 		}
 		if (component.id < 52)
 		{
-			num2 = component.id % 13;
+			valuePos = component.id % 13;
 		}
 		// Card id encodes suit-major order (id / 13 is suit, id % 13 is value); idAlt re-encodes
 		// value-major so sorting by idAlt groups runs by rank. Example: id 27 gives suit 2, value
 		// 1, so idAlt = 1*4+2 = 6. Ids from 52 up are jokers and keep their id as idAlt.
-		int num3 = num2 * 4 + num;
+		int idAlt = valuePos * 4 + suitPos;
 		// Joker ids sit past the 52 normal cards, so the suit/value split does not apply and idAlt
 		// equals id.
 		if (component.id >= 52)
 		{
-			num3 = component.id;
+			idAlt = component.id;
 		}
-		component.idAlt = num3;
+		component.idAlt = idAlt;
 		// Spacing spreads cardFullSpace across the hand and is capped at cardMaxDistance, with the
 		// surplus moving the start right. Example: 14 cards give 650/13 = 50 with no shift; 3
 		// cards give 325, capped to 160 with a 165 shift.
-		float num4 = cardFullSpace / 2f + cardOffset.x;
+		float spacing = cardFullSpace / 2f + cardOffset.x;
 		if (!tween)
 		{
 			// During the initial deal the spacing uses the final hand size, so cards land at their
 			// end positions without a later re-layout.
-			num4 = cardFullSpace / (float)(cardStartAmount - 1);
+			spacing = cardFullSpace / (cardStartAmount - 1);
 		}
 		else if (count > 2)
 		{
-			num4 = cardFullSpace / (float)(count - 1);
+			spacing = cardFullSpace / (count - 1);
 		}
 		else if (count > 1)
 		{
-			num4 = cardFullSpace / 2f + cardOffset.x / 2f;
+			spacing = cardFullSpace / 2f + cardOffset.x / 2f;
 		}
-		float num5 = 0f;
-		if (num4 > cardMaxDistance)
+		float startShift = 0f;
+		if (spacing > cardMaxDistance)
 		{
-			num5 = num4 - cardMaxDistance;
-			num4 = cardMaxDistance;
+			startShift = spacing - cardMaxDistance;
+			spacing = cardMaxDistance;
 		}
-		float num6 = cardStartPos.x;
+		float startX = cardStartPos.x;
 		if (Data.instance.isSolo)
 		{
-			num6 = cardStartPosAI[playerID].x;
+			startX = cardStartPosAI[playerID].x;
 		}
-		float x = num6 + num5 + num4 * (float)(count - 1);
+		float x = startX + startShift + spacing * (count - 1);
 		Vector3 endValue = new Vector3(x, cardStartPos.y, 0f);
 		if (Data.instance.isSolo && playerID != 0)
 		{
@@ -1793,9 +1792,9 @@ public class GameManager : MonoBehaviour
 		{
 			// The tween starts at the deck position (y -110) or the discard pile position (y
 			// -380), depending on where the card came from.
-			float num7 = (drawOrigin == "Deck") ? (-110) : (-380);
-			Vector2 anchoredPosition = new Vector2(-515f, num7);
-			endValue.x = num6 + num5;
+			float startY = (drawOrigin == "Deck") ? (-110) : (-380);
+			Vector2 anchoredPosition = new Vector2(-515f, startY);
+			endValue.x = startX + startShift;
 			if (!hasUndo)
 			{
 				rectTransform.anchoredPosition3D = anchoredPosition;
@@ -1806,7 +1805,7 @@ public class GameManager : MonoBehaviour
 				for (int i = 1; i < count; i++)
 				{
 					RectTransform trans = playerList[pID].card[i].trans;
-					float x2 = num6 + num5 + num4 * (float)i;
+					float x2 = startX + startShift + spacing * i;
 					Vector3 endValue2 = new Vector3(x2 - 10f, trans.anchoredPosition.y, -i);
 					trans.DOAnchorPos3D(endValue2, tweenDuration);
 				}
@@ -1889,14 +1888,14 @@ public class GameManager : MonoBehaviour
 			SoundManager.instance._playSound("shuffle");
 		}
 		UIManager.instance.ShowError(false, string.Empty);
-		int num = playerID;
+		int pID = playerID;
 		List<Card> list = new List<Card>();
-		int count = playerList[num].card.Count;
+		int count = playerList[pID].card.Count;
 		int[] array = new int[count];
 		if (!fromButton)
 		{
-			string text = Data.instance.playerNames[num] + " ( " + playerList[num].card.Count + "     )";
-			UIManager.instance.SetPlayerCardText(num, text);
+			string text = Data.instance.playerNames[pID] + " ( " + playerList[pID].card.Count + "     )";
+			UIManager.instance.SetPlayerCardText(pID, text);
 		}
 		else
 		{
@@ -1905,76 +1904,76 @@ public class GameManager : MonoBehaviour
 			{
 				for (int i = 0; i < count; i++)
 				{
-					array[i] = playerList[num].card[i].id;
+					array[i] = playerList[pID].card[i].id;
 				}
 				Array.Sort(array);
 				for (int j = 0; j < count; j++)
 				{
-					int num2 = array[j];
+					int sortedId = array[j];
 					for (int k = 0; k < count; k++)
 					{
-						int id = playerList[num].card[k].id;
-						if (num2 == id)
+						int id = playerList[pID].card[k].id;
+						if (sortedId == id)
 						{
-							list.Add(playerList[num].card[k]);
-							playerList[num].card.RemoveAt(k);
+							list.Add(playerList[pID].card[k]);
+							playerList[pID].card.RemoveAt(k);
 							break;
 						}
 					}
 				}
-				playerList[num].card = list;
+				playerList[pID].card = list;
 			}
 			else
 			{
 				for (int l = 0; l < count; l++)
 				{
-					array[l] = playerList[num].card[l].idAlt;
+					array[l] = playerList[pID].card[l].idAlt;
 				}
 				Array.Sort(array);
 				for (int m = 0; m < count; m++)
 				{
-					int num3 = array[m];
+					int sortedId = array[m];
 					for (int n = 0; n < count; n++)
 					{
-						int idAlt = playerList[num].card[n].idAlt;
-						if (num3 == idAlt)
+						int idAlt = playerList[pID].card[n].idAlt;
+						if (sortedId == idAlt)
 						{
-							list.Add(playerList[num].card[n]);
-							playerList[num].card.RemoveAt(n);
+							list.Add(playerList[pID].card[n]);
+							playerList[pID].card.RemoveAt(n);
 							break;
 						}
 					}
 				}
-				playerList[num].card = list;
+				playerList[pID].card = list;
 			}
 		}
-		float num4 = cardFullSpace / 2f + cardOffset.x;
+		float spacing = cardFullSpace / 2f + cardOffset.x;
 		if (count > 2)
 		{
-			num4 = cardFullSpace / (float)(count - 1);
+			spacing = cardFullSpace / (count - 1);
 		}
 		else if (count > 1)
 		{
-			num4 = cardFullSpace / 2f + cardOffset.x / 2f;
+			spacing = cardFullSpace / 2f + cardOffset.x / 2f;
 		}
-		float num5 = 0f;
-		if (num4 > cardMaxDistance)
+		float startShift = 0f;
+		if (spacing > cardMaxDistance)
 		{
-			num5 = num4 - cardMaxDistance;
-			num4 = cardMaxDistance;
+			startShift = spacing - cardMaxDistance;
+			spacing = cardMaxDistance;
 		}
-		float num6 = cardStartPos.x;
+		float startX = cardStartPos.x;
 		if (Data.instance.isSolo)
 		{
-			num6 = cardStartPosAI[playerID].x;
+			startX = cardStartPosAI[playerID].x;
 		}
 		for (int c = 0; c < count; c++)
 		{
-			RectTransform trans = playerList[num].card[c].trans;
+			RectTransform trans = playerList[pID].card[c].trans;
 			if (trans != null)
 			{
 				trans.SetAsLastSibling();
-				float x = num6 + num5 + num4 * (float)c;
+				float x = startX + startShift + spacing * c;
 				float y = trans.anchoredPosition.y;
 				if (hasUndo)
 				{
@@ -1984,7 +1983,7 @@ public class GameManager : MonoBehaviour
 				trans.DOAnchorPos3D(endValue, tweenDuration);
 			}
 		}
-		foreach (Card card in playerList[num].card)
+		foreach (Card card in playerList[pID].card)
 		{
 			if (card.valueJoker == Card.CardValue.Joker)
 			{
@@ -2244,16 +2243,16 @@ public class GameManager : MonoBehaviour
 		{
 			hasUndo = true;
 			Card card = step.card[0];
-			int num = -1;
+			int handIndex = -1;
 			for (int i = 0; i < playerList[playerID].card.Count; i++)
 			{
 				if (card == playerList[playerID].card[i])
 				{
-					num = i;
+					handIndex = i;
 					break;
 				}
 			}
-			grabbedCard = playerList[playerID].card[num].trans;
+			grabbedCard = playerList[playerID].card[handIndex].trans;
 			DoDiscard(true, false);
 			UIManager.instance.ShowHint(true, 0, 80f);
 		}
@@ -2270,24 +2269,23 @@ public class GameManager : MonoBehaviour
 			}
 			// Takes only the step's cards out of the meld, scanning from the end, and stops after
 			// count removals.
-			int num2 = meld[meldID].cardList.Count - 1;
-			int num3 = 0;
-			for (int k = num2; k >= 0; k--)
+			int removedCount = 0;
+			for (int k = meld[meldID].cardList.Count - 1; k >= 0; k--)
 			{
-				for (int num4 = meld[meldID].cardList.Count - 1; num4 >= 0; num4--)
+				for (int j = meld[meldID].cardList.Count - 1; j >= 0; j--)
 				{
 					if (k >= count)
 					{
 						continue;
 					}
-					if (step.card[k] == meld[meldID].cardList[num4])
+					if (step.card[k] == meld[meldID].cardList[j])
 					{
-						meld[meldID].cardList.RemoveAt(num4);
-						num3++;
+						meld[meldID].cardList.RemoveAt(j);
+						removedCount++;
 						break;
 					}
 				}
-				if (num3 >= count)
+				if (removedCount >= count)
 				{
 					break;
 				}
@@ -2434,27 +2432,27 @@ public class GameManager : MonoBehaviour
 	private Sprite GetDiscardSprite(int cID)
 	{
 		Sprite result = null;
-		int num = 0;
-		int num2 = 0;
+		int suitPos = 0;
+		int valuePos = 0;
 		if (cID < 52)
 		{
-			num = cID / 13;
+			suitPos = cID / 13;
 		}
 		if (cID < 52)
 		{
-			num2 = cID % 13;
+			valuePos = cID % 13;
 		}
 		if (cID < 52)
 		{
-			result = instance.graphicList[num].card[num2];
+			result = instance.graphicList[suitPos].card[valuePos];
 		}
 		else if (cID == 53 || cID == 55)
 		{
-			result = instance.graphicList[num].joker2;
+			result = instance.graphicList[suitPos].joker2;
 		}
 		else
 		{
-			result = instance.graphicList[num].joker;
+			result = instance.graphicList[suitPos].joker;
 		}
 		return result;
 	}
@@ -3703,47 +3701,47 @@ public class GameManager : MonoBehaviour
 
 	public void _short1Joker(int jokerPosition, int pos, Card.Suit suit)
 	{
-		int num = pos;
-		selectedCard[jokerPosition].value = (Card.CardValue)num;
+		int id = pos;
+		selectedCard[jokerPosition].value = (Card.CardValue)id;
 		selectedCard[jokerPosition].suit = suit;
 		selectedCard[jokerPosition].idJoker = selectedCard[jokerPosition].id;
 		selectedCard[jokerPosition].idAltJoker = selectedCard[jokerPosition].idAlt;
 		if (selectedCard[jokerPosition].suit == Card.Suit.Spade)
 		{
-			num += 13;
+			id += 13;
 		}
 		if (selectedCard[jokerPosition].suit == Card.Suit.Diamond)
 		{
-			num += 26;
+			id += 26;
 		}
 		if (selectedCard[jokerPosition].suit == Card.Suit.Club)
 		{
-			num += 39;
+			id += 39;
 		}
-		selectedCard[jokerPosition].id = num;
-		int num2 = 0;
-		int num3 = 0;
+		selectedCard[jokerPosition].id = id;
+		int suitPos = 0;
+		int valuePos = 0;
 		if (selectedCard[jokerPosition].id < 52)
 		{
-			num2 = selectedCard[jokerPosition].id / 13;
+			suitPos = selectedCard[jokerPosition].id / 13;
 		}
 		if (selectedCard[jokerPosition].id < 52)
 		{
-			num3 = selectedCard[jokerPosition].id % 13;
+			valuePos = selectedCard[jokerPosition].id % 13;
 		}
-		int num4 = num3 * 4 + num2;
+		int idAlt = valuePos * 4 + suitPos;
 		if (selectedCard[jokerPosition].id >= 52)
 		{
-			num4 = selectedCard[jokerPosition].id;
+			idAlt = selectedCard[jokerPosition].id;
 		}
-		selectedCard[jokerPosition].idAlt = num4;
+		selectedCard[jokerPosition].idAlt = idAlt;
 		selectedCard[jokerPosition].score = 0;
 		// With jokerIsZero off, the joker scores value+2 capped at 10, an ace 11; otherwise 0.
 		if (PlayerPrefs.GetInt("jokerIsZero", 1) == 0)
 		{
-			int num5 = (int)selectedCard[jokerPosition].value + 2;
-			selectedCard[jokerPosition].score = num5;
-			if (num5 > 10)
+			int score = (int)selectedCard[jokerPosition].value + 2;
+			selectedCard[jokerPosition].score = score;
+			if (score > 10)
 			{
 				selectedCard[jokerPosition].score = 10;
 			}
