@@ -2470,20 +2470,20 @@ public class GameManager : MonoBehaviour
 
 	public bool CheckForJokerCombitations(List<Card> cards, RectTransform grabbedCard, bool fromDrag)
 	{
-		int num = 0;
-		int num2 = 0;
-		bool flag = false;
-		while (!flag)
+		int emptyMeld = 0;
+		int search = 0;
+		bool found = false;
+		while (!found)
 		{
-			if (meld[num2].cardList.Count > 0)
+			if (meld[search].cardList.Count > 0)
 			{
-				num2++;
+				search++;
 				continue;
 			}
-			num = num2;
-			flag = true;
+			emptyMeld = search;
+			found = true;
 		}
-		bool flag2 = false;
+		bool isValid = false;
 		if (fromDrag)
 		{
 			if (grabbedCard.GetComponent<Card>().value == Card.CardValue.Joker)
@@ -2491,15 +2491,15 @@ public class GameManager : MonoBehaviour
 				if (meld[meldCurrentID].cardList.Count < 4 && meld[meldCurrentID].cardList[0].value == meld[meldCurrentID].cardList[1].value)
 				{
 					print("meld current id: " + meldCurrentID);
-					bool flag3 = false;
+					bool hasSuit = false;
 					for (int i = 0; i < meld[meldCurrentID].cardList.Count; i++)
 					{
 						if (meld[meldCurrentID].cardList[i].suit == Card.Suit.Heart)
 						{
-							flag3 = true;
+							hasSuit = true;
 						}
 					}
-					if (!flag3)
+					if (!hasSuit)
 					{
 						grabbedCard.GetComponent<Card>().valueJoker = Card.CardValue.Joker;
 						grabbedCard.GetComponent<Card>().suitJoker = Card.Suit.Heart;
@@ -2508,31 +2508,31 @@ public class GameManager : MonoBehaviour
 						grabbedCard.GetComponent<Card>().value = meld[meldCurrentID].cardList[0].value;
 						grabbedCard.GetComponent<Card>().suit = Card.Suit.Heart;
 						meldTestType = "Value";
-						meld[num].meldType = "Value";
-						int num3 = (int)meld[meldCurrentID].cardList[0].value;
-						grabbedCard.GetComponent<Card>().id = num3;
-						int num4 = 0;
-						int num5 = 0;
+						meld[emptyMeld].meldType = "Value";
+						int jokerId = (int)meld[meldCurrentID].cardList[0].value;
+						grabbedCard.GetComponent<Card>().id = jokerId;
+						int suitPos = 0;
+						int valuePos = 0;
 						if (grabbedCard.GetComponent<Card>().id < 52)
 						{
-							num4 = grabbedCard.GetComponent<Card>().id / 13;
+							suitPos = grabbedCard.GetComponent<Card>().id / 13;
 						}
 						if (grabbedCard.GetComponent<Card>().id < 52)
 						{
-							num5 = grabbedCard.GetComponent<Card>().id % 13;
+							valuePos = grabbedCard.GetComponent<Card>().id % 13;
 						}
-						int num6 = num5 * 4 + num4;
+						int idAlt = valuePos * 4 + suitPos;
 						if (grabbedCard.GetComponent<Card>().id >= 52)
 						{
-							num6 = grabbedCard.GetComponent<Card>().id;
+							idAlt = grabbedCard.GetComponent<Card>().id;
 						}
-						grabbedCard.GetComponent<Card>().idAlt = num6;
+						grabbedCard.GetComponent<Card>().idAlt = idAlt;
 						grabbedCard.GetComponent<Card>().score = 0;
 						if (PlayerPrefs.GetInt("jokerIsZero", 1) == 0)
 						{
-							int num7 = (int)grabbedCard.GetComponent<Card>().value + 2;
-							grabbedCard.GetComponent<Card>().score = num7;
-							if (num7 > 10)
+							int score = (int)grabbedCard.GetComponent<Card>().value + 2;
+							grabbedCard.GetComponent<Card>().score = score;
+							if (score > 10)
 							{
 								grabbedCard.GetComponent<Card>().score = 10;
 							}
@@ -2542,17 +2542,17 @@ public class GameManager : MonoBehaviour
 							}
 						}
 						grabbedCard.GetComponent<Card>().name = "Card " + grabbedCard.GetComponent<Card>().id + " " + grabbedCard.GetComponent<Card>().idAlt;
-						flag2 = true;
+						isValid = true;
 					}
-					flag3 = false;
+					hasSuit = false;
 					for (int j = 0; j < meld[meldCurrentID].cardList.Count; j++)
 					{
 						if (meld[meldCurrentID].cardList[j].suit == Card.Suit.Diamond)
 						{
-							flag3 = true;
+							hasSuit = true;
 						}
 					}
-					if (!flag3)
+					if (!hasSuit)
 					{
 						grabbedCard.GetComponent<Card>().valueJoker = Card.CardValue.Joker;
 						grabbedCard.GetComponent<Card>().suitJoker = Card.Suit.Diamond;
@@ -2561,32 +2561,32 @@ public class GameManager : MonoBehaviour
 						grabbedCard.GetComponent<Card>().value = meld[meldCurrentID].cardList[0].value;
 						grabbedCard.GetComponent<Card>().suit = Card.Suit.Diamond;
 						meldTestType = "Value";
-						meld[num].meldType = "Value";
-						int num8 = (int)meld[meldCurrentID].cardList[0].value;
-						num8 += 26;
-						grabbedCard.GetComponent<Card>().id = num8;
-						int num9 = 0;
-						int num10 = 0;
+						meld[emptyMeld].meldType = "Value";
+						int jokerId = (int)meld[meldCurrentID].cardList[0].value;
+						jokerId += 26;
+						grabbedCard.GetComponent<Card>().id = jokerId;
+						int suitPos = 0;
+						int valuePos = 0;
 						if (grabbedCard.GetComponent<Card>().id < 52)
 						{
-							num9 = grabbedCard.GetComponent<Card>().id / 13;
+							suitPos = grabbedCard.GetComponent<Card>().id / 13;
 						}
 						if (grabbedCard.GetComponent<Card>().id < 52)
 						{
-							num10 = grabbedCard.GetComponent<Card>().id % 13;
+							valuePos = grabbedCard.GetComponent<Card>().id % 13;
 						}
-						int num11 = num10 * 4 + num9;
+						int idAlt = valuePos * 4 + suitPos;
 						if (grabbedCard.GetComponent<Card>().id >= 52)
 						{
-							num11 = grabbedCard.GetComponent<Card>().id;
+							idAlt = grabbedCard.GetComponent<Card>().id;
 						}
-						grabbedCard.GetComponent<Card>().idAlt = num11;
+						grabbedCard.GetComponent<Card>().idAlt = idAlt;
 						grabbedCard.GetComponent<Card>().score = 0;
 						if (PlayerPrefs.GetInt("jokerIsZero", 1) == 0)
 						{
-							int num12 = (int)grabbedCard.GetComponent<Card>().value + 2;
-							grabbedCard.GetComponent<Card>().score = num12;
-							if (num12 > 10)
+							int score = (int)grabbedCard.GetComponent<Card>().value + 2;
+							grabbedCard.GetComponent<Card>().score = score;
+							if (score > 10)
 							{
 								grabbedCard.GetComponent<Card>().score = 10;
 							}
@@ -2596,17 +2596,17 @@ public class GameManager : MonoBehaviour
 							}
 						}
 						grabbedCard.GetComponent<Card>().name = "Card " + grabbedCard.GetComponent<Card>().id + " " + grabbedCard.GetComponent<Card>().idAlt;
-						flag2 = true;
+						isValid = true;
 					}
-					flag3 = false;
+					hasSuit = false;
 					for (int k = 0; k < meld[meldCurrentID].cardList.Count; k++)
 					{
 						if (meld[meldCurrentID].cardList[k].suit == Card.Suit.Spade)
 						{
-							flag3 = true;
+							hasSuit = true;
 						}
 					}
-					if (!flag3)
+					if (!hasSuit)
 					{
 						grabbedCard.GetComponent<Card>().valueJoker = Card.CardValue.Joker;
 						grabbedCard.GetComponent<Card>().suitJoker = Card.Suit.Spade;
@@ -2615,31 +2615,31 @@ public class GameManager : MonoBehaviour
 						grabbedCard.GetComponent<Card>().value = meld[meldCurrentID].cardList[0].value;
 						grabbedCard.GetComponent<Card>().suit = Card.Suit.Spade;
 						meldTestType = "Value";
-						meld[num].meldType = "Value";
-						int num13 = (int)meld[meldCurrentID].cardList[0].value;
-						num13 += 13;
-						grabbedCard.GetComponent<Card>().id = num13;
-						int num14 = 0;
-						int num15 = 0;
+						meld[emptyMeld].meldType = "Value";
+						int jokerId = (int)meld[meldCurrentID].cardList[0].value;
+						jokerId += 13;
+						grabbedCard.GetComponent<Card>().id = jokerId;
+						int suitPos = 0;
+						int valuePos = 0;
 						if (grabbedCard.GetComponent<Card>().id < 52)
 						{
-							num14 = grabbedCard.GetComponent<Card>().id / 13;
+							suitPos = grabbedCard.GetComponent<Card>().id / 13;
 						}
 						if (grabbedCard.GetComponent<Card>().id < 52)
 						{
-							num15 = grabbedCard.GetComponent<Card>().id % 13;
+							valuePos = grabbedCard.GetComponent<Card>().id % 13;
 						}
-						int num16 = num15 * 4 + num14;
+						int idAlt = valuePos * 4 + suitPos;
 						if (grabbedCard.GetComponent<Card>().id >= 52)
 						{
-							num16 = grabbedCard.GetComponent<Card>().id;
+							idAlt = grabbedCard.GetComponent<Card>().id;
 						}
-						grabbedCard.GetComponent<Card>().idAlt = num16;
+						grabbedCard.GetComponent<Card>().idAlt = idAlt;
 						if (PlayerPrefs.GetInt("jokerIsZero", 1) == 0)
 						{
-							int num17 = (int)grabbedCard.GetComponent<Card>().value + 2;
-							grabbedCard.GetComponent<Card>().score = num17;
-							if (num17 > 10)
+							int score = (int)grabbedCard.GetComponent<Card>().value + 2;
+							grabbedCard.GetComponent<Card>().score = score;
+							if (score > 10)
 							{
 								grabbedCard.GetComponent<Card>().score = 10;
 							}
@@ -2649,17 +2649,17 @@ public class GameManager : MonoBehaviour
 							}
 						}
 						grabbedCard.GetComponent<Card>().name = "Card " + grabbedCard.GetComponent<Card>().id + " " + grabbedCard.GetComponent<Card>().idAlt;
-						flag2 = true;
+						isValid = true;
 					}
-					flag3 = false;
+					hasSuit = false;
 					for (int l = 0; l < meld[meldCurrentID].cardList.Count; l++)
 					{
 						if (meld[meldCurrentID].cardList[l].suit == Card.Suit.Club)
 						{
-							flag3 = true;
+							hasSuit = true;
 						}
 					}
-					if (!flag3)
+					if (!hasSuit)
 					{
 						grabbedCard.GetComponent<Card>().valueJoker = Card.CardValue.Joker;
 						grabbedCard.GetComponent<Card>().suitJoker = Card.Suit.Club;
@@ -2668,31 +2668,31 @@ public class GameManager : MonoBehaviour
 						grabbedCard.GetComponent<Card>().value = meld[meldCurrentID].cardList[0].value;
 						grabbedCard.GetComponent<Card>().suit = Card.Suit.Club;
 						meldTestType = "Value";
-						meld[num].meldType = "Value";
-						int num18 = (int)meld[meldCurrentID].cardList[0].value;
-						num18 += 39;
-						grabbedCard.GetComponent<Card>().id = num18;
-						int num19 = 0;
-						int num20 = 0;
+						meld[emptyMeld].meldType = "Value";
+						int jokerId = (int)meld[meldCurrentID].cardList[0].value;
+						jokerId += 39;
+						grabbedCard.GetComponent<Card>().id = jokerId;
+						int suitPos = 0;
+						int valuePos = 0;
 						if (grabbedCard.GetComponent<Card>().id < 52)
 						{
-							num19 = grabbedCard.GetComponent<Card>().id / 13;
+							suitPos = grabbedCard.GetComponent<Card>().id / 13;
 						}
 						if (grabbedCard.GetComponent<Card>().id < 52)
 						{
-							num20 = grabbedCard.GetComponent<Card>().id % 13;
+							valuePos = grabbedCard.GetComponent<Card>().id % 13;
 						}
-						int num21 = num20 * 4 + num19;
+						int idAlt = valuePos * 4 + suitPos;
 						if (grabbedCard.GetComponent<Card>().id >= 52)
 						{
-							num21 = grabbedCard.GetComponent<Card>().id;
+							idAlt = grabbedCard.GetComponent<Card>().id;
 						}
-						grabbedCard.GetComponent<Card>().idAlt = num21;
+						grabbedCard.GetComponent<Card>().idAlt = idAlt;
 						if (PlayerPrefs.GetInt("jokerIsZero", 1) == 0)
 						{
-							int num22 = (int)grabbedCard.GetComponent<Card>().value + 2;
-							grabbedCard.GetComponent<Card>().score = num22;
-							if (num22 > 10)
+							int score = (int)grabbedCard.GetComponent<Card>().value + 2;
+							grabbedCard.GetComponent<Card>().score = score;
+							if (score > 10)
 							{
 								grabbedCard.GetComponent<Card>().score = 10;
 							}
@@ -2702,136 +2702,135 @@ public class GameManager : MonoBehaviour
 							}
 						}
 						grabbedCard.GetComponent<Card>().name = "Card " + grabbedCard.GetComponent<Card>().id + " " + grabbedCard.GetComponent<Card>().idAlt;
-						flag2 = true;
+						isValid = true;
 					}
 				}
 				if (meld[meldCurrentID].cardList[0].value != meld[meldCurrentID].cardList[1].value)
 				{
 					print("meld current id: " + meldCurrentID);
-					int num23 = 0;
-					bool flag4 = false;
+					bool atTop = false;
 					// The drop x is compared with the card near the middle to choose lower or
 					// upper end; A and 2 at the ends change the choice, and both present blocks
 					// it.
-					num23 = (meld[meldCurrentID].cardList.Count + 1) / 2;
-					if (grabbedCard.GetComponent<RectTransform>().anchoredPosition.x - 65f <= meld[meldCurrentID].cardList[num23].GetComponent<RectTransform>().anchoredPosition.x)
+					int middle = (meld[meldCurrentID].cardList.Count + 1) / 2;
+					if (grabbedCard.GetComponent<RectTransform>().anchoredPosition.x - 65f <= meld[meldCurrentID].cardList[middle].GetComponent<RectTransform>().anchoredPosition.x)
 					{
-						flag4 = false;
+						atTop = false;
 					}
 					else
 					{
-						flag4 = true;
+						atTop = true;
 					}
-					bool flag5 = false;
-					bool flag6 = false;
-					if (!flag4)
+					bool hasTwo = false;
+					bool hasAce = false;
+					if (!atTop)
 					{
 						foreach (Card card in meld[meldCurrentID].cardList)
 						{
 							if (card.value == Card.CardValue.C2)
 							{
 								print("1");
-								flag4 = true;
-								flag5 = true;
+								atTop = true;
+								hasTwo = true;
 							}
 						}
-						if (flag5)
+						if (hasTwo)
 						{
-							foreach (Card card2 in meld[meldCurrentID].cardList)
+							foreach (Card card in meld[meldCurrentID].cardList)
 							{
-								if (card2.value == Card.CardValue.A)
+								if (card.value == Card.CardValue.A)
 								{
 									print("2");
-									flag6 = true;
+									hasAce = true;
 								}
 							}
 						}
 					}
-					if (flag4)
+					if (atTop)
 					{
-						foreach (Card card3 in meld[meldCurrentID].cardList)
+						foreach (Card card in meld[meldCurrentID].cardList)
 						{
-							if (card3.value == Card.CardValue.A)
+							if (card.value == Card.CardValue.A)
 							{
 								print("3");
-								flag4 = false;
-								flag6 = true;
+								atTop = false;
+								hasAce = true;
 							}
 						}
-						if (flag6)
+						if (hasAce)
 						{
-							foreach (Card card4 in meld[meldCurrentID].cardList)
+							foreach (Card card in meld[meldCurrentID].cardList)
 							{
-								if (card4.value == Card.CardValue.C2)
+								if (card.value == Card.CardValue.C2)
 								{
 									print("4");
-									flag5 = true;
+									hasTwo = true;
 								}
 							}
 						}
 					}
-					if (flag5 && flag6)
+					if (hasTwo && hasAce)
 					{
 						print("5");
-						flag2 = false;
+						isValid = false;
 					}
 					else
 					{
-						print(flag4 + "/");
-						int num24 = 0;
-						if (!flag4)
+						print(atTop + "/");
+						int endValue = 0;
+						if (!atTop)
 						{
 							for (int m = 0; m < 14; m++)
 							{
 								if (m == (int)meld[meldCurrentID].cardList[0].value)
 								{
-									num24 = m;
+									endValue = m;
 								}
 							}
 							grabbedCard.GetComponent<Card>().valueJoker = Card.CardValue.Joker;
 							grabbedCard.GetComponent<Card>().suitJoker = Card.Suit.Club;
 							grabbedCard.GetComponent<Card>().idJoker = grabbedCard.GetComponent<Card>().id;
 							grabbedCard.GetComponent<Card>().idAltJoker = grabbedCard.GetComponent<Card>().idAlt;
-							grabbedCard.GetComponent<Card>().value = (Card.CardValue)(num24 - 1);
+							grabbedCard.GetComponent<Card>().value = (Card.CardValue)(endValue - 1);
 							grabbedCard.GetComponent<Card>().suit = meld[meldCurrentID].cardList[0].suit;
 							playersPlayedSequence[playerID] = 1;
 							meldTestType = "Suit";
-							meld[num].meldType = "Suit";
-							int num25 = num24 - 1;
+							meld[emptyMeld].meldType = "Suit";
+							int jokerId = endValue - 1;
 							if (grabbedCard.GetComponent<Card>().suit == Card.Suit.Spade)
 							{
-								num25 += 13;
+								jokerId += 13;
 							}
 							if (grabbedCard.GetComponent<Card>().suit == Card.Suit.Diamond)
 							{
-								num25 += 26;
+								jokerId += 26;
 							}
 							if (grabbedCard.GetComponent<Card>().suit == Card.Suit.Club)
 							{
-								num25 += 39;
+								jokerId += 39;
 							}
-							grabbedCard.GetComponent<Card>().id = num25;
-							int num26 = 0;
-							int num27 = 0;
+							grabbedCard.GetComponent<Card>().id = jokerId;
+							int suitPos = 0;
+							int valuePos = 0;
 							if (grabbedCard.GetComponent<Card>().id < 52)
 							{
-								num26 = grabbedCard.GetComponent<Card>().id / 13;
+								suitPos = grabbedCard.GetComponent<Card>().id / 13;
 							}
 							if (grabbedCard.GetComponent<Card>().id < 52)
 							{
-								num27 = grabbedCard.GetComponent<Card>().id % 13;
+								valuePos = grabbedCard.GetComponent<Card>().id % 13;
 							}
-							int num28 = num27 * 4 + num26;
+							int idAlt = valuePos * 4 + suitPos;
 							if (grabbedCard.GetComponent<Card>().id >= 52)
 							{
-								num28 = grabbedCard.GetComponent<Card>().id;
+								idAlt = grabbedCard.GetComponent<Card>().id;
 							}
-							grabbedCard.GetComponent<Card>().idAlt = num28;
+							grabbedCard.GetComponent<Card>().idAlt = idAlt;
 							if (PlayerPrefs.GetInt("jokerIsZero", 1) == 0)
 							{
-								int num29 = (int)grabbedCard.GetComponent<Card>().value + 2;
-								grabbedCard.GetComponent<Card>().score = num29;
-								if (num29 > 10)
+								int score = (int)grabbedCard.GetComponent<Card>().value + 2;
+								grabbedCard.GetComponent<Card>().score = score;
+								if (score > 10)
 								{
 									grabbedCard.GetComponent<Card>().score = 10;
 								}
@@ -2841,62 +2840,62 @@ public class GameManager : MonoBehaviour
 								}
 							}
 							grabbedCard.GetComponent<Card>().name = "Card " + grabbedCard.GetComponent<Card>().id + " " + grabbedCard.GetComponent<Card>().idAlt;
-							flag2 = true;
+							isValid = true;
 						}
-						if (flag4)
+						if (atTop)
 						{
-							print(flag4 + "/");
+							print(atTop + "/");
 							for (int n = 0; n < 14; n++)
 							{
 								if (n == (int)meld[meldCurrentID].cardList[meld[meldCurrentID].cardList.Count - 1].value)
 								{
-									num24 = n;
+									endValue = n;
 								}
 							}
 							grabbedCard.GetComponent<Card>().valueJoker = Card.CardValue.Joker;
 							grabbedCard.GetComponent<Card>().suitJoker = Card.Suit.Club;
 							grabbedCard.GetComponent<Card>().idJoker = grabbedCard.GetComponent<Card>().id;
 							grabbedCard.GetComponent<Card>().idAltJoker = grabbedCard.GetComponent<Card>().idAlt;
-							grabbedCard.GetComponent<Card>().value = (Card.CardValue)(num24 + 1);
+							grabbedCard.GetComponent<Card>().value = (Card.CardValue)(endValue + 1);
 							grabbedCard.GetComponent<Card>().suit = meld[meldCurrentID].cardList[0].suit;
 							playersPlayedSequence[playerID] = 1;
 							meldTestType = "Suit";
-							meld[num].meldType = "Suit";
-							int num30 = num24 + 1;
+							meld[emptyMeld].meldType = "Suit";
+							int jokerId = endValue + 1;
 							if (grabbedCard.GetComponent<Card>().suit == Card.Suit.Spade)
 							{
-								num30 += 13;
+								jokerId += 13;
 							}
 							if (grabbedCard.GetComponent<Card>().suit == Card.Suit.Diamond)
 							{
-								num30 += 26;
+								jokerId += 26;
 							}
 							if (grabbedCard.GetComponent<Card>().suit == Card.Suit.Club)
 							{
-								num30 += 39;
+								jokerId += 39;
 							}
-							grabbedCard.GetComponent<Card>().id = num30;
-							int num31 = 0;
-							int num32 = 0;
+							grabbedCard.GetComponent<Card>().id = jokerId;
+							int suitPos = 0;
+							int valuePos = 0;
 							if (grabbedCard.GetComponent<Card>().id < 52)
 							{
-								num31 = grabbedCard.GetComponent<Card>().id / 13;
+								suitPos = grabbedCard.GetComponent<Card>().id / 13;
 							}
 							if (grabbedCard.GetComponent<Card>().id < 52)
 							{
-								num32 = grabbedCard.GetComponent<Card>().id % 13;
+								valuePos = grabbedCard.GetComponent<Card>().id % 13;
 							}
-							int num33 = num32 * 4 + num31;
+							int idAlt = valuePos * 4 + suitPos;
 							if (grabbedCard.GetComponent<Card>().id >= 52)
 							{
-								num33 = grabbedCard.GetComponent<Card>().id;
+								idAlt = grabbedCard.GetComponent<Card>().id;
 							}
-							grabbedCard.GetComponent<Card>().idAlt = num33;
+							grabbedCard.GetComponent<Card>().idAlt = idAlt;
 							if (PlayerPrefs.GetInt("jokerIsZero", 1) == 0)
 							{
-								int num34 = (int)grabbedCard.GetComponent<Card>().value + 2;
-								grabbedCard.GetComponent<Card>().score = num34;
-								if (num34 > 10)
+								int score = (int)grabbedCard.GetComponent<Card>().value + 2;
+								grabbedCard.GetComponent<Card>().score = score;
+								if (score > 10)
 								{
 									grabbedCard.GetComponent<Card>().score = 10;
 								}
@@ -2906,62 +2905,62 @@ public class GameManager : MonoBehaviour
 								}
 							}
 							grabbedCard.GetComponent<Card>().name = "Card " + grabbedCard.GetComponent<Card>().id + " " + grabbedCard.GetComponent<Card>().idAlt;
-							flag2 = true;
+							isValid = true;
 						}
 					}
 				}
 			}
 		}
-		else if (!flag2)
+		else if (!isValid)
 		{
-			flag2 = CheckForJokerCombitationsFromSelection();
+			isValid = CheckForJokerCombitationsFromSelection();
 			if (selectedCard.Count == playerList[playerID].card.Count)
 			{
-				flag2 = false;
+				isValid = false;
 			}
 		}
-		print(flag2);
-		return flag2;
+		print(isValid);
+		return isValid;
 	}
 
 	public bool CheckForJokerCombitationsFromSelection(bool doMeld = false)
 	{
-		int num = 0;
-		int num2 = 0;
-		bool flag = false;
+		int emptyMeld = 0;
+		int search = 0;
+		bool found = false;
 		// Finds the first empty meld; no bounds check, so it needs at least one empty meld.
-		while (!flag)
+		while (!found)
 		{
-			if (meld[num2].cardList.Count > 0)
+			if (meld[search].cardList.Count > 0)
 			{
-				num2++;
+				search++;
 				continue;
 			}
-			num = num2;
-			flag = true;
+			emptyMeld = search;
+			found = true;
 		}
-		meldCurrentID = num2;
-		bool flag2 = false;
-		int num3 = 0;
-		List<Card> list = new List<Card>();
-		bool flag3 = false;
-		bool flag4 = false;
+		meldCurrentID = search;
+		bool isValid = false;
+		int jokerCount = 0;
+		List<Card> jokers = new List<Card>();
+		bool sameSuit = false;
+		bool isSet = false;
 		foreach (Card card in selectedCard)
 		{
 			if (card.value == Card.CardValue.Joker)
 			{
-				list.Add(card);
-				num3++;
+				jokers.Add(card);
+				jokerCount++;
 			}
 		}
-		if (selectedCard.Count == list.Count)
+		if (selectedCard.Count == jokers.Count)
 		{
 			return false;
 		}
-		if (num3 == 1)
+		if (jokerCount == 1)
 		{
 			print("we have 1 joker");
-			flag4 = true;
+			isSet = true;
 			int num4 = 0;
 			bool flag5 = false;
 			while (!flag5)
@@ -2977,33 +2976,33 @@ public class GameManager : MonoBehaviour
 			{
 				if (card2.value != Card.CardValue.Joker && selectedCard[num4].value != card2.value)
 				{
-					flag4 = false;
+					isSet = false;
 				}
 			}
-			if (flag4)
+			if (isSet)
 			{
 				print("is a pair");
-				int num5 = 0;
+				int jokerPos = 0;
 				for (int i = 0; i < selectedCard.Count; i++)
 				{
 					if (selectedCard[i].value == Card.CardValue.Joker)
 					{
-						num5 = i;
+						jokerPos = i;
 					}
 				}
 				if (selectedCard.Count <= 4 && selectedCard.Count >= 3)
 				{
-					List<Card> list2 = new List<Card>();
+					List<Card> plainCards = new List<Card>();
 					foreach (Card card3 in selectedCard)
 					{
 						if (card3.value != Card.CardValue.Joker)
 						{
-							list2.Add(card3);
+							plainCards.Add(card3);
 						}
 					}
-					if (list2.Count == 2)
+					if (plainCards.Count == 2)
 					{
-						if (list2[0].suit != list2[1].suit)
+						if (plainCards[0].suit != plainCards[1].suit)
 						{
 							Card.Suit suit = Card.Suit.Heart;
 							bool flag6 = false;
@@ -3011,7 +3010,7 @@ public class GameManager : MonoBehaviour
 							bool flag8 = false;
 							bool flag9 = false;
 							int pos = 0;
-							foreach (Card card4 in list2)
+							foreach (Card card4 in plainCards)
 							{
 								if (card4.suit == Card.Suit.Heart)
 								{
@@ -3030,44 +3029,44 @@ public class GameManager : MonoBehaviour
 									flag9 = true;
 								}
 							}
-							if (!flag6 && selectedCard[num5].value == Card.CardValue.Joker)
+							if (!flag6 && selectedCard[jokerPos].value == Card.CardValue.Joker)
 							{
 								for (int j = 0; j < 14; j++)
 								{
-									if (j == (int)list2[0].value)
+									if (j == (int)plainCards[0].value)
 									{
 										pos = j;
 									}
 								}
 								suit = Card.Suit.Heart;
 							}
-							if (!flag7 && selectedCard[num5].value == Card.CardValue.Joker)
+							if (!flag7 && selectedCard[jokerPos].value == Card.CardValue.Joker)
 							{
 								for (int k = 0; k < 14; k++)
 								{
-									if (k == (int)list2[0].value)
+									if (k == (int)plainCards[0].value)
 									{
 										pos = k;
 									}
 								}
 								suit = Card.Suit.Diamond;
 							}
-							if (!flag8 && selectedCard[num5].value == Card.CardValue.Joker)
+							if (!flag8 && selectedCard[jokerPos].value == Card.CardValue.Joker)
 							{
 								for (int l = 0; l < 14; l++)
 								{
-									if (l == (int)list2[0].value)
+									if (l == (int)plainCards[0].value)
 									{
 										pos = l;
 									}
 								}
 								suit = Card.Suit.Spade;
 							}
-							if (!flag9 && selectedCard[num5].value == Card.CardValue.Joker)
+							if (!flag9 && selectedCard[jokerPos].value == Card.CardValue.Joker)
 							{
 								for (int m = 0; m < 14; m++)
 								{
-									if (m == (int)list2[0].value)
+									if (m == (int)plainCards[0].value)
 									{
 										pos = m;
 									}
@@ -3075,13 +3074,13 @@ public class GameManager : MonoBehaviour
 								suit = Card.Suit.Club;
 							}
 							meldTestType = "Value";
-							meld[num].meldType = "Value";
-							_short1Joker(num5, pos + 1, suit);
-							selectedCard[num5].value = list2[0].value;
-							flag2 = true;
+							meld[emptyMeld].meldType = "Value";
+							_short1Joker(jokerPos, pos + 1, suit);
+							selectedCard[jokerPos].value = plainCards[0].value;
+							isValid = true;
 						}
 					}
-					else if (list2.Count == 3 && list2[0].suit != list2[1].suit && list2[1].suit != list2[2].suit)
+					else if (plainCards.Count == 3 && plainCards[0].suit != plainCards[1].suit && plainCards[1].suit != plainCards[2].suit)
 					{
 						Card.Suit suit2 = Card.Suit.Heart;
 						bool flag10 = false;
@@ -3089,7 +3088,7 @@ public class GameManager : MonoBehaviour
 						bool flag12 = false;
 						bool flag13 = false;
 						int pos2 = 0;
-						foreach (Card card5 in list2)
+						foreach (Card card5 in plainCards)
 						{
 							if (card5.suit == Card.Suit.Heart)
 							{
@@ -3108,44 +3107,44 @@ public class GameManager : MonoBehaviour
 								flag13 = true;
 							}
 						}
-						if (!flag10 && selectedCard[num5].value == Card.CardValue.Joker)
+						if (!flag10 && selectedCard[jokerPos].value == Card.CardValue.Joker)
 						{
 							for (int n = 0; n < 14; n++)
 							{
-								if (n == (int)list2[0].value)
+								if (n == (int)plainCards[0].value)
 								{
 									pos2 = n;
 								}
 							}
 							suit2 = Card.Suit.Heart;
 						}
-						if (!flag11 && selectedCard[num5].value == Card.CardValue.Joker)
+						if (!flag11 && selectedCard[jokerPos].value == Card.CardValue.Joker)
 						{
 							for (int num6 = 0; num6 < 14; num6++)
 							{
-								if (num6 == (int)list2[0].value)
+								if (num6 == (int)plainCards[0].value)
 								{
 									pos2 = num6;
 								}
 							}
 							suit2 = Card.Suit.Diamond;
 						}
-						if (!flag12 && selectedCard[num5].value == Card.CardValue.Joker)
+						if (!flag12 && selectedCard[jokerPos].value == Card.CardValue.Joker)
 						{
 							for (int num7 = 0; num7 < 14; num7++)
 							{
-								if (num7 == (int)list2[0].value)
+								if (num7 == (int)plainCards[0].value)
 								{
 									pos2 = num7;
 								}
 							}
 							suit2 = Card.Suit.Spade;
 						}
-						if (!flag13 && selectedCard[num5].value == Card.CardValue.Joker)
+						if (!flag13 && selectedCard[jokerPos].value == Card.CardValue.Joker)
 						{
 							for (int num8 = 0; num8 < 14; num8++)
 							{
-								if (num8 == (int)list2[0].value)
+								if (num8 == (int)plainCards[0].value)
 								{
 									pos2 = num8;
 								}
@@ -3153,19 +3152,19 @@ public class GameManager : MonoBehaviour
 							suit2 = Card.Suit.Club;
 						}
 						meldTestType = "Value";
-						meld[num].meldType = "Value";
-						_short1Joker(num5, pos2 + 1, suit2);
-						selectedCard[num5].value = list2[0].value;
-						flag2 = true;
+						meld[emptyMeld].meldType = "Value";
+						_short1Joker(jokerPos, pos2 + 1, suit2);
+						selectedCard[jokerPos].value = plainCards[0].value;
+						isValid = true;
 					}
 				}
 				else
 				{
-					print("Valid with joker: " + flag2);
-					flag2 = false;
+					print("Valid with joker: " + isValid);
+					isValid = false;
 				}
 			}
-			flag3 = true;
+			sameSuit = true;
 			List<Card> list3 = new List<Card>();
 			foreach (Card card6 in selectedCard)
 			{
@@ -3178,10 +3177,10 @@ public class GameManager : MonoBehaviour
 			{
 				if (card7.suit != list3[0].suit)
 				{
-					flag3 = false;
+					sameSuit = false;
 				}
 			}
-			if (!flag4 && flag3)
+			if (!isSet && sameSuit)
 			{
 				print("is not a pair");
 				int num9 = 0;
@@ -3194,113 +3193,113 @@ public class GameManager : MonoBehaviour
 				}
 				if (selectedCard.Count >= 3)
 				{
-					int num11 = 0;
+					int jokerPos = 0;
 					int num12 = 0;
-					List<Card> list4 = new List<Card>();
+					List<Card> plainCards = new List<Card>();
 					foreach (Card card8 in selectedCard)
 					{
 						if (card8.value != Card.CardValue.Joker)
 						{
-							list4.Add(card8);
+							plainCards.Add(card8);
 						}
 						else
 						{
-							num11 = num12;
+							jokerPos = num12;
 						}
 						num12++;
 					}
-					list4 = (from c in list4
+					plainCards = (from c in plainCards
 						orderby c.value
 						select c).ToList();
-					bool flag14 = false;
+					bool gapFilled = false;
 					int num13 = 0;
 					int num14 = 0;
-					for (int num15 = 0; num15 < list4.Count - 1; num15++)
+					for (int num15 = 0; num15 < plainCards.Count - 1; num15++)
 					{
 						// One difference-two gap is filled by the single joker; a second gap
 						// undoes the joker and rejects the run.
-						if (Card.returnPositionOfValue(list4[num15].value) == Card.returnPositionOfValue(list4[num15 + 1].value) - 1)
+						if (Card.returnPositionOfValue(plainCards[num15].value) == Card.returnPositionOfValue(plainCards[num15 + 1].value) - 1)
 						{
 							num14++;
-							print("Difference is one" + Card.returnPositionOfValue(list4[num15].value) + Card.returnPositionOfValue(list4[num15 + 1].value));
+							print("Difference is one" + Card.returnPositionOfValue(plainCards[num15].value) + Card.returnPositionOfValue(plainCards[num15 + 1].value));
 						}
-						if (Card.returnPositionOfValue(list4[num15].value) == Card.returnPositionOfValue(list4[num15 + 1].value) - 2)
+						if (Card.returnPositionOfValue(plainCards[num15].value) == Card.returnPositionOfValue(plainCards[num15 + 1].value) - 2)
 						{
-							print("Difference is two" + Card.returnPositionOfValue(list4[num15].value) + Card.returnPositionOfValue(list4[num15 + 1].value));
-							if (!flag14)
+							print("Difference is two" + Card.returnPositionOfValue(plainCards[num15].value) + Card.returnPositionOfValue(plainCards[num15 + 1].value));
+							if (!gapFilled)
 							{
-								flag14 = true;
-								num13 = Card.returnPositionOfValue(list4[num15].value) + 1;
+								gapFilled = true;
+								num13 = Card.returnPositionOfValue(plainCards[num15].value) + 1;
 								playersPlayedSequence[playerID] = 1;
 								meldTestType = "Suit";
-								meld[num].meldType = "Suit";
-								_short1Joker(num11, num13, list4[0].suit);
-								flag2 = true;
+								meld[emptyMeld].meldType = "Suit";
+								_short1Joker(jokerPos, num13, plainCards[0].suit);
+								isValid = true;
 							}
-							else if (flag14)
+							else if (gapFilled)
 							{
-								selectedCard[num11].value = Card.CardValue.Joker;
-								selectedCard[num11].suit = selectedCard[num11].suitJoker;
-								selectedCard[num11].id = selectedCard[num11].idJoker;
-								selectedCard[num11].idAlt = selectedCard[num11].idAltJoker;
-								selectedCard[num11].score = 0;
-								selectedCard[num11].name = "Card " + selectedCard[num11].id + " " + selectedCard[num11].idAlt;
-								flag2 = false;
+								selectedCard[jokerPos].value = Card.CardValue.Joker;
+								selectedCard[jokerPos].suit = selectedCard[jokerPos].suitJoker;
+								selectedCard[jokerPos].id = selectedCard[jokerPos].idJoker;
+								selectedCard[jokerPos].idAlt = selectedCard[jokerPos].idAltJoker;
+								selectedCard[jokerPos].score = 0;
+								selectedCard[jokerPos].name = "Card " + selectedCard[jokerPos].id + " " + selectedCard[jokerPos].idAlt;
+								isValid = false;
 							}
 						}
 					}
-					if (num14 == list4.Count - 1)
+					if (num14 == plainCards.Count - 1)
 					{
 						if (selectedCard[0].value == Card.CardValue.Joker)
 						{
-							if ((int)list4[0].value != 0)
+							if ((int)plainCards[0].value != 0)
 							{
 								playersPlayedSequence[playerID] = 1;
 								meldTestType = "Suit";
-								meld[num].meldType = "Suit";
-								_short1Joker(num11, Card.returnPositionOfValue(list4[0].value) - 1, list4[0].suit);
-								flag2 = true;
+								meld[emptyMeld].meldType = "Suit";
+								_short1Joker(jokerPos, Card.returnPositionOfValue(plainCards[0].value) - 1, plainCards[0].suit);
+								isValid = true;
 							}
-							else if (list4[list4.Count - 1].value != Card.CardValue.A)
+							else if (plainCards[plainCards.Count - 1].value != Card.CardValue.A)
 							{
 								playersPlayedSequence[playerID] = 1;
 								meldTestType = "Suit";
-								meld[num].meldType = "Suit";
-								_short1Joker(num11, Card.returnPositionOfValue(list4[list4.Count - 1].value) + 1, list4[0].suit);
-								flag2 = true;
+								meld[emptyMeld].meldType = "Suit";
+								_short1Joker(jokerPos, Card.returnPositionOfValue(plainCards[plainCards.Count - 1].value) + 1, plainCards[0].suit);
+								isValid = true;
 							}
 						}
-						else if (list4[list4.Count - 1].value != Card.CardValue.A)
+						else if (plainCards[plainCards.Count - 1].value != Card.CardValue.A)
 						{
 							playersPlayedSequence[playerID] = 1;
 							meldTestType = "Suit";
-							meld[num].meldType = "Suit";
-							_short1Joker(num11, Card.returnPositionOfValue(list4[list4.Count - 1].value) + 1, list4[0].suit);
-							flag2 = true;
+							meld[emptyMeld].meldType = "Suit";
+							_short1Joker(jokerPos, Card.returnPositionOfValue(plainCards[plainCards.Count - 1].value) + 1, plainCards[0].suit);
+							isValid = true;
 						}
-						else if ((int)list4[0].value != 0)
+						else if ((int)plainCards[0].value != 0)
 						{
 							playersPlayedSequence[playerID] = 1;
 							meldTestType = "Suit";
-							meld[num].meldType = "Suit";
-							_short1Joker(num11, Card.returnPositionOfValue(list4[0].value) - 1, list4[0].suit);
-							flag2 = true;
+							meld[emptyMeld].meldType = "Suit";
+							_short1Joker(jokerPos, Card.returnPositionOfValue(plainCards[0].value) - 1, plainCards[0].suit);
+							isValid = true;
 						}
 					}
 				}
 				else
 				{
-					print("2 Valid with joker: " + flag2);
-					flag2 = false;
+					print("2 Valid with joker: " + isValid);
+					isValid = false;
 				}
 			}
 		}
-		if (num3 > 1 && PlayerPrefs.GetInt("oneJoker", 1) == 0)
+		if (jokerCount > 1 && PlayerPrefs.GetInt("oneJoker", 1) == 0)
 		{
-			print("we have " + num3 + " joker");
+			print("we have " + jokerCount + " joker");
 			if (selectedCard.Count >= 3 && selectedCard.Count <= 4)
 			{
-				flag4 = true;
+				isSet = true;
 				int num16 = 0;
 				List<Card> list5 = new List<Card>();
 				bool flag15 = false;
@@ -3315,11 +3314,11 @@ public class GameManager : MonoBehaviour
 				{
 					if (list5[0].value != list5[num17].value)
 					{
-						flag4 = false;
+						isSet = false;
 						print("Not a pair");
 					}
 				}
-				if (flag4)
+				if (isSet)
 				{
 					print("It's a pair");
 					if (list5.Count == 1)
@@ -3419,22 +3418,22 @@ public class GameManager : MonoBehaviour
 								suit3 = Card.Suit.Club;
 							}
 							meldTestType = "Value";
-							meld[num].meldType = "Value";
+							meld[emptyMeld].meldType = "Value";
 							_short1Joker(num18, pos3 + 1, suit3);
 							selectedCard[num18].value = list5[0].value;
 						}
 					}
 					if (flag15)
 					{
-						flag2 = true;
+						isValid = true;
 					}
 				}
 			}
-			if (selectedCard.Count >= 3 && !flag4)
+			if (selectedCard.Count >= 3 && !isSet)
 			{
-				List<int> list6 = new List<int>();
-				int num23 = 0;
-				flag3 = true;
+				List<int> gapValues = new List<int>();
+				int gapCount = 0;
+				sameSuit = true;
 				List<Card> list7 = new List<Card>();
 				foreach (Card card12 in selectedCard)
 				{
@@ -3447,10 +3446,10 @@ public class GameManager : MonoBehaviour
 				{
 					if (card13.suit != list7[0].suit)
 					{
-						flag3 = false;
+						sameSuit = false;
 					}
 				}
-				if (flag3)
+				if (sameSuit)
 				{
 					print("It's a sequence");
 					if (selectedCard.Count < 14)
@@ -3464,40 +3463,40 @@ public class GameManager : MonoBehaviour
 							// the gaps, fewer, extras go at the ends.
 							if (Card.returnPositionOfValue(list7[num24].value) + 1 < Card.returnPositionOfValue(list7[num24 + 1].value))
 							{
-								num23 += Card.returnPositionOfValue(list7[num24 + 1].value) - (Card.returnPositionOfValue(list7[num24].value) + 1);
+								gapCount += Card.returnPositionOfValue(list7[num24 + 1].value) - (Card.returnPositionOfValue(list7[num24].value) + 1);
 								for (int num25 = Card.returnPositionOfValue(list7[num24].value) + 1; num25 < Card.returnPositionOfValue(list7[num24 + 1].value); num25++)
 								{
-									list6.Add(num25);
+									gapValues.Add(num25);
 								}
 							}
 						}
-						if (num23 == list.Count)
+						if (gapCount == jokers.Count)
 						{
 							print("same number of jokers");
-							for (int num26 = 0; num26 < list6.Count; num26++)
+							for (int num26 = 0; num26 < gapValues.Count; num26++)
 							{
 								int num27 = 0;
-								for (int num28 = 0; num28 < list.Count; num28++)
+								for (int num28 = 0; num28 < jokers.Count; num28++)
 								{
 									for (int num29 = 0; num29 < selectedCard.Count; num29++)
 									{
-										if (list[num28].GetInstanceID() == selectedCard[num29].GetInstanceID())
+										if (jokers[num28].GetInstanceID() == selectedCard[num29].GetInstanceID())
 										{
 											num27 = num29;
 											playersPlayedSequence[playerID] = 1;
 											meldTestType = "Suit";
-											meld[num].meldType = "Suit";
-											_short1Joker(num27, list6[num28], list7[0].suit);
+											meld[emptyMeld].meldType = "Suit";
+											_short1Joker(num27, gapValues[num28], list7[0].suit);
 										}
 									}
 								}
-								flag2 = true;
+								isValid = true;
 							}
 						}
-						if (num23 < list.Count)
+						if (gapCount < jokers.Count)
 						{
 							print("more jokers");
-							int num30 = 0;
+							int jokersPlaced = 0;
 							int num31 = 0;
 							bool flag20 = false;
 							foreach (Card card14 in selectedCard)
@@ -3527,19 +3526,19 @@ public class GameManager : MonoBehaviour
 									num32++;
 								}
 							}
-							int num33 = 0;
-							for (int num34 = 0; num34 < num23; num34++)
+							int jokerPos = 0;
+							for (int num34 = 0; num34 < gapCount; num34++)
 							{
 								for (int num35 = 0; num35 < selectedCard.Count; num35++)
 								{
-									if (list[num34].GetInstanceID() == selectedCard[num35].GetInstanceID())
+									if (jokers[num34].GetInstanceID() == selectedCard[num35].GetInstanceID())
 									{
-										num33 = num35;
-										num30++;
+										jokerPos = num35;
+										jokersPlaced++;
 										playersPlayedSequence[playerID] = 1;
 										meldTestType = "Suit";
-										meld[num].meldType = "Suit";
-										_short1Joker(num33, list6[num34], list7[0].suit);
+										meld[emptyMeld].meldType = "Suit";
+										_short1Joker(jokerPos, gapValues[num34], list7[0].suit);
 									}
 								}
 							}
@@ -3556,26 +3555,26 @@ public class GameManager : MonoBehaviour
 								select c).ToList();
 							for (int num36 = 0; num36 < num31; num36++)
 							{
-								if (list.Count - num30 <= 0)
+								if (jokers.Count - jokersPlaced <= 0)
 								{
 									continue;
 								}
 								if ((int)list7[0].value != 0)
 								{
-									num30++;
+									jokersPlaced++;
 									bool flag21 = false;
 									for (int num37 = 0; num37 < selectedCard.Count; num37++)
 									{
 										if (!flag21 && selectedCard[num37].value == Card.CardValue.Joker)
 										{
 											flag21 = true;
-											num33 = num37;
+											jokerPos = num37;
 										}
 									}
 									playersPlayedSequence[playerID] = 1;
 									meldTestType = "Suit";
-									meld[num].meldType = "Suit";
-									_short1Joker(num33, Card.returnPositionOfValue(list7[0].value) - 1, list7[0].suit);
+									meld[emptyMeld].meldType = "Suit";
+									_short1Joker(jokerPos, Card.returnPositionOfValue(list7[0].value) - 1, list7[0].suit);
 									list7 = new List<Card>();
 									foreach (Card card17 in selectedCard)
 									{
@@ -3594,20 +3593,20 @@ public class GameManager : MonoBehaviour
 									{
 										continue;
 									}
-									num30++;
+									jokersPlaced++;
 									bool flag22 = false;
 									for (int num38 = 0; num38 < selectedCard.Count; num38++)
 									{
 										if (!flag22 && selectedCard[num38].value == Card.CardValue.Joker)
 										{
 											flag22 = true;
-											num33 = num38;
+											jokerPos = num38;
 										}
 									}
 									playersPlayedSequence[playerID] = 1;
 									meldTestType = "Suit";
-									meld[num].meldType = "Suit";
-									_short1Joker(num33, Card.returnPositionOfValue(list7[list7.Count - 1].value) + 1, list7[0].suit);
+									meld[emptyMeld].meldType = "Suit";
+									_short1Joker(jokerPos, Card.returnPositionOfValue(list7[list7.Count - 1].value) + 1, list7[0].suit);
 									list7 = new List<Card>();
 									foreach (Card card18 in selectedCard)
 									{
@@ -3623,26 +3622,26 @@ public class GameManager : MonoBehaviour
 							}
 							for (int num39 = 0; num39 < num32; num39++)
 							{
-								if (list.Count - num30 <= 0)
+								if (jokers.Count - jokersPlaced <= 0)
 								{
 									continue;
 								}
 								if (list7[list7.Count - 1].value != Card.CardValue.A)
 								{
-									num30++;
+									jokersPlaced++;
 									bool flag23 = false;
 									for (int num40 = 0; num40 < selectedCard.Count; num40++)
 									{
 										if (!flag23 && selectedCard[num40].value == Card.CardValue.Joker)
 										{
 											flag23 = true;
-											num33 = num40;
+											jokerPos = num40;
 										}
 									}
 									playersPlayedSequence[playerID] = 1;
 									meldTestType = "Suit";
-									meld[num].meldType = "Suit";
-									_short1Joker(num33, Card.returnPositionOfValue(list7[list7.Count - 1].value) + 1, list7[0].suit);
+									meld[emptyMeld].meldType = "Suit";
+									_short1Joker(jokerPos, Card.returnPositionOfValue(list7[list7.Count - 1].value) + 1, list7[0].suit);
 									list7 = new List<Card>();
 									foreach (Card card19 in selectedCard)
 									{
@@ -3657,20 +3656,20 @@ public class GameManager : MonoBehaviour
 								}
 								else if ((int)list7[0].value != 0)
 								{
-									num30++;
+									jokersPlaced++;
 									bool flag24 = false;
 									for (int num41 = 0; num41 < selectedCard.Count; num41++)
 									{
 										if (!flag24 && selectedCard[num41].value == Card.CardValue.Joker)
 										{
 											flag24 = true;
-											num33 = num41;
+											jokerPos = num41;
 										}
 									}
 									playersPlayedSequence[playerID] = 1;
 									meldTestType = "Suit";
-									meld[num].meldType = "Suit";
-									_short1Joker(num33, Card.returnPositionOfValue(list7[0].value) - 1, list7[0].suit);
+									meld[emptyMeld].meldType = "Suit";
+									_short1Joker(jokerPos, Card.returnPositionOfValue(list7[0].value) - 1, list7[0].suit);
 									list7 = new List<Card>();
 									foreach (Card card20 in selectedCard)
 									{
@@ -3684,19 +3683,19 @@ public class GameManager : MonoBehaviour
 										select c).ToList();
 								}
 							}
-							flag2 = true;
+							isValid = true;
 						}
 					}
 				}
 			}
 		}
-		print("3 Valid with joker: " + flag2);
-		if (num3 == selectedCard.Count)
+		print("3 Valid with joker: " + isValid);
+		if (jokerCount == selectedCard.Count)
 		{
 			print("All the cards are jokers");
-			flag2 = false;
+			isValid = false;
 		}
-		return flag2;
+		return isValid;
 	}
 
 	public void _short1Joker(int jokerPosition, int pos, Card.Suit suit)
