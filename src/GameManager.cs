@@ -3005,31 +3005,31 @@ public class GameManager : MonoBehaviour
 						if (plainCards[0].suit != plainCards[1].suit)
 						{
 							Card.Suit suit = Card.Suit.Heart;
-							bool flag6 = false;
-							bool flag7 = false;
-							bool flag8 = false;
-							bool flag9 = false;
+							bool hasHeart = false;
+							bool hasDiamond = false;
+							bool hasSpade = false;
+							bool hasClub = false;
 							int pos = 0;
 							foreach (Card card4 in plainCards)
 							{
 								if (card4.suit == Card.Suit.Heart)
 								{
-									flag6 = true;
+									hasHeart = true;
 								}
 								if (card4.suit == Card.Suit.Diamond)
 								{
-									flag7 = true;
+									hasDiamond = true;
 								}
 								if (card4.suit == Card.Suit.Spade)
 								{
-									flag8 = true;
+									hasSpade = true;
 								}
 								if (card4.suit == Card.Suit.Club)
 								{
-									flag9 = true;
+									hasClub = true;
 								}
 							}
-							if (!flag6 && selectedCard[jokerPos].value == Card.CardValue.Joker)
+							if (!hasHeart && selectedCard[jokerPos].value == Card.CardValue.Joker)
 							{
 								for (int j = 0; j < 14; j++)
 								{
@@ -3040,7 +3040,7 @@ public class GameManager : MonoBehaviour
 								}
 								suit = Card.Suit.Heart;
 							}
-							if (!flag7 && selectedCard[jokerPos].value == Card.CardValue.Joker)
+							if (!hasDiamond && selectedCard[jokerPos].value == Card.CardValue.Joker)
 							{
 								for (int k = 0; k < 14; k++)
 								{
@@ -3051,7 +3051,7 @@ public class GameManager : MonoBehaviour
 								}
 								suit = Card.Suit.Diamond;
 							}
-							if (!flag8 && selectedCard[jokerPos].value == Card.CardValue.Joker)
+							if (!hasSpade && selectedCard[jokerPos].value == Card.CardValue.Joker)
 							{
 								for (int l = 0; l < 14; l++)
 								{
@@ -3062,7 +3062,7 @@ public class GameManager : MonoBehaviour
 								}
 								suit = Card.Suit.Spade;
 							}
-							if (!flag9 && selectedCard[jokerPos].value == Card.CardValue.Joker)
+							if (!hasClub && selectedCard[jokerPos].value == Card.CardValue.Joker)
 							{
 								for (int m = 0; m < 14; m++)
 								{
@@ -3083,31 +3083,31 @@ public class GameManager : MonoBehaviour
 					else if (plainCards.Count == 3 && plainCards[0].suit != plainCards[1].suit && plainCards[1].suit != plainCards[2].suit)
 					{
 						Card.Suit suit2 = Card.Suit.Heart;
-						bool flag10 = false;
-						bool flag11 = false;
-						bool flag12 = false;
-						bool flag13 = false;
+						bool hasHeart = false;
+						bool hasDiamond = false;
+						bool hasSpade = false;
+						bool hasClub = false;
 						int pos2 = 0;
 						foreach (Card card5 in plainCards)
 						{
 							if (card5.suit == Card.Suit.Heart)
 							{
-								flag10 = true;
+								hasHeart = true;
 							}
 							if (card5.suit == Card.Suit.Diamond)
 							{
-								flag11 = true;
+								hasDiamond = true;
 							}
 							if (card5.suit == Card.Suit.Spade)
 							{
-								flag12 = true;
+								hasSpade = true;
 							}
 							if (card5.suit == Card.Suit.Club)
 							{
-								flag13 = true;
+								hasClub = true;
 							}
 						}
-						if (!flag10 && selectedCard[jokerPos].value == Card.CardValue.Joker)
+						if (!hasHeart && selectedCard[jokerPos].value == Card.CardValue.Joker)
 						{
 							for (int n = 0; n < 14; n++)
 							{
@@ -3118,7 +3118,7 @@ public class GameManager : MonoBehaviour
 							}
 							suit2 = Card.Suit.Heart;
 						}
-						if (!flag11 && selectedCard[jokerPos].value == Card.CardValue.Joker)
+						if (!hasDiamond && selectedCard[jokerPos].value == Card.CardValue.Joker)
 						{
 							for (int num6 = 0; num6 < 14; num6++)
 							{
@@ -3129,7 +3129,7 @@ public class GameManager : MonoBehaviour
 							}
 							suit2 = Card.Suit.Diamond;
 						}
-						if (!flag12 && selectedCard[jokerPos].value == Card.CardValue.Joker)
+						if (!hasSpade && selectedCard[jokerPos].value == Card.CardValue.Joker)
 						{
 							for (int num7 = 0; num7 < 14; num7++)
 							{
@@ -3140,7 +3140,7 @@ public class GameManager : MonoBehaviour
 							}
 							suit2 = Card.Suit.Spade;
 						}
-						if (!flag13 && selectedCard[jokerPos].value == Card.CardValue.Joker)
+						if (!hasClub && selectedCard[jokerPos].value == Card.CardValue.Joker)
 						{
 							for (int num8 = 0; num8 < 14; num8++)
 							{
@@ -3341,10 +3341,10 @@ public class GameManager : MonoBehaviour
 						if (selectedCard[num18].value == Card.CardValue.Joker)
 						{
 							Card.Suit suit3 = Card.Suit.Heart;
-							bool flag16 = false;
-							bool flag17 = false;
-							bool flag18 = false;
-							bool flag19 = false;
+							bool hasHeart = false;
+							bool hasDiamond = false;
+							bool hasSpade = false;
+							bool hasClub = false;
 							int pos3 = 0;
 							list5 = new List<Card>();
 							foreach (Card card10 in selectedCard)
@@ -3358,22 +3358,22 @@ public class GameManager : MonoBehaviour
 							{
 								if (card11.suit == Card.Suit.Heart)
 								{
-									flag16 = true;
+									hasHeart = true;
 								}
 								if (card11.suit == Card.Suit.Diamond)
 								{
-									flag17 = true;
+									hasDiamond = true;
 								}
 								if (card11.suit == Card.Suit.Spade)
 								{
-									flag18 = true;
+									hasSpade = true;
 								}
 								if (card11.suit == Card.Suit.Club)
 								{
-									flag19 = true;
+									hasClub = true;
 								}
 							}
-							if (!flag16 && selectedCard[num18].value == Card.CardValue.Joker)
+							if (!hasHeart && selectedCard[num18].value == Card.CardValue.Joker)
 							{
 								for (int num19 = 0; num19 < 14; num19++)
 								{
@@ -3384,7 +3384,7 @@ public class GameManager : MonoBehaviour
 								}
 								suit3 = Card.Suit.Heart;
 							}
-							if (!flag17 && selectedCard[num18].value == Card.CardValue.Joker)
+							if (!hasDiamond && selectedCard[num18].value == Card.CardValue.Joker)
 							{
 								for (int num20 = 0; num20 < 14; num20++)
 								{
@@ -3395,7 +3395,7 @@ public class GameManager : MonoBehaviour
 								}
 								suit3 = Card.Suit.Diamond;
 							}
-							if (!flag18 && selectedCard[num18].value == Card.CardValue.Joker)
+							if (!hasSpade && selectedCard[num18].value == Card.CardValue.Joker)
 							{
 								for (int num21 = 0; num21 < 14; num21++)
 								{
@@ -3406,7 +3406,7 @@ public class GameManager : MonoBehaviour
 								}
 								suit3 = Card.Suit.Spade;
 							}
-							if (!flag19 && selectedCard[num18].value == Card.CardValue.Joker)
+							if (!hasClub && selectedCard[num18].value == Card.CardValue.Joker)
 							{
 								for (int num22 = 0; num22 < 14; num22++)
 								{

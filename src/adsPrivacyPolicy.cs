@@ -31,24 +31,24 @@ public class adsPrivacyPolicy : MonoBehaviour
         // English text loads first as the default; French replaces it only when the device
         // language is French.
         TextAsset txtFile = (TextAsset)Resources.Load("txt_noticeEn", typeof(TextAsset));
-        string text = txtFile.text;
+        string noticeText = txtFile.text;
         if (Application.systemLanguage == SystemLanguage.French)
         {
             txtFile = (TextAsset)Resources.Load("txt_noticeFr", typeof(TextAsset));
-            text = txtFile.text;
+            noticeText = txtFile.text;
 			btn_yes.text = "OUI";
 			btn_no.text = "NON";
         }
-        txt_notice.text = text;
+        txt_notice.text = noticeText;
 
         txtFile = (TextAsset)Resources.Load("txt_textEn", typeof(TextAsset));
-        string text2 = txtFile.text;
+        string linkText = txtFile.text;
         if (Application.systemLanguage == SystemLanguage.French)
         {
             txtFile = (TextAsset)Resources.Load("txt_textFr", typeof(TextAsset));
-            text2 = txtFile.text;
+            linkText = txtFile.text;
         }
-        txt_textNotice.text = "<color=blue>" + text2 + "</color>";
+        txt_textNotice.text = "<color=blue>" + linkText + "</color>";
 
 
         // -1 means no answer was saved yet, so any stored value hides the panel.
